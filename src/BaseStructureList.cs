@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BaseStructureList : MonoBehaviour {
+
+    public List<BaseStructure> items;
+
+}

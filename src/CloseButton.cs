@@ -1,0 +1,23 @@
+/*
+ * Makes the attached button's only action popping the current state from StateMachineManager, and
+ * ensures a CommonButtonController is on the same object.
+ */
+using Common.Managers;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Button))]
+public class CloseButton:MonoBehaviour
+{
+    private void Start()
+    {
+        gameObject.GetOrAddComponent<CommonButtonController>();
+        var b =  GetComponent<Button>();
+        // Removes all runtime listeners first, so popping the state is the only action this code
+        // adds.
+        b.onClick.RemoveAllListeners();
+        b.onClick.AddListener(()=> { Manager.Get<StateMachineManager>().PopState(); });
+
+    }
+}

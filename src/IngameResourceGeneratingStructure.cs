@@ -1,0 +1,149 @@
+using System.Collections;
+using Common.Managers;
+using Common.Utils;
+using UnityEngine;
+
+public class IngameResourceGeneratingStructure : IngamePlaceableStructure
+{
+    public ResourceGeneratingPlaceable generatingPlaceable;
+
+    public int currentCapacity;
+
+    public int currentGeneratedAmount;
+
+    public GameObject spawnedNotification;
+
+    private bool notifShowing;
+
+    private void Start()
+    {
+        generatingPlaceable.worldUsed = WorldSupervisor.instance.worldName;
+    }
+
+    public override void OnPlaced(string placeableName, bool isSpawning = false)
+    {
+        base.OnPlaced(placeableName, isSpawning);
+        generatingPlaceable = placeable as ResourceGeneratingPlaceable;
+        Manager.Get<PassiveResourceGeneratorsManager>().AddPlaceable(this);
+    }
+
+    public virtual void Update()
+    {
+        if (!notifShowing)
+        {
+            if (!generatingPlaceable.IsGenerating())
+            {
+                ShowNotification();
+            }
+        }
+        else if (generatingPlaceable.IsGenerating())
+        {
+            HideNotification();
+        }
+    }
+
+    public virtual void SetPlaceable(ResourceGeneratingPlaceable placeable)
+    {
+        generatingPlaceable = placeable;
+        GetComponent<BasicStructure>().runtimeData.buildNumber = generatingPlaceable.buildNumber;
+        if (!base.gameObject.name.Replace("(Clone)", string.Empty).ToLower().Equals(generatingPlaceable.GetCurrentWorldRep().name.ToLower()))
+        {
+            OnUpgrade();
+        }
+    }
+
+    public override void OnPickup()
+    {
+        base.OnPickup();
+        Manager.Get<PassiveResourceGeneratorsManager>().RemoveIngamePlaceable(this);
+    }
+
+    public override void OnRemove()
+    {
+        base.OnRemove();
+        Manager.Get<PassiveResourceGeneratorsManager>().RemoveIngamePlaceable(this);
+    }
+
+    public override void OnUpgrade()
+    {
+        Manager.Get<PassiveResourceGeneratorsManager>().RemoveIngameFromList(this);
+        BasicStructure component = GetComponent<BasicStructure>();
+        StructureInstanceData runtimeData = component.runtimeData;
+        int sizeOfChunk = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
+        ChunkIndex fromPosition = ChunkIndex.GetFromPosition(component.transform.position, sizeOfChunk);
+        if (Manager.Contains<QuestManager>())
+        {
+            Manager.Get<QuestManager>().OnActionPerformed("upgrade." + placeable.placeableName.ToLower());
+        }
+        StartCoroutine(HideAndRemoveCoroutine(fromPosition, runtimeData));
+    }
+
+    private IEnumerator HideAndRemoveCoroutine(ChunkIndex chunkIndex, StructureInstanceData runtimeData)
+    {
+        Manager.Get<CubeAnimationsManager>().AnimateObject(base.gameObject, CubeAnimationsManager.GenericAnimationType.Shrink);
+        yield return new WaitForSecondsRealtime(Manager.Get<CubeAnimationsManager>().typeToAnimation[CubeAnimationsManager.GenericAnimationType.Shrink].duration);
+        if (isSpawningObject)
+        {
+            generatingPlaceable.GetCurrentWorldRep().Place(chunkIndex, runtimeData.placePosition, runtimeData.positionOffset, runtimeData.yRot, runtimeData.biom, runtimeData.scale, runtimeData.shouldSave, runtimeData.owner, runtimeData.ingamePlaceableName, runtimeData.buildNumber);
+        }
+        WorldSupervisor.instance.chunkCreator.chunkIndexToChunk[chunkIndex].structureGenerator.RemoveStructure(runtimeData);
+    }
+
+    public virtual void OnProductionTick()
+    {
+        GetValues();
+    }
+
+    public virtual void ShowNotification()
+    {
+        StartCoroutine(ShowNotificationCoroutine());
+        notifShowing = true;
+    }
+
+    private IEnumerator ShowNotificationCoroutine()
+    {
+        yield return new WaitForSecondsRealtime(3f);
+        GameObject notif = Object.Instantiate(Manager.Get<PassiveResourceGeneratorsManager>().ingameBuildingNotificationPrefab, base.transform);
+        spawnedNotification = notif;
+        Bounds bounds = RenderersBounds.MaximumBounds(base.gameObject);
+        notif.transform.localPosition = new Vector3(0f, bounds.center.y + bounds.size.y + 1f, 0f);
+        Manager.Get<CubeAnimationsManager>().AnimateObject(notif, CubeAnimationsManager.GenericAnimationType.Grow);
+    }
+
+    public void HideNotification()
+    {
+        notifShowing = false;
+        DestroyUtil.DestroyIfNotNull(spawnedNotification);
+    }
+
+    public virtual bool CanGather()
+    {
+        GetValues();
+        return currentGeneratedAmount > 0;
+    }
+
+    public virtual void OnGather()
+    {
+        if (CanGather())
+        {
+            generatingPlaceable.OnGather();
+            GetValues();
+        }
+    }
+
+    public int GetBuildNumber()
+    {
+        return GetComponent<BasicStructure>().runtimeData.buildNumber;
+    }
+
+    public void SetBuildNumber(int number)
+    {
+        GetComponent<BasicStructure>().runtimeData.buildNumber = generatingPlaceable.buildNumber;
+    }
+
+    private void GetValues()
+    {
+        currentCapacity = generatingPlaceable.currentCapacity;
+        currentGeneratedAmount = generatingPlaceable.currentGeneratedAmount;
+    }
+}

@@ -1,0 +1,8 @@
+using Equipment;
+
+public class PlaceableUpgradeCost
+{
+    public Item item;
+
+    public int cost;
+}
