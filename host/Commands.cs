@@ -1,0 +1,251 @@
+// The typed commands of the start: screen, click, hold, stick, tap, drag, wait, find, menu.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static class Commands
+    {
+        public static string Run(string line)
+        {
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string rest = line.Substring(words[0].Length).Trim();
+            switch (words[0])
+            {
+                case "screen":
+                    return Screen();
+                case "click":
+                    return Click(rest);
+                case "hold":
+                    return Hold(rest.Substring(0, rest.LastIndexOf(' ')).Trim(), Program.Number(words[words.Length - 1]));
+                case "stick":
+                    return Stick(Program.Number(words[1]), Program.Number(words[2]), Program.Number(words[3]));
+                case "tap":
+                    return Drag(new Vector2(Program.Number(words[1]), Program.Number(words[2])), new Vector2(Program.Number(words[1]), Program.Number(words[2])));
+                case "drag":
+                    return Drag(new Vector2(Program.Number(words[1]), Program.Number(words[2])), new Vector2(Program.Number(words[3]), Program.Number(words[4])));
+                case "wait":
+                    EngineHost.Run(Program.Number(words[1]));
+                    return "waited " + words[1] + " s";
+                case "find":
+                    return Find(rest);
+                case "menu":
+                    return Menu(rest);
+                default:
+                    return "unknown command: " + words[0];
+            }
+        }
+
+        public static string Screen()
+        {
+            StringBuilder text = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
+            foreach (Func<string> part in ScreenParts)
+            {
+                text.Append(part());
+            }
+            foreach (Transform element in Elements())
+            {
+                string shown = Describe(element);
+                if (shown != null)
+                {
+                    text.Append(' ', 2 * Depth(element)).AppendLine(shown);
+                }
+            }
+            return text.ToString().TrimEnd();
+        }
+
+        /// <summary>Lines the game's parts add to the screen printout (the state stack, the player).</summary>
+        public static readonly List<Func<string>> ScreenParts = new List<Func<string>>();
+
+        static string Describe(Transform element)
+        {
+            Button button = element.GetComponent<Button>();
+            if (button != null)
+            {
+                return "button " + element.name + " \"" + Label(button) + "\"" + (button.interactable ? "" : " (disabled)");
+            }
+            Slider slider = element.GetComponent<Slider>();
+            if (slider != null)
+            {
+                return "slider " + element.name + " " + slider.value + " of " + slider.minValue + ".." + slider.maxValue;
+            }
+            Text label = element.GetComponent<Text>();
+            if (label != null && !string.IsNullOrEmpty(label.text) && element.GetComponentInParent<Button>() == null)
+            {
+                return "text " + element.name + " \"" + label.text.Replace("\n", " ") + "\"";
+            }
+            Image image = element.GetComponent<Image>();
+            if (image != null && image.sprite != null)
+            {
+                return "image " + element.name + " " + image.sprite.name + (image.type == Image.Type.Filled ? " fill " + image.fillAmount : "");
+            }
+            return null;
+        }
+
+        static string Label(Button button)
+        {
+            Text label = button.GetComponentInChildren<Text>();
+            return label != null ? label.text : "";
+        }
+
+        static int Depth(Transform element)
+        {
+            int depth = 0;
+            for (Transform t = element.parent; t != null && t.GetComponent<Canvas>() == null; t = t.parent)
+            {
+                depth++;
+            }
+            return depth;
+        }
+
+        /// <summary>Active UI elements under the root canvases, in drawing order.</summary>
+        public static List<Transform> Elements()
+        {
+            List<Transform> found = new List<Transform>();
+            foreach (Canvas canvas in UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent == null || c.transform.parent.GetComponentInParent<Canvas>() == null))
+            {
+                Walk(canvas.transform, found);
+            }
+            return found;
+        }
+
+        static void Walk(Transform element, List<Transform> found)
+        {
+            if (!element.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            found.Add(element);
+            for (int i = 0; i < element.childCount; i++)
+            {
+                Walk(element.GetChild(i), found);
+            }
+        }
+
+        static Transform Named(string text, Func<Transform, bool> usable)
+        {
+            foreach (Transform element in Elements())
+            {
+                Button button = element.GetComponent<Button>();
+                bool named = element.name.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0
+                    || (button != null && Label(button).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+                if (named && usable(element))
+                {
+                    return element;
+                }
+            }
+            return null;
+        }
+
+        static string Click(string text)
+        {
+            Transform element = Named(text, e => e.GetComponent<Button>() != null && e.GetComponent<Button>().IsActive() && e.GetComponent<Button>().interactable);
+            if (element == null)
+            {
+                return "no button " + text;
+            }
+            element.GetComponent<Button>().OnPointerClick(Pointer(Center(element)));
+            EngineHost.Frame();
+            return "clicked " + element.name;
+        }
+
+        static string Hold(string text, float seconds)
+        {
+            Transform element = Named(text, e => e.GetComponents<IPointerDownHandler>().Length > 0);
+            if (element == null)
+            {
+                return "no repeat button or area " + text;
+            }
+            Vector2 at = Center(element);
+            foreach (IPointerDownHandler handler in element.GetComponents<IPointerDownHandler>())
+            {
+                handler.OnPointerDown(Pointer(at));
+            }
+            EngineHost.Run(seconds);
+            foreach (IPointerUpHandler handler in element.GetComponents<IPointerUpHandler>())
+            {
+                handler.OnPointerUp(Pointer(at));
+            }
+            EngineHost.Frame();
+            return "held " + element.name + " " + seconds + " s";
+        }
+
+        static string Stick(float x, float y, float seconds)
+        {
+            EngineHost.SetAxis("Horizontal", x);
+            EngineHost.SetAxis("Vertical", y);
+            EngineHost.Run(seconds);
+            EngineHost.SetAxis("Horizontal", 0);
+            EngineHost.SetAxis("Vertical", 0);
+            EngineHost.Frame();
+            return "pushed the stick " + x + " " + y + " for " + seconds + " s";
+        }
+
+        static string Drag(Vector2 from, Vector2 to)
+        {
+            const int steps = 10;
+            bool tap = from == to;
+            for (int i = 0; i <= (tap ? 1 : steps); i++)
+            {
+                Vector2 at = Vector2.Lerp(from, to, tap ? 0 : (float)i / steps);
+                TouchPhase phase = i == 0 ? TouchPhase.Began : (i == (tap ? 1 : steps) ? TouchPhase.Ended : TouchPhase.Moved);
+                EngineHost.SetTouches(new Touch { fingerId = 0, position = at, phase = phase });
+                EngineHost.SetMouse(at, phase != TouchPhase.Ended);
+                EngineHost.Frame();
+            }
+            EngineHost.SetTouches();
+            EngineHost.Frame();
+            return (tap ? "tapped " : "dragged to ") + to.x + " " + to.y;
+        }
+
+        static string Find(string text)
+        {
+            StringBuilder found = new StringBuilder();
+            foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).Take(50))
+            {
+                found.AppendLine(t.name + " at " + t.position);
+            }
+            return found.Length > 0 ? found.ToString().TrimEnd() : "nothing named " + text;
+        }
+
+        static string Menu(string text)
+        {
+            foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+            {
+                foreach (MethodInfo method in behaviour.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    ContextMenu item = method.GetCustomAttribute<ContextMenu>();
+                    if (item != null && item.menuItem == text)
+                    {
+                        method.Invoke(behaviour, null);
+                        EngineHost.Frame();
+                        return "ran " + text + " on " + behaviour.name;
+                    }
+                }
+            }
+            return "no menu item " + text;
+        }
+
+        static Vector2 Center(Transform element)
+        {
+            RectTransform rect = element as RectTransform;
+            if (rect == null)
+            {
+                return Vector2.zero;
+            }
+            return rect.TransformPoint(rect.rect.center);
+        }
+
+        static PointerEventData Pointer(Vector2 at)
+        {
+            return new PointerEventData(EventSystem.current) { position = at, pressPosition = at, pointerId = 0 };
+        }
+    }
+}

@@ -1,0 +1,106 @@
+// Stand-in for the Unity engine: Plane and Ray (geometry with Unity's semantics).
+namespace UnityEngine
+{
+    public struct Plane
+    {
+        private Vector3 m_Normal;
+        private float m_Distance;
+
+        public Plane(Vector3 inNormal, Vector3 inPoint)
+        {
+            m_Normal = Vector3.Normalize(inNormal);
+            m_Distance = -Vector3.Dot(m_Normal, inPoint);
+        }
+
+        public Plane(Vector3 inNormal, float d)
+        {
+            m_Normal = Vector3.Normalize(inNormal);
+            m_Distance = d;
+        }
+
+        public Plane(Vector3 a, Vector3 b, Vector3 c)
+        {
+            m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
+            m_Distance = -Vector3.Dot(m_Normal, a);
+        }
+
+        public Vector3 normal
+        {
+            get => m_Normal;
+            set => m_Normal = value;
+        }
+
+        public float distance
+        {
+            get => m_Distance;
+            set => m_Distance = value;
+        }
+
+        public float GetDistanceToPoint(Vector3 point)
+        {
+            return Vector3.Dot(m_Normal, point) + m_Distance;
+        }
+
+        public bool GetSide(Vector3 point)
+        {
+            return GetDistanceToPoint(point) > 0f;
+        }
+
+        public Vector3 ClosestPointOnPlane(Vector3 point)
+        {
+            return point - m_Normal * GetDistanceToPoint(point);
+        }
+
+        public bool Raycast(Ray ray, out float enter)
+        {
+            float vdot = Vector3.Dot(ray.direction, m_Normal);
+            float ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
+            if (Mathf.Approximately(vdot, 0f))
+            {
+                enter = 0f;
+                return false;
+            }
+            enter = ndot / vdot;
+            return enter > 0f;
+        }
+
+        public override string ToString()
+        {
+            return "(normal:" + m_Normal.ToString() + ", distance:" + m_Distance.ToString("F1", System.Globalization.CultureInfo.InvariantCulture) + ")";
+        }
+    }
+
+    public struct Ray
+    {
+        private Vector3 m_Origin;
+        private Vector3 m_Direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            m_Origin = origin;
+            m_Direction = direction.normalized;
+        }
+
+        public Vector3 origin
+        {
+            get => m_Origin;
+            set => m_Origin = value;
+        }
+
+        public Vector3 direction
+        {
+            get => m_Direction;
+            set => m_Direction = value.normalized;
+        }
+
+        public Vector3 GetPoint(float distance)
+        {
+            return m_Origin + m_Direction * distance;
+        }
+
+        public override string ToString()
+        {
+            return "Origin: " + m_Origin.ToString() + ", Dir: " + m_Direction.ToString();
+        }
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for the Unity engine: the host's hooks into the services (resources, input, screen size).
+namespace UnityEngine
+{
+    public static partial class EngineHost
+    {
+        public static void RegisterResource(string path, Object asset)
+        {
+            Resources.Register(path, asset);
+        }
+
+        public static void SetTouches(params Touch[] touches)
+        {
+            Input.SetTouches(touches);
+        }
+
+        public static void SetMouse(Vector2 position, bool down)
+        {
+            Input.SetMouse(position, down);
+        }
+
+        public static void SetAxis(string name, float value)
+        {
+            Input.SetAxis(name, value);
+        }
+
+        public static void SetKey(KeyCode key, bool down)
+        {
+            Input.SetKey(key, down);
+        }
+
+        public static void ScreenSize(int w, int h)
+        {
+            Screen.width = w;
+            Screen.height = h;
+        }
+    }
+}
