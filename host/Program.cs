@@ -11,7 +11,7 @@ namespace Host
         public static void Main(string[] args)
         {
             Scenes.Register();
-            SceneManager.LoadScene(Scenes.First);
+            SceneManager.LoadScene(args.Length > 0 ? args[0] : Scenes.First);
             EngineHost.Run(0.5f);
             string line;
             while ((line = Console.ReadLine()) != null)

@@ -14,7 +14,7 @@ namespace Host
             EngineHost.RegisterScene("Title", BuildTitle);
             EngineHost.RegisterScene("Intro", () => { });
             EngineHost.RegisterScene("Gameplay", () => { });
-            EngineHost.RegisterScene("Empty", () => { });
+            EngineHost.RegisterScene("Empty", () => { new GameObject("RandomNumbersTests", typeof(RandomNumbersTests)); });
         }
 
         static void BuildTitle()

@@ -1,6 +1,6 @@
 /*
  * Places a random number of rivers per sector. For each river it samples random corners until it
- * finds a beach corner whose elevation lies strictly inside the configured start range. It then
+ * finds a land corner whose elevation lies strictly inside the configured start range. It then
  * follows the downslope links, marking each visited corner as river and the edge to its downslope
  * as river.
  */
@@ -49,7 +49,7 @@ namespace WorldGenerator
                         // find random corner
                         corner = sector.corners[ random.Range( 0, sector.corners.Length ) ];
                         // vertical coordinate of a corner is important for water calculations, so start channels from higher up the mountains
-                        found = corner.type == CornerType.BEACH && corner.elevation > config.riverStartElevation.min && corner.elevation < config.riverStartElevation.max;
+                        found = corner.type == CornerType.LAND && corner.elevation > config.riverStartElevation.min && corner.elevation < config.riverStartElevation.max;
 
                         // found a proper corner, stop trying
                         if( found )
