@@ -1,0 +1,30 @@
+// Shared test helpers: start the game's scenes in a fresh engine and data folder, read the screen.
+using System;
+using System.IO;
+using Common.Managers;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Game
+{
+    public static StateMachineManager Start()
+    {
+        EngineHost.Reset();
+        string data = Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
+        Host.Scenes.Register();
+        SceneManager.LoadScene("Title");
+        EngineHost.Run(0.2f);
+        return Manager.Get<StateMachineManager>();
+    }
+
+    public static string Screen()
+    {
+        return Host.Commands.Screen();
+    }
+
+    public static string Run(string command)
+    {
+        return Host.Commands.Run(command);
+    }
+}
