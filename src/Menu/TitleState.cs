@@ -259,11 +259,11 @@ namespace Menu
         private void GoToIntro()
         {
             // The overlay has a black background. Its callback receives call, which pops the
-            // WaitState. The Intro scene loads additively behind a loading screen, then the
-            // overlay is popped before IntroState is set.
+            // WaitState. The Intro scene loads additively and becomes active, then the overlay is
+            // popped before IntroState is set.
             Manager.Get<StateMachineManager>().PushState<WaitState>(new WaitState.WaitStartParameter(true, Color.black, call =>
             {
-                GoToScene.ChangeScene("Intro", LoadSceneMode.Additive, useLoadingScreen: true, call: () =>
+                GoToScene.ChangeScene("Intro", LoadSceneMode.Additive, setActive: true, callback: () =>
                 {
                     call();
                     SetIntroState();
@@ -325,8 +325,8 @@ namespace Menu
                 GoToScene.ChangeScene(
                     "Gameplay",
                     LoadSceneMode.Additive,
-                    useLoadingScreen: true,
-                    call: () =>
+                    setActive: true,
+                    callback: () =>
                     {
                         call();
                         SetInitializationState();

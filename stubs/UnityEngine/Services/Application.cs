@@ -27,11 +27,6 @@ namespace UnityEngine
 
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 
-        public static bool CanStreamedLevelBeLoaded(string levelName)
-        {
-            return SceneManagement.SceneManager.IsRegistered(levelName);
-        }
-
         public static void OpenURL(string url)
         {
             Console.WriteLine("OpenURL: " + url);
