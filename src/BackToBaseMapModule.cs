@@ -90,6 +90,6 @@ public class BackToBaseMapModule : MapModule
         teleport.ApplyOnGameObject(WorldSupervisor.instance.GetPlayerObject());
         TeleporationState.TeleportationStartParameter startParameter = new TeleporationState.TeleportationStartParameter(
             () => { Manager.Get<StateMachineManager>().PopStatesUntil<GameplayState>(); }, 2.5f);
-        Manager.Get<StateMachineManager>().SetState<TeleporationState>(startParameter);
+        Manager.Get<StateMachineManager>().PushState<TeleporationState>(startParameter);
     }
 }

@@ -11,6 +11,11 @@ public class BiomDisplayText : MonoBehaviour
     void Awake()
     {
         this.text = GetComponent<Text>();
+        connectedChecker = FindObjectOfType<BiomChecker>();
+        if (connectedChecker != null)
+        {
+            connectedChecker.BiomChanged += OnBiomChanged;
+        }
     }
 
     // Update is called once per frame

@@ -10,6 +10,7 @@
 using UnityEngine;
 using System.Collections;
 using Common.Managers;
+using Common.Managers.States;
 using System.Collections.Generic;
 using System;
 using UnityStandardAssets.ImageEffects;

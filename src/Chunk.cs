@@ -425,6 +425,13 @@ public class Chunk : MonoBehaviour, IIndexable {
 		return index;
 	}
 
+	// A place in the chunk's data grid (dataSize samples a side) as a place in a grid of length
+	// samples (the current lod's) and as a world position at height 0.
+	public void GetPositionsFromGrid(int length, Vector2 gridPosition, out Vector2 smallerPosition, out Vector3 worldPosition) {
+		worldPosition = index.GridPositionToRealPosition (gridPosition, dto.sizeOfChunk, dto.dataSize - 1);
+		smallerPosition = index.RealPositionToGrid (worldPosition, dto.sizeOfChunk, length);
+	}
+
 	public ChunkData GetOrCreateChunkData() {
 		data = data ?? dto.provider.GetChunkData (index, lodInfo.lodDataSize, lodInfo.sizeOfStep, dto.scale, 0, out texturePos);
 		return data;

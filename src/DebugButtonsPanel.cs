@@ -73,7 +73,7 @@ public class DebugButtonsPanel : MonoBehaviour
             for (int i = 0; i < universe.itemContrainer.itemGroups.Length; i++)
             {
                 var group = universe.itemContrainer.itemGroups[i];
-                for(int j = 0; j < group.items.Length; j++)
+                for(int j = 0; j < group.items.Count; j++)
                 {
                     var item = group.items[j];
                     // Adds 100 of every item in every group of the item container.

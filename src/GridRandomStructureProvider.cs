@@ -38,7 +38,7 @@ public class GridRandomStructureProvider : StructureDataProvider
         float biomScale = (float)biomData.GetLength(0) / sizeReal;
         float cellSize = sizeReal / resoulution;
         float halfCell = cellSize * 0.5f;
-        RandomNumbers.RandomNumbersGenerator random = RNG.GetRandom(index.GetHashCode());
+        RandomNumbers.RandomNumbersGenerator random = RandomNumbers.RNG.GetRandom(index.GetHashCode());
         for (int x = 0; x < resoulution; x++)
         {
             for (int y = 0; y < resoulution; y++)

@@ -70,6 +70,11 @@ public class MouseOrbitImproved : CameraInput
         }
     }
 
+    public void SetYRot(float yRot)
+    {
+        x = yRot;
+    }
+
     public override void AtUpdate(PlayerMovement.MovementInput info)
     {
         if (lookTarget)

@@ -42,7 +42,7 @@ public class PassiveIncomeController
 
     public void AddIncome()
     {
-        Manager.Get<TimerManager>().SetTimer("passiveIncome", 1f, isEndless: false, startOnConstruct: true);
+        Manager.Get<TimerManager>().SetTimer("passiveIncome", 1f, false, true);
         if (Manager.Contains<CurrencyBankManager>())
         {
             Manager.Get<CurrencyBankManager>().OnBankChange(Evaluate());

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
+using Common.Managers;
 
 public class PlaceableManager : Common.Managers.Manager, Gameplay.IGameCallbacksListener {
     public const string SAVED_PLACEABLE_PREFIX = "PlaceableObject.";

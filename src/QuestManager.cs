@@ -228,7 +228,7 @@ public class QuestManager : Manager, IGameCallbacksListener
             text = string.Format(
                 Manager.Get<TranslationsManager>().GetText(currentQuest.startLineTranslationKey, "I need {1} x {0} for my farm"),
                 currentQuest.numberOfItemsRequired[0],
-                currentQuest.itemsRequired[0]
+                currentQuest.itemsRequired[0].GetName()
             );
         }
         else
@@ -271,7 +271,7 @@ public class QuestManager : Manager, IGameCallbacksListener
         {
             text = string.Format(
                 Manager.Get<TranslationsManager>().GetText(currentQuest.endLineTranslationKey, "Thanks for the {0}"),
-                currentQuest.itemsRequired[0]
+                currentQuest.itemsRequired[0].GetName()
             );
         }
         else
@@ -345,6 +345,7 @@ public class QuestManager : Manager, IGameCallbacksListener
             new LowPolyStatSender.QuestStat("received", false, 0);
             Quest q = questRandomizer.GetNextRandomQuest();
             q.isRandomized = true;
+            q.goal = questRandomizer.GetGoal(q);
             return q;
         }
     }
@@ -407,6 +408,7 @@ public class QuestManager : Manager, IGameCallbacksListener
     public void OnGameplayStarted()
     {
         LoadQuests();
+        GetInitialQuestQueue();
     }
 
     public void OnGameplayRestarted()

@@ -28,12 +28,12 @@ public class QuestRandomizer : MonoBehaviour
 
     public void Initialize()
     {
+        // A saved list, when present, replaces the pool before the goals are built, as the goal
+        // field is not serialized.
+        LoadQuests();
+
         foreach (var quest in possibleQuests)
             quest.goal = GetGoal(quest);
-
-        // A saved list, when present, replaces the pool after the goals were built. The goal field
-        // is not serialized, so loaded quests come back without goals.
-        LoadQuests();
     }
 
     public void SaveQuests()

@@ -48,7 +48,7 @@ public class SaveTransformManager : AbstractSaveTransformManager, IGameCallbacks
 
             var currentIndex = ChunkIndex.GetFromPosition(toActivate[i].transform.position, WorldSupervisor.instance.GetWorldConfig().sizeOfChunk);
 
-            var chunk = WorldSupervisor.instance.chunkCreator.chunkIndexToChunk[currentIndex];
+            var chunk = WorldSupervisor.instance.chunkCreator.TryToGetChunk(currentIndex);
             if (chunk != null)
             {
                 toActivate[i].gameObject.SetActive(true);

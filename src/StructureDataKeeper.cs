@@ -137,7 +137,7 @@ public class StructureDataKeeper {
 		if (needsToSave && _loadedData.ContainsKey(index)) {
 			dirt[index] = false;
 			var structuresToSave = _loadedData[index].FindAll((StructureInstanceData structure) => { return structure.shouldSave; });
-			if (structuresToSave.Count > 0) {
+			if (structuresToSave.Count > 0 || force) {
                 Debug.Log("AsyncFileSave:" + path);
 				AsyncFileSave.SaveTextFile(new SaveFileInfo(path, GetFileName(index), JSONHelper.ToJson(structuresToSave.ToArray())));
             }

@@ -107,7 +107,7 @@ public class StructureGroup : BaseStructure {
 			
 		}
 		foreach (var pair in data) {
-			var chunk = WorldSupervisor.instance.chunkCreator.GetChunkForIndex(pair.Key);
+			var chunk = WorldSupervisor.instance.chunkCreator.TryToGetChunk(pair.Key);
 			var structure = chunk.structureGenerator;
 			structure.ForcePlaceStructure(pair.Value);
 			yield return null;

@@ -2,7 +2,7 @@ using Common.Constants;
 using System.Collections.Generic;
 using UnityEngine;
 using WorldGenerator;
-using static Structures;
+using Structures;
 using RandomNumbers;
 
 [CreateAssetMenu(fileName = "Structure", menuName = "World/Structure", order = 1)]

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Common.Managers;
 using static WorldGenerator.PixelColorsProvider;
-using static Structures;
+using Structures;
 using Common.Constants;
 
 [Serializable]
@@ -32,7 +32,7 @@ public class StructureInstanceData : ISerializationCallbackReceiver {
     public int savedTutorialIndex = -1;
     public int? tutorialIndex;
 
-    public StructureInstanceData(string name, Vector2 placePosition, Vector3 positionOffset, float yRot, PixelType biom, Vector3 scale, bool shouldSave, string owner = null) {
+    public StructureInstanceData(string name, Vector2 placePosition, Vector3 positionOffset, float yRot, PixelType biom, Vector3 scale, bool shouldSave = false, string owner = null) {
         this.prefabID = name;
         this.placePosition = placePosition;
         this.positionOffset = positionOffset;

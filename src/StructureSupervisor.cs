@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using WorldGenerator;
 using Common.Managers;
-using static Structures;
+using Structures;
 
 public class StructureSupervisor : MonoBehaviour {
     public struct StructureToPlace {
@@ -83,6 +83,7 @@ public class StructureSupervisor : MonoBehaviour {
     public void Init() {
         this.InitDictionaries();
         this.possibleStructures.ForEach(AddStructureToThings);
+        listHolder.items.ForEach((item) => AddGroupToThings(item as StructureGroup));
         AddEditorThings();
     }
     void AddEditorThings() {
@@ -95,6 +96,7 @@ public class StructureSupervisor : MonoBehaviour {
         if (structureGroup == null) {
             return;
         }
+        structureGroup.Init();
         foreach (PixelColorsProvider.PixelType pixel in Enum.GetValues(typeof(PixelColorsProvider.PixelType))) {
             if (ShouldAddToBiom(structureGroup.allowedBioms, pixel)) {
                 groupsByBiomsAndSize[GetBiomSizeIndentifier(pixel, structureGroup.sizeClass)].Add(structureGroup);

@@ -1,3 +1,4 @@
+using Common.Managers;
 using UnityEngine;
 
 public class SunSupervisor : MonoBehaviour

@@ -6,7 +6,7 @@
  */
 using Common.Managers;
 using Common.Managers.States;
-using LowPolyStatSender;
+using static LowPolyStatSender;
 using Menu;
 using UnityEngine;
 

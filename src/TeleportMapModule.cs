@@ -96,7 +96,7 @@ public class TeleportMapModule : MapModule {
         // The player object is moved before the state change, and the state's callback pops back
         // to GameplayState when it finishes.
         teleport.ApplyOnGameObject(WorldSupervisor.instance.GetPlayerObject());
-        Manager.Get<StateMachineManager>().SetState<TeleporationState>(
+        Manager.Get<StateMachineManager>().PushState<TeleporationState>(
             new TeleporationState.TeleportationStartParameter(
                 () => {
                     Manager.Get<StateMachineManager>().PopStatesUntil<GameplayState>();

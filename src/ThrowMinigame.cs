@@ -8,7 +8,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Common.Managers;
-using LowPolyStatSender;
+using static LowPolyStatSender;
 using Menu;
 using UnityEngine;
 

@@ -50,7 +50,7 @@ public class UINotificationManager : Manager {
     }
   }
 
-  public GameObject TryToAddNotification(string whatNotification, GameObject onWhat, Vector3 scale, Vector3 localPos, bool contains) {
+  public GameObject TryToAddNotification(string whatNotification, GameObject onWhat, Vector3 scale, Vector3 localPos, bool contains = true) {
     if (!NotificationCheck(whatNotification, contains) || onWhat == null) {
       return null;
     }

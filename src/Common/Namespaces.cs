@@ -26,3 +26,24 @@ namespace Common.Extensions
     {
     }
 }
+
+namespace RTS
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace Common.Util
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}
+
+namespace Common.Extensions.Windowy
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

@@ -321,7 +321,7 @@ namespace Menu
                         this.placeable.RefillAll();
                     }
                 });
-            new RalviZoStatSender.AdRequestStat(RalvizoAdReason.REFILL_NOW_BUTTON);
+            new LowPolyStatSender.AdRequestStat(LowpolyAdReason.REFILL_NOW_BUTTON);
         }
 
         private IEnumerator WaitToShowAd()
@@ -338,7 +338,7 @@ namespace Menu
             {
                 this.placeable.TryToUpgrade();
 
-                new RalviZoStatSender.BuildingBoughtStat(this.placeable.currentLevel,
+                new LowPolyStatSender.BuildingBoughtStat(this.placeable.currentLevel,
                     this.placeable.placeableName, "productive", this.placeable.softCurrencyCost);
             });
         }
@@ -357,7 +357,7 @@ namespace Menu
                 }
                 });
 
-            new RalviZoStatSender.AdRequestStat(RalvizoAdReason.UPGRADE_NOW_BUTTON);
+            new LowPolyStatSender.AdRequestStat(LowpolyAdReason.UPGRADE_NOW_BUTTON);
         }
 
         public void CollectNowButton()
@@ -373,7 +373,7 @@ namespace Menu
                         this.placeable.OnGather();
                     }
                 });
-            new RalviZoStatSender.AdRequestStat(RalvizoAdReason.COLLECT_NOW_BUTTON);
+            new LowPolyStatSender.AdRequestStat(LowpolyAdReason.COLLECT_NOW_BUTTON);
         }
 
         public void SowNowButton()

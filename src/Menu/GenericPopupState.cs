@@ -45,7 +45,7 @@ namespace Menu
                 return new GenericPopupStart(Manager.Get<TranslationsManager>().GetConnectionErrorText(), Manager.Get<TranslationsManager>().GetText("error.retry", "Retry"), string.Empty, onRetry, null, true, Manager.Get<TranslationsManager>().GetText("error.connection.header", "CONNECTION ERROR"));
             }
 
-            public static GenericPopupStart OnlyTextAndActions(string mainString, Action onOk, Action onCancel)
+            public static GenericPopupStart OnlyTextAndActions(string mainString, Action onOk, Action onCancel = null)
             {
                 GenericPopupStart retVal = new GenericPopupStart();
                 retVal.mainString = mainString;

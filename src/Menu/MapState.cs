@@ -167,7 +167,7 @@ namespace Menu
         {
             GameObject mapMesh = new GameObject("MinimapMesh");
             mapParent = polygonSectorDrawer.DrawSectorPolygons(WorldSupervisor.instance.sectorKeeper.GetCurrentSector().sector, mapRealPosition, true);
-            mapParent.SetLayerRecursively(LayerConst.GetMapLayer());
+            mapParent.SetLayer(LayerConst.GetMapLayer());
             mapPlane = GameObject.CreatePrimitive(PrimitiveType.Plane);
             mapPlane.GetComponent<Renderer>().material = mapMaterial;
             mapPlane.GetComponent<Renderer>().material.mainTexture = map;

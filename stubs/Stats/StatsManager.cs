@@ -37,10 +37,30 @@ namespace Common.Managers
             Console.WriteLine("stat: " + stat.serversideId + " " + JsonConvert.SerializeObject(stat));
         }
 
+        public void StructurePlaced()
+        {
+            EnqueueStat(new Stat { serversideId = "structurePlaced" });
+        }
+
+        public void PassivePlaceablePlaced()
+        {
+            EnqueueStat(new Stat { serversideId = "passivePlaceablePlaced" });
+        }
+
         public bool TryToGetReporter(out FPSStatReporter fpsStatReporter)
         {
             fpsStatReporter = reporter;
             return true;
+        }
+
+        public void ResourceGathered()
+        {
+            EnqueueStat(new Stat { serversideId = "resourceGathered" });
+        }
+
+        public void PlaceableUpgraded()
+        {
+            EnqueueStat(new Stat { serversideId = "placeableUpgraded" });
         }
     }
 }

@@ -56,7 +56,12 @@ namespace Common.Managers
         [Serializable]
         public class AdRewardsSettings
         {
-            public List<AdRewardConfig> configs = new List<AdRewardConfig>();
+            public List<AdRewardConfig> configs = new List<AdRewardConfig>
+            {
+                new AdRewardConfig { name = "buildingskip", value = 60f },
+                new AdRewardConfig { name = "softcurrency", value = 100f },
+                new AdRewardConfig { name = "teleports", value = 3f }
+            };
 
             public AdRewardConfig GetConfigForName(string name)
             {
@@ -68,5 +73,14 @@ namespace Common.Managers
         public AdsFreeSettings adsFree = new AdsFreeSettings();
         public ModulesContext modulesContext = new ModulesContext();
         public AdRewardsSettings adRewardsSettings = new AdRewardsSettings();
+        public ResourcesSettingsModule resourcesSettings = new ResourcesSettingsModule();
+        public FarmSettingsModule farmSettings = new FarmSettingsModule();
+        public GeneratorSettingsModule generatorSettings = new GeneratorSettingsModule();
+        public PlaceableSettingsModule placeableSettings = new PlaceableSettingsModule();
+        public MinigameSettingsModule minigameSettings = new MinigameSettingsModule();
+        public ChatbotSettingsModule chatbotSettings = new ChatbotSettingsModule();
+        public PromoSettingsModule promoSettings = new PromoSettingsModule();
+        public MarketSettingsModule marketSettings = new MarketSettingsModule();
+        public DaySettingsModule daySettings = new DaySettingsModule();
     }
 }

@@ -1,4 +1,4 @@
-// A set of named values (ints, bools, strings) that can be turned into a serializable form and back.
+// A set of named values (ints, floats, bools, strings) that can be turned into a serializable form and back.
 using System;
 using System.Collections.Generic;
 
@@ -8,6 +8,7 @@ namespace Common.Model
     public class SerializableSettings
     {
         public Dictionary<string, int> ints = new Dictionary<string, int>();
+        public Dictionary<string, float> floats = new Dictionary<string, float>();
         public Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public Dictionary<string, string> strings = new Dictionary<string, string>();
     }
@@ -15,6 +16,7 @@ namespace Common.Model
     public class Settings
     {
         private readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private readonly Dictionary<string, string> strings = new Dictionary<string, string>();
 
@@ -27,6 +29,17 @@ namespace Common.Model
         public void SetInt(string key, int value)
         {
             ints[key] = value;
+        }
+
+        public float GetFloat(string key, float defaultValue = 0f)
+        {
+            float value;
+            return floats.TryGetValue(key, out value) ? value : defaultValue;
+        }
+
+        public void SetFloat(string key, float value)
+        {
+            floats[key] = value;
         }
 
         public bool GetBool(string key, bool defaultValue = false)
@@ -61,6 +74,7 @@ namespace Common.Model
             return new SerializableSettings
             {
                 ints = new Dictionary<string, int>(ints),
+                floats = new Dictionary<string, float>(floats),
                 bools = new Dictionary<string, bool>(bools),
                 strings = new Dictionary<string, string>(strings)
             };
@@ -70,6 +84,7 @@ namespace Common.Model
         {
             Settings settings = new Settings();
             settings.Append(serializableSettings.ints, settings.ints);
+            settings.Append(serializableSettings.floats, settings.floats);
             settings.Append(serializableSettings.bools, settings.bools);
             settings.Append(serializableSettings.strings, settings.strings);
             return settings;
@@ -78,6 +93,7 @@ namespace Common.Model
         public void AppendSettingsFrom(Settings other)
         {
             Append(other.ints, ints);
+            Append(other.floats, floats);
             Append(other.bools, bools);
             Append(other.strings, strings);
         }

@@ -14,5 +14,25 @@ namespace Common.Utils
         {
             return JsonConvert.DeserializeObject<T>(json);
         }
+
+        // An array as {"Items":[...]} through JsonUtility, so the items' serialization callbacks run.
+        public static T[] FromJson<T>(string json)
+        {
+            Wrapper<T> wrapper = UnityEngine.JsonUtility.FromJson<Wrapper<T>>(json);
+            return wrapper != null && wrapper.Items != null ? wrapper.Items : new T[0];
+        }
+
+        public static string ToJson<T>(T[] array)
+        {
+            Wrapper<T> wrapper = new Wrapper<T>();
+            wrapper.Items = array;
+            return UnityEngine.JsonUtility.ToJson(wrapper);
+        }
+
+        [System.Serializable]
+        private class Wrapper<T>
+        {
+            public T[] Items;
+        }
     }
 }

@@ -242,6 +242,11 @@ namespace UnityEngine
             return m_Parent == null ? inParent : m_Parent.TransformPoint(inParent);
         }
 
+        public Vector3 TransformPoint(float x, float y, float z)
+        {
+            return TransformPoint(new Vector3(x, y, z));
+        }
+
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 inParent = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);

@@ -135,6 +135,19 @@ namespace UnityEngine
             }
         }
 
+        // New dimensions; as in Unity the old pixels are not kept (here they are cleared).
+        public bool Resize(int width, int height)
+        {
+            if (width <= 0 || height <= 0)
+            {
+                return false;
+            }
+            m_Width = width;
+            m_Height = height;
+            m_Pixels = new Color[width * height];
+            return true;
+        }
+
         // Nothing to upload: the pixels are already where GetPixel reads them.
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
         {

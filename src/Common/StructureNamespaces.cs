@@ -1,0 +1,56 @@
+// Namespaces the structure, building and market files only name in using lines.
+namespace Structure
+{
+    internal static class StructureNamespaceAnchor
+    {
+    }
+}
+
+namespace Structure.WorldRepresentations
+{
+    internal static class StructureNamespaceAnchor
+    {
+    }
+}
+
+namespace Common.Constants
+{
+    internal static class StructureNamespaceAnchor
+    {
+    }
+}
+
+namespace Menu.Market
+{
+    internal static class StructureNamespaceAnchor
+    {
+    }
+}
+
+namespace Menu.States
+{
+    internal static class StructureNamespaceAnchor
+    {
+    }
+}
+
+namespace UI
+{
+    internal static class StructureNamespaceAnchor
+    {
+    }
+}
+
+namespace BuildSystem
+{
+    internal static class StructureNamespaceAnchor
+    {
+    }
+}
+
+namespace WorldGenerator.Tiles
+{
+    internal static class StructureNamespaceAnchor
+    {
+    }
+}

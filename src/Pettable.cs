@@ -1,0 +1,48 @@
+// A mob the player can tame by petting it: each Tame raises petLevel by tamePerPet until it reaches
+// 1, and from then on the mob is tamed (it may follow and carry the player). The indicator above it
+// shows how far the taming has come while the player is near.
+using UnityEngine;
+
+public class Pettable : MonoBehaviour
+{
+    public const float TAMED_LEVEL = 1f;
+
+    public float petLevel;
+    public float tamePerPet = 0.2f;
+    public GameObject tamedIndicator;
+    // Scaled along x by the taming progress.
+    public Transform levelFill;
+
+    public bool isTamed
+    {
+        get
+        {
+            return petLevel >= TAMED_LEVEL;
+        }
+    }
+
+    public void Tame()
+    {
+        petLevel = Mathf.Min(TAMED_LEVEL, petLevel + tamePerPet);
+        RefreshIndicator();
+    }
+
+    public void ShowTamedIndicator()
+    {
+        if (tamedIndicator != null)
+            tamedIndicator.SetActive(true);
+        RefreshIndicator();
+    }
+
+    public void HideTamedIndicator()
+    {
+        if (tamedIndicator != null)
+            tamedIndicator.SetActive(false);
+    }
+
+    private void RefreshIndicator()
+    {
+        if (levelFill != null)
+            levelFill.localScale = new Vector3(petLevel / TAMED_LEVEL, levelFill.localScale.y, levelFill.localScale.z);
+    }
+}
