@@ -47,6 +47,13 @@ public class BuyLandMapModule : MapModule
                 Manager.Get<SoftCurrencyManager>().OnCurrencyChange(-worldManager.landValue);
                 worldManager.OnLandBought();
                 polygonSectorDrawer.polygonsData[selectedPolygonId].isOwned = true;
+                // The loaded chunks of the bought district put up its fence now.
+                foreach (var index in WorldSupervisor.instance.sectorKeeper.discrictsToChunks[selectedPolygonId])
+                {
+                    Chunk chunk;
+                    if (WorldSupervisor.instance.chunkCreator.TryToGetChunk(index, out chunk))
+                        chunk.SetChunkOwner();
+                }
                 polygonSectorDrawer.RecalculateColors();
                 OnPolygonSelected(selectedPolygonId, isOwned);
                 refreshMap?.Invoke();

@@ -148,6 +148,12 @@ public class PlayerController : MonoBehaviour
         {
             movementController = new FlyingRigidbodyFPSController();
         }
+        // A new way of moving starts from rest.
+        Rigidbody body = playerObject.GetComponent<Rigidbody>();
+        if (body != null)
+        {
+            body.velocity = Vector3.zero;
+        }
         bool freeMovement = information.movementMode == MovementMode.Flying || information.movementMode == MovementMode.Swimming;
         YPositionKeeper keeper = playerObject.GetComponent<YPositionKeeper>();
         if (keeper != null)

@@ -413,6 +413,12 @@ public class QuestManager : Manager, IGameCallbacksListener
 
     public void OnGameplayRestarted()
     {
+        // Another world: its own queue and quests are read again from its store.
+        initialQuestQueue = null;
+        queueInitialized = false;
+        Init();
+        GetInitialQuestQueue();
+        onQuestUpdated.Invoke();
     }
 
     public void OnGameplayFinishedWaiting()

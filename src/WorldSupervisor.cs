@@ -95,6 +95,10 @@ public class WorldSupervisor : MonoBehaviour
     {
         currentConfig = ChooseWorldConfig();
         worldName = currentConfig.worldName;
+        // the world's own store, read before the managers use it
+        directory = System.IO.Path.Combine(Application.persistentDataPath, worldName);
+        WorldPlayerPrefs.get.Clear();
+        WorldPlayerPrefs.get.Load();
         startPosition = startingPosition;
 
         sectorKeeper = new SectorKeeper(sector, currentConfig);

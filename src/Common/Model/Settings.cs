@@ -90,6 +90,14 @@ namespace Common.Model
             return settings;
         }
 
+        public void Clear()
+        {
+            ints.Clear();
+            floats.Clear();
+            bools.Clear();
+            strings.Clear();
+        }
+
         public void AppendSettingsFrom(Settings other)
         {
             Append(other.ints, ints);
