@@ -4,7 +4,7 @@
  */
 using Common.Managers.States;
 
-public class GuideState : Menu.MultiPageTutorialState
+public class GuideState : Menu.PagesState
 {
     public override void StartState(StartParameter startParameter)
     {

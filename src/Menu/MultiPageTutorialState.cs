@@ -1,7 +1,7 @@
 /*
  * A tutorial told in pages, each an image and a translated text. The right button turns to the
  * next page and closes the state on the last one; the left button turns back and is hidden on the
- * first page.
+ * first page. The first-run tutorial and the guide tab both show such pages.
  */
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,11 @@ using UnityEngine;
 
 namespace Menu
 {
-    public class MultiPageTutorialState : LowPolyState<MultiPageTutorialStateConnector>
+    public class MultiPageTutorialState : PagesState
+    {
+    }
+
+    public abstract class PagesState : LowPolyState<MultiPageTutorialStateConnector>
     {
         [Serializable]
         public class Page

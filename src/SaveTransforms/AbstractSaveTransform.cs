@@ -11,6 +11,16 @@ public abstract class AbstractSaveTransform : MonoBehaviour
 
     public abstract IVector3Index chunkIndex { get; }
 
+    // Awake covers a copy that is made and then kept inactive until its chunk exists; Start covers
+    // a component whose module is set after it was added.
+    protected virtual void Awake()
+    {
+        if (module != null)
+        {
+            module.Register(this);
+        }
+    }
+
     protected virtual void Start()
     {
         if (module != null)
