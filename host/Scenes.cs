@@ -21,8 +21,8 @@ namespace Host
         public static void Register()
         {
             EngineHost.RegisterScene("Title", BuildTitle);
-            EngineHost.RegisterScene("Intro", () => { });
-            EngineHost.RegisterScene("Gameplay", () => { });
+            EngineHost.RegisterScene("Intro", TitleFlow.BuildIntro);
+            EngineHost.RegisterScene("Gameplay", Gameplay.Build);
             EngineHost.RegisterScene("Empty", () => { new GameObject("RandomNumbersTests", typeof(RandomNumbersTests)); });
             if (!Commands.ScreenParts.Contains(StateStack))
             {
@@ -55,9 +55,11 @@ namespace Host
             AddState<GetForAdPopupState>(states, Views.Make<GetForAdPopupStateConnector>());
             AddState<RateUsState>(states, RateUsView());
             AddState<IntroState>(states, Views.Make<IntroStateConnector>());
+            Hud.AddStates(states);
+            TitleFlow.Build(managers.transform, states);
         }
 
-        static T AddState<T>(Transform parent, GameObject connectorPrefab) where T : State
+        public static T AddState<T>(Transform parent, GameObject connectorPrefab) where T : State
         {
             GameObject go = new GameObject(typeof(T).Name);
             go.transform.SetParent(parent, false);

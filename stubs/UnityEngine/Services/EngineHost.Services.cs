@@ -13,6 +13,12 @@ namespace UnityEngine
             Input.SetTouches(touches);
         }
 
+        // The project's layer names, as Unity's Tags and Layers settings hold them.
+        public static void SetLayerName(int layer, string name)
+        {
+            LayerMask.SetLayerName(layer, name);
+        }
+
         public static void SetMouse(Vector2 position, bool down)
         {
             Input.SetMouse(position, down);
