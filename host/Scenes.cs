@@ -55,6 +55,7 @@ namespace Host
             AddState<GetForAdPopupState>(states, Views.Make<GetForAdPopupStateConnector>());
             AddState<RateUsState>(states, RateUsView());
             AddState<IntroState>(states, Views.Make<IntroStateConnector>());
+            GameManagers.Add(managers);
             Hud.AddStates(states);
             TitleFlow.Build(managers.transform, states);
         }
