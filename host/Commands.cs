@@ -177,13 +177,22 @@ namespace Host
             return "held " + element.name + " " + seconds + " s";
         }
 
+        // A finger put down on the HUD's stick and held at the stick's centre plus (x, y) times its radius.
         static string Stick(float x, float y, float seconds)
         {
-            EngineHost.SetAxis("Horizontal", x);
-            EngineHost.SetAxis("Vertical", y);
+            Common.GameUI.AnalogController analog = UnityEngine.Object.FindObjectsOfType<Common.GameUI.AnalogController>().FirstOrDefault(a => a.gameObject.activeInHierarchy);
+            if (analog == null)
+            {
+                return "no analog stick";
+            }
+            Vector2 center = Center(analog.transform);
+            Vector2 at = center + new Vector2(x, y) * analog.radius;
+            EngineHost.SetTouches(new Touch { fingerId = 0, position = center, phase = TouchPhase.Began });
+            EngineHost.Frame();
+            EngineHost.SetTouches(new Touch { fingerId = 0, position = at, deltaPosition = at - center, phase = TouchPhase.Moved });
             EngineHost.Run(seconds);
-            EngineHost.SetAxis("Horizontal", 0);
-            EngineHost.SetAxis("Vertical", 0);
+            EngineHost.SetTouches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Ended });
+            EngineHost.Frame();
             EngineHost.Frame();
             return "pushed the stick " + x + " " + y + " for " + seconds + " s";
         }

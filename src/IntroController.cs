@@ -33,9 +33,8 @@ public class IntroController : MonoBehaviour
     {
         get
         {
-            // GetSceneByName only finds loaded scenes, so this is true only while a scene named
-            // Intro is loaded.
-            return SceneManager.GetSceneByName("Intro").IsValid();
+            // True when a scene named Intro is in the build.
+            return Application.CanStreamedLevelBeLoaded("Intro");
         }
     }
 

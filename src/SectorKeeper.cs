@@ -15,6 +15,23 @@ using WorldGenerator;
 
 public class SectorKeeper
 {
+    // Chunks reach past the map (the ocean around the island): a chunk no district touches has none.
+    public class DistrictsOfChunks : Dictionary<ChunkIndex, List<SimplePolygon>>
+    {
+        public new List<SimplePolygon> this[ChunkIndex index]
+        {
+            get
+            {
+                List<SimplePolygon> districts;
+                return TryGetValue(index, out districts) ? districts : new List<SimplePolygon>();
+            }
+            set
+            {
+                base[index] = value;
+            }
+        }
+    }
+
     private const string HEIGHT_MAP_FILE = "{0}_heightmap.bytes";
 
     private SectorAsset sector;
@@ -32,7 +49,7 @@ public class SectorKeeper
     private bool mapDirty;
     private bool biomDirty;
 
-    public Dictionary<ChunkIndex, List<SimplePolygon>> chunksToDiscricts = new Dictionary<ChunkIndex, List<SimplePolygon>>();
+    public DistrictsOfChunks chunksToDiscricts = new DistrictsOfChunks();
     public Dictionary<int, List<ChunkIndex>> discrictsToChunks = new Dictionary<int, List<ChunkIndex>>();
 
     private Dictionary<string, int> resourceToDistrict = new Dictionary<string, int>();

@@ -15,7 +15,7 @@ public class PopupTests
         EngineHost.Frame();
 
         string screen = Game.Screen();
-        Assert.Contains("states GenericPopupState", screen);
+        Assert.Contains("states TitleState > GenericPopupState", screen);
         Assert.Contains("text mainText \"Build here?\"", screen);
         Assert.Contains("button okButton \"OK\"", screen);
         Assert.DoesNotContain("cancelButton", screen);
@@ -60,7 +60,7 @@ public class PopupTests
         Game.Run("click star4");
         Assert.IsType<RateUsState>(machine.currentState);
         Game.Run("click returnButton");
-        Assert.Null(machine.currentState);
+        Assert.IsType<TitleState>(machine.currentState);
     }
 
     [Fact]

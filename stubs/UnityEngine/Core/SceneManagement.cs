@@ -131,6 +131,11 @@ namespace UnityEngine.SceneManagement
             s_Builders[name] = build;
         }
 
+        internal static bool IsRegistered(string name)
+        {
+            return s_Builders.ContainsKey(name);
+        }
+
         internal static void Reset()
         {
             s_Builders.Clear();

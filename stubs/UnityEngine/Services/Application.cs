@@ -27,6 +27,12 @@ namespace UnityEngine
 
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 
+        // True for a scene the start registered (a scene in the build).
+        public static bool CanStreamedLevelBeLoaded(string levelName)
+        {
+            return SceneManagement.SceneManager.IsRegistered(levelName);
+        }
+
         public static void OpenURL(string url)
         {
             Console.WriteLine("OpenURL: " + url);

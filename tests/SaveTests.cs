@@ -1,0 +1,107 @@
+using System.IO;
+using Common.Managers;
+using Equipment;
+using Gameplay;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class SaveTests
+{
+    // Quits as the start does and starts again on the same data folder.
+    static StateMachineManager Restart(System.Action whileClosed = null)
+    {
+        EngineHost.Broadcast("OnApplicationQuit");
+        whileClosed?.Invoke();
+        EngineHost.Reset();
+        Host.Scenes.Register();
+        SceneManager.LoadScene("Title");
+        EngineHost.Run(0.2f);
+        return Manager.Get<StateMachineManager>();
+    }
+
+    [Fact]
+    public void TimersRunAtZeroAndSavedOnesComeBackAfterARestartBackgroundOnesCountingWhileClosed()
+    {
+        Game.Start();
+        Manager.Get<GameCallbacksManager>().GameplayStarted();
+        TimerManager timers = Manager.Get<TimerManager>();
+        int finished = 0;
+        timers.SetTimer("promo", 3f);
+        timers.SubscribeToTimerFinishedOneShot("promo", () => finished++);
+        timers.SetTimer("building", 10f, false, true);
+        timers.SetTimer("field", 100f, true, true);
+        Time.timeScale = 0f;
+        EngineHost.Run(3.1f);
+        Assert.Equal(1, finished);
+        EngineHost.Run(1f);
+        Assert.Equal(1, finished);
+        Assert.InRange(timers.GetTimeLeft("building"), 5.8f, 6f);
+
+        // The quit saves the timers with the time of saving; the game stays closed for 30 s.
+        Restart(() =>
+        {
+            JObject saved = JObject.Parse(PlayerPrefs.GetString("TIMERS_SAVED"));
+            foreach (JToken timer in saved["savedTimers"])
+            {
+                timer["savedTime"] = (double)timer["savedTime"] - 30;
+            }
+            PlayerPrefs.SetString("TIMERS_SAVED", saved.ToString());
+        });
+        timers = Manager.Get<TimerManager>();
+        // The start ran 0.2 s since; the background timer lost the 30 s too.
+        Assert.InRange(timers.GetTimeLeft("building"), 5.6f, 5.8f);
+        Assert.InRange(timers.GetTimeLeft("field"), 65.6f, 65.8f);
+        Assert.False(timers.TimerExists("promo"));
+    }
+
+    [Fact]
+    public void GameplayCallbacksSaveTheWorldFrequentlyOnATimerAndOnPauseOnlyWhileGameplayRuns()
+    {
+        Game.Start();
+        GameCallbacksManager callbacks = Manager.Get<GameCallbacksManager>();
+        WorldSupervisor.directory = Path.Combine(Application.persistentDataPath, "world");
+        string file = Path.Combine(WorldSupervisor.directory, "worldplayerprefs.json");
+        WorldPlayerPrefs.get.Clear();
+        EngineHost.Run(31f);
+        EngineHost.Broadcast("OnApplicationPause", true);
+        Assert.False(File.Exists(file));
+
+        callbacks.GameplayStarted();
+        Assert.Equal(2, Manager.Get<QuestManager>().initialQuestQueue.Count);
+        EngineHost.Run(29f);
+        Assert.False(WorldPlayerPrefs.get.HasString(PassiveResourceGeneratorsManager.SAVED_KEY_LIST_KEY));
+        EngineHost.Run(1.1f);
+        Assert.Contains(PassiveResourceGeneratorsManager.SAVED_KEY_LIST_KEY, File.ReadAllText(file));
+
+        File.Delete(file);
+        EngineHost.Broadcast("OnApplicationPause", false);
+        Assert.False(File.Exists(file));
+        EngineHost.Broadcast("OnApplicationPause", true);
+        Assert.Contains(PassiveResourceGeneratorsManager.SAVED_KEY_LIST_KEY, File.ReadAllText(file));
+    }
+
+    [Fact]
+    public void TheWorldStoreKeepsEachWorldsValuesInItsOwnFile()
+    {
+        Game.Start();
+        string first = Path.Combine(Application.persistentDataPath, "first");
+        string second = Path.Combine(Application.persistentDataPath, "second");
+        WorldSupervisor.directory = first;
+        WorldPlayerPrefs.get.Clear();
+        WorldPlayerPrefs.get.SetString("check", "first's");
+        WorldPlayerPrefs.get.Save();
+
+        WorldSupervisor.directory = second;
+        WorldPlayerPrefs.get.Clear();
+        WorldPlayerPrefs.get.Load();
+        Assert.False(WorldPlayerPrefs.get.HasString("check"));
+
+        WorldSupervisor.directory = first;
+        WorldPlayerPrefs.get.Clear();
+        WorldPlayerPrefs.get.Load();
+        Assert.Equal("first's", WorldPlayerPrefs.get.GetString("check", ""));
+        WorldPlayerPrefs.get.Clear();
+    }
+}

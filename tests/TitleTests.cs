@@ -1,0 +1,187 @@
+using System;
+using System.IO;
+using System.Linq;
+using Common.Managers;
+using Menu;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class TitleTests
+{
+    [Fact]
+    public void TitleScreenShowsTheInjectedLayoutWithLogoAndButtons()
+    {
+        StateMachineManager machine = Game.Start();
+
+        string screen = Game.Screen();
+        Assert.IsType<TitleState>(machine.currentState);
+        Assert.Contains("image titleImage", screen);
+        Assert.Contains("image logoImage", screen);
+        foreach (string label in new[] { "PLAY", "RATE US", "SEE OTHER GAMES", "REMOVE ADS", "PRIVACY POLICY" })
+        {
+            Assert.Contains("\"" + label + "\"", screen);
+        }
+    }
+
+    [Fact]
+    public void CarouselArrowsChangeTheWorldAndStopAtTheEnds()
+    {
+        StateMachineManager machine = Game.Start();
+        Game.Run("click Play");
+
+        Assert.IsType<ChangeWorldState>(machine.currentState);
+        string first = Game.Screen();
+        Assert.Contains("button left \"<\" (disabled)", first);
+        Game.Run("click right");
+        string second = Game.Screen();
+        Assert.Contains("button right \">\" (disabled)", second);
+        Assert.NotEqual(WorldName(first), WorldName(second));
+        Assert.Equal(1, Manager.Get<WorldManager>().CurrentWorldIndex);
+        Game.Run("click left");
+        Assert.Equal(WorldName(first), WorldName(Game.Screen()));
+    }
+
+    [Fact]
+    public void SwipeLeftPagesToTheNextWorldAndASwipeAtTheEndSnapsBack()
+    {
+        Game.Start();
+        Game.Run("click Play");
+
+        Game.Run("drag 900 300 300 300");
+        EngineHost.Run(1f);
+        Assert.Equal(1, Manager.Get<WorldManager>().CurrentWorldIndex);
+        Game.Run("drag 900 300 300 300");
+        EngineHost.Run(1f);
+        Assert.Equal(1, Manager.Get<WorldManager>().CurrentWorldIndex);
+        Assert.Contains("button right \">\" (disabled)", Game.Screen());
+    }
+
+    [Fact]
+    public void FirstPlayShowsTheIntroWhoseEndLoadsGameplay()
+    {
+        StateMachineManager machine = Game.Start();
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        EngineHost.Run(0.5f);
+
+        Assert.IsType<IntroState>(machine.currentState);
+        Assert.Equal("Intro", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, PlayerPrefs.GetInt(Manager.Get<WorldManager>().currentWorld.world.worldName + ".played"));
+        EngineHost.Run(3f);
+        Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+        Assert.False(SceneManager.GetSceneByName("Intro").IsValid());
+        Assert.IsType<GameplayState>(machine.currentState);
+    }
+
+    [Fact]
+    public void IntroSkipLoadsGameplayAndALaterPlayGoesStraightToIt()
+    {
+        StateMachineManager machine = Game.Start();
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        EngineHost.Run(0.2f);
+        Game.Run("click introSkip");
+        EngineHost.Run(0.2f);
+        Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+        Assert.IsType<GameplayState>(machine.currentState);
+
+        // A new start keeps the saved flag: no intro, the Title scene stays under Gameplay.
+        string data = Environment.GetEnvironmentVariable("PROGRAM_DATA");
+        EngineHost.Reset();
+        Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
+        Host.Scenes.Register();
+        SceneManager.LoadScene("Title");
+        EngineHost.Run(0.2f);
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        EngineHost.Run(0.2f);
+        Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+        Assert.IsType<GameplayState>(Manager.Get<StateMachineManager>().currentState);
+        Assert.True(SceneManager.GetSceneByName("Title").IsValid());
+        Assert.False(SceneManager.GetSceneByName("Intro").IsValid());
+    }
+
+    [Fact]
+    public void AdLockedWorldIgnoresTapsUntilItsVideosAreWatched()
+    {
+        StateMachineManager machine = Game.Start();
+        Game.Run("click Play");
+        Game.Run("click right");
+        WorldManager.World world = Manager.Get<WorldManager>().currentWorld;
+        Assert.True(world.watchAdToUnlock);
+
+        Game.Run("tap 400 300");
+        Assert.IsType<ChangeWorldState>(machine.currentState);
+        Game.Run("click unlock");
+        Assert.IsType<WatchAdsState>(machine.currentState);
+        Assert.Contains("WATCH " + world.numberOfAds + " VIDEOS", Game.Screen());
+        for (int i = 0; i < world.numberOfAds; i++)
+        {
+            Assert.IsType<WatchAdsState>(machine.currentState);
+            Game.Run("click watchButton");
+            EngineHost.Run(0.2f);
+        }
+
+        Assert.IsType<ChangeWorldState>(machine.currentState);
+        Assert.True(world.isUnlocked);
+        Assert.DoesNotContain("unlock", Game.Screen());
+        Game.Run("tap 400 300");
+        Assert.Equal(1, PlayerPrefs.GetInt(world.world.worldName + ".played"));
+        Assert.IsNotType<ChangeWorldState>(machine.currentState);
+    }
+
+    [Fact]
+    public void ReturningFromTheVideosKeepsTheWorldLocked()
+    {
+        StateMachineManager machine = Game.Start();
+        Game.Run("click Play");
+        Game.Run("click right");
+        Game.Run("click unlock");
+        Game.Run("click watchButton");
+        EngineHost.Run(0.2f);
+        Game.Run("click returnButton");
+
+        Assert.IsType<ChangeWorldState>(machine.currentState);
+        Assert.Equal(1, Manager.Get<WorldManager>().currentWorld.adsLeftToWatch);
+        Assert.Contains("unlock", Game.Screen());
+        Game.Run("tap 400 300");
+        Assert.IsType<ChangeWorldState>(machine.currentState);
+    }
+
+    [Fact]
+    public void TitleButtonsRateUsOtherGamesAndRemoveAdsWhichStaysUnpaid()
+    {
+        StateMachineManager machine = Game.Start();
+        Game.Run("click RATE US");
+        Assert.IsType<RateUsState>(machine.currentState);
+        Game.Run("click returnButton");
+        Assert.IsType<TitleState>(machine.currentState);
+
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        try
+        {
+            Game.Run("click SEE OTHER GAMES");
+            Game.Run("click REMOVE ADS");
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+
+        Assert.Contains("OpenURL: " + Manager.Get<ModelManager>().sog.GetSOGURL(), printed.ToString());
+        Assert.False(AdUnlockHandler.get.IsAdsFree);
+        Assert.Contains("REMOVE ADS", Game.Screen());
+        string[] sent = Manager.Get<StatsManager>().stats.Select(stat => stat.GetType().Name).ToArray();
+        Assert.Contains("ClickedSeeOtherGamesStat", sent);
+        Assert.Contains("ClickedRemoveAdsStat", sent);
+        Assert.DoesNotContain("AdsRemovedStat", sent);
+    }
+
+    static string WorldName(string screen)
+    {
+        return screen.Split('\n').First(line => line.Contains("text worldName"));
+    }
+}

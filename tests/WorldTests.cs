@@ -1,0 +1,165 @@
+// The world of the Gameplay scene: chunks streamed around the player from the world's island,
+// heights from its height map, the sun's cycle, the biome under the player, islands from seeds.
+using System.Collections.Generic;
+using System.Linq;
+using Common.Managers;
+using Host;
+using Menu;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using WorldGenerator;
+using Xunit;
+
+public class WorldTests
+{
+    // The Gameplay scene loaded beside the title and the world started through InitializationState,
+    // as the title's play does.
+    static WorldSupervisor StartWorld(int worldIndex = 0, System.Action beforeLoad = null)
+    {
+        StateMachineManager states = Game.Start();
+        Manager.Get<WorldManager>().SelectWorld(worldIndex);
+        beforeLoad?.Invoke();
+        SceneManager.LoadScene("Gameplay", LoadSceneMode.Additive);
+        EngineHost.Run(0.1f);
+        states.SetState<InitializationState>();
+        EngineHost.Run(1f);
+        return WorldSupervisor.instance;
+    }
+
+    static ChunkIndex IndexOf(WorldSupervisor world, Vector3 position)
+    {
+        return ChunkIndex.GetFromPosition(position, world.GetWorldConfig().sizeOfChunk);
+    }
+
+    [Fact]
+    public void StartingAWorldBuildsChunksAroundThePlayerWithTheIslandsHeightsAndBiome()
+    {
+        WorldSupervisor world = StartWorld();
+        List<BiomChecker.BiomChangedArgs> changes = new List<BiomChecker.BiomChangedArgs>();
+        world.biomChecker.BiomChanged += (sender, args) => changes.Add(args);
+
+        Assert.Contains("states GameplayState", Game.Screen());
+        Vector3 start = Worlds.Config(0).playerStartingPosition;
+        Assert.Equal(start.x, world.GetPlayerPosition().x, 3);
+        Assert.Contains(IndexOf(world, start), world.chunkCreator.spawnedChunks.Keys);
+        Assert.Equal(21, world.chunkCreator.spawnedChunks.Count);
+        Assert.Contains("chunk_0_0_0 at (0.0, 0.0, 0.0)", Game.Run("find chunk_"));
+
+        // The ground under points around the start is the height map's value there, times scaleY.
+        for (int x = -8; x <= 8; x += 4)
+        {
+            for (int z = -8; z <= 8; z += 4)
+            {
+                Vector3 point = start + new Vector3(x, 0f, z);
+                RaycastHit hit;
+                Assert.True(Physics.Raycast(point.WithY(200f), Vector3.down, out hit, 400f, LayerConst.GetTerrainLayerMask()), point + " " + Game.Run("find chunk_"));
+                float height = world.sectorKeeper.GetHeightReal(world.GetDataPosition(point));
+                Assert.Equal(height, hit.point.y, 2);
+                Assert.InRange(height, 1f, 60f);
+            }
+        }
+
+        // The checker reports the biome of the island's texel under the player, a land biome.
+        EngineHost.Run(0.1f);
+        PixelColorsProvider.PixelType under = BiomChecker.WorldPositionToBiom(world.GetPlayerPosition());
+        Assert.Equal(under, changes.Last().currentBiom);
+        Assert.DoesNotContain(under, new[] { PixelColorsProvider.PixelType.OCEAN, PixelColorsProvider.PixelType.LAKE, PixelColorsProvider.PixelType.NOT_PROGRAMED });
+    }
+
+    [Fact]
+    public void MovingTheFollowedObjectFarBuildsChunksThereAndDropsTheFarOnes()
+    {
+        WorldSupervisor world = StartWorld();
+        ChunkCreator chunks = world.chunkCreator;
+        GameObject followed = chunks.followedObject;
+        Vector3 far = new Vector3(-224f, 80f, 160f);
+        followed.transform.position = far;
+
+        EngineHost.Run(1.5f);
+        followed.transform.position = far;
+        EngineHost.Run(0.1f);
+
+        ChunkIndex there = IndexOf(world, far);
+        Assert.Contains(there, chunks.spawnedChunks.Keys);
+        Assert.DoesNotContain(new ChunkIndex(0, 0, 0), chunks.spawnedChunks.Keys);
+        Assert.All(chunks.spawnedChunks.Keys, index =>
+            Assert.True(Vector2.Distance(new Vector2(index.x, index.z), new Vector2(there.x, there.z)) <= world.GetWorldConfig().spawningRange + 1.1f));
+        Assert.DoesNotContain("chunk_0_0_0 ", Game.Run("find chunk_"));
+    }
+
+    // Off the island the chunks lie on the ocean floor under the water, in the ocean's colour.
+    [Fact]
+    public void ChunksBeyondTheIslandAreOceanFloorUnderWater()
+    {
+        WorldSupervisor world = StartWorld();
+        GameObject followed = world.chunkCreator.followedObject;
+        Vector3 sea = new Vector3(-600f, 10f, 0f);
+        followed.transform.position = sea;
+        EngineHost.Run(1.5f);
+        followed.transform.position = sea;
+        EngineHost.Run(0.1f);
+
+        Chunk chunk = world.chunkCreator.TryToGetChunk(IndexOf(world, sea));
+        Assert.True(chunk != null, followed.transform.position + Game.Run("find chunk_"));
+        Assert.True(chunk.containsWater);
+        Assert.All(chunk.GetComponent<MeshFilter>().mesh.vertices, v => Assert.True(v.y < world.GetWorldConfig().oceanHeight));
+        Assert.Equal(PixelColorsProvider.PixelType.OCEAN, BiomChecker.WorldPositionToBiom(sea));
+    }
+
+    [Fact]
+    public void EachWorldGetsTheIslandOfItsSeed()
+    {
+        WorldSupervisor world = StartWorld(1);
+
+        Assert.Equal("Sunny Atoll", world.worldName);
+        Assert.Same(Worlds.Sector(1), world.sectorKeeper.GetCurrentSector());
+        Assert.Equal(world.GetWorldConfig().sizeOfTexture, world.sectorKeeper.GetCurrentSector().width);
+        Assert.NotEqual(Worlds.Sector(0).heightmaps[0].GetPixels(), Worlds.Sector(1).heightmaps[0].GetPixels());
+
+        // The same seed gives the same island again.
+        SectorAsset again = Islands.Make(Worlds.Seed(1), Worlds.IslandSize, Worlds.IslandPoints);
+        Assert.Equal(Worlds.Sector(1).heightmaps[0].GetPixels(), again.heightmaps[0].GetPixels());
+        Assert.Equal(Worlds.Sector(1).biomesTextures[0].GetPixels(), again.biomesTextures[0].GetPixels());
+        Assert.Equal(Worlds.Sector(1).sector.polygons.Select(p => p.biomeID), again.sector.polygons.Select(p => p.biomeID));
+    }
+
+    // The cycle goes on from the point kept in PlayerPrefs, twice as fast at night, and keeps its
+    // point there as the sun turns.
+    [Fact]
+    public void TheSunTurnsFromTheKeptCyclePointFasterAtNight()
+    {
+        Game.Start();
+        Manager.Get<ModelManager>().daySettings.cycleLength = 10f;
+        PlayerPrefs.SetFloat("sun.currentCuclePoint", 0.4f);
+        SceneManager.LoadScene("Gameplay", LoadSceneMode.Additive);
+        EngineHost.Run(0.1f);
+        SunSupervisor sun = WorldSupervisor.instance.sunSupervisor;
+        float dayStart = sun.currentCyclePoint;
+
+        EngineHost.Run(0.5f);
+        float day = sun.currentCyclePoint - dayStart;
+        Assert.Equal(0.05f, day, 2);
+        Assert.Equal(sun.currentCyclePoint, PlayerPrefs.GetFloat("sun.currentCuclePoint"), 1);
+        Quaternion expected = Quaternion.AngleAxis(Mathf.LerpAngle(0f, 180f, PlayerPrefs.GetFloat("sun.currentCuclePoint") * 2f), sun.axis);
+        Assert.True(Quaternion.Angle(expected, sun.sun.transform.rotation) < 0.1f);
+
+        EngineHost.Run(0.5f);
+        float nightStart = sun.currentCyclePoint;
+        Assert.True(nightStart > 0.5f);
+        EngineHost.Run(0.5f);
+        Assert.Equal(2f * day, sun.currentCyclePoint - nightStart, 2);
+    }
+
+    // Past the end of the night the cycle starts again from the morning.
+    [Fact]
+    public void TheCycleStartsAgainAfterTheNight()
+    {
+        Game.Start();
+        Manager.Get<ModelManager>().daySettings.cycleLength = 10f;
+        PlayerPrefs.SetFloat("sun.currentCuclePoint", 0.98f);
+        SceneManager.LoadScene("Gameplay", LoadSceneMode.Additive);
+        EngineHost.Run(0.5f);
+        SunSupervisor sun = WorldSupervisor.instance.sunSupervisor;
+        Assert.InRange(sun.currentCyclePoint, 0f, 0.1f);
+    }
+}
