@@ -23,7 +23,22 @@ public class WorldTests
         EngineHost.Run(0.1f);
         states.SetState<InitializationState>();
         EngineHost.Run(1f);
+        Settle(WorldSupervisor.instance);
         return WorldSupervisor.instance;
+    }
+
+    // Chunk meshes are built on pool threads while frames run faster than real time: frames go on
+    // until every spawned chunk has its mesh.
+    static void Settle(WorldSupervisor world)
+    {
+        System.Threading.ThreadPool.SetMinThreads(8, 8);
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (world.chunkCreator.chunkIndexToChunk.Values.Any(chunk => chunk.GetComponent<MeshFilter>().mesh == null) && clock.ElapsedMilliseconds < 10000)
+        {
+            System.Threading.Thread.Sleep(1);
+            EngineHost.Frame();
+        }
+        EngineHost.Run(0.1f);
     }
 
     static ChunkIndex IndexOf(WorldSupervisor world, Vector3 position)
@@ -31,14 +46,24 @@ public class WorldTests
         return ChunkIndex.GetFromPosition(position, world.GetWorldConfig().sizeOfChunk);
     }
 
+    // From the title: play, a tap on the carousel's first world, the intro skipped.
     [Fact]
-    public void StartingAWorldBuildsChunksAroundThePlayerWithTheIslandsHeightsAndBiome()
+    public void PickingAWorldBuildsChunksAroundThePlayerWithTheIslandsHeightsAndBiome()
     {
-        WorldSupervisor world = StartWorld();
+        StateMachineManager states = Game.Start();
+        Game.Run("click Play");
+        Game.Run("wait 1");
+        Game.Run("tap 400 300");
+        Game.Run("wait 1");
+        Game.Run("click introSkip");
+        Game.Run("wait 1");
+        WorldSupervisor world = WorldSupervisor.instance;
+        Settle(world);
         List<BiomChecker.BiomChangedArgs> changes = new List<BiomChecker.BiomChangedArgs>();
         world.biomChecker.BiomChanged += (sender, args) => changes.Add(args);
 
-        Assert.Contains("states GameplayState", Game.Screen());
+        Assert.IsType<GameplayState>(states.currentState);
+        Assert.Equal("Green Island", world.worldName);
         Vector3 start = Worlds.Config(0).playerStartingPosition;
         Assert.Equal(start.x, world.GetPlayerPosition().x, 3);
         Assert.Contains(IndexOf(world, start), world.chunkCreator.spawnedChunks.Keys);
@@ -59,11 +84,16 @@ public class WorldTests
             }
         }
 
-        // The checker reports the biome of the island's texel under the player, a land biome.
-        EngineHost.Run(0.1f);
+        // The biome under the player is a land biome of the island; the checker reports the ocean
+        // when the player goes out to sea, and the land's biome again back at the start.
         PixelColorsProvider.PixelType under = BiomChecker.WorldPositionToBiom(world.GetPlayerPosition());
-        Assert.Equal(under, changes.Last().currentBiom);
         Assert.DoesNotContain(under, new[] { PixelColorsProvider.PixelType.OCEAN, PixelColorsProvider.PixelType.LAKE, PixelColorsProvider.PixelType.NOT_PROGRAMED });
+        Transform player = world.GetPlayerObject().transform;
+        player.position = new Vector3(-600f, 5f, 0f);
+        EngineHost.Frame();
+        player.position = start;
+        EngineHost.Frame();
+        Assert.Equal(new[] { PixelColorsProvider.PixelType.OCEAN, under }, changes.Select(change => change.currentBiom));
     }
 
     [Fact]
@@ -77,7 +107,7 @@ public class WorldTests
 
         EngineHost.Run(1.5f);
         followed.transform.position = far;
-        EngineHost.Run(0.1f);
+        Settle(world);
 
         ChunkIndex there = IndexOf(world, far);
         Assert.Contains(there, chunks.spawnedChunks.Keys);
@@ -97,7 +127,7 @@ public class WorldTests
         followed.transform.position = sea;
         EngineHost.Run(1.5f);
         followed.transform.position = sea;
-        EngineHost.Run(0.1f);
+        Settle(world);
 
         Chunk chunk = world.chunkCreator.TryToGetChunk(IndexOf(world, sea));
         Assert.True(chunk != null, followed.transform.position + Game.Run("find chunk_"));
@@ -123,17 +153,21 @@ public class WorldTests
         Assert.Equal(Worlds.Sector(1).sector.polygons.Select(p => p.biomeID), again.sector.polygons.Select(p => p.biomeID));
     }
 
+    // The world started with the cycle kept at the given point, then a ten-second day.
+    static SunSupervisor SunFrom(float point)
+    {
+        SunSupervisor sun = StartWorld(0, () => PlayerPrefs.SetFloat("sun.currentCuclePoint", point)).sunSupervisor;
+        Assert.InRange(sun.currentCyclePoint, point, point + 0.01f);
+        Manager.Get<ModelManager>().daySettings.cycleLength = 10f;
+        return sun;
+    }
+
     // The cycle goes on from the point kept in PlayerPrefs, twice as fast at night, and keeps its
     // point there as the sun turns.
     [Fact]
     public void TheSunTurnsFromTheKeptCyclePointFasterAtNight()
     {
-        Game.Start();
-        Manager.Get<ModelManager>().daySettings.cycleLength = 10f;
-        PlayerPrefs.SetFloat("sun.currentCuclePoint", 0.4f);
-        SceneManager.LoadScene("Gameplay", LoadSceneMode.Additive);
-        EngineHost.Run(0.1f);
-        SunSupervisor sun = WorldSupervisor.instance.sunSupervisor;
+        SunSupervisor sun = SunFrom(0.4f);
         float dayStart = sun.currentCyclePoint;
 
         EngineHost.Run(0.5f);
@@ -154,12 +188,8 @@ public class WorldTests
     [Fact]
     public void TheCycleStartsAgainAfterTheNight()
     {
-        Game.Start();
-        Manager.Get<ModelManager>().daySettings.cycleLength = 10f;
-        PlayerPrefs.SetFloat("sun.currentCuclePoint", 0.98f);
-        SceneManager.LoadScene("Gameplay", LoadSceneMode.Additive);
+        SunSupervisor sun = SunFrom(0.98f);
         EngineHost.Run(0.5f);
-        SunSupervisor sun = WorldSupervisor.instance.sunSupervisor;
-        Assert.InRange(sun.currentCyclePoint, 0f, 0.1f);
+        Assert.InRange(sun.currentCyclePoint, 0.02f, 0.06f);
     }
 }
