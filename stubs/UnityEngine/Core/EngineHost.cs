@@ -30,6 +30,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            int busyBefore = BusyWorkers();
             Time.Advance();
             RunStarts();
             while (Time.fixedDeltaTime > 0f && Time.s_FixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
@@ -62,6 +63,19 @@ namespace UnityEngine
             ProcessDestroyQueue();
             SceneManager.CompletePending();
             Input.EndFrame();
+            // Work the game queued on the thread pool this frame ends before the next frame, so runs repeat.
+            DateTime limit = DateTime.UtcNow.AddSeconds(5);
+            while ((System.Threading.ThreadPool.PendingWorkItemCount > 0 || BusyWorkers() > busyBefore) && DateTime.UtcNow < limit)
+            {
+                System.Threading.Thread.Sleep(1);
+            }
+        }
+
+        static int BusyWorkers()
+        {
+            System.Threading.ThreadPool.GetMaxThreads(out int max, out int io);
+            System.Threading.ThreadPool.GetAvailableThreads(out int available, out io);
+            return max - available;
         }
 
         public static void Run(float seconds)
@@ -75,6 +89,14 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // The live objects go as a scene unload takes them, with OnDisable and OnDestroy.
+            foreach (GameObject go in s_GameObjects.ToArray())
+            {
+                if (go && go.transform.parent == null)
+                {
+                    DestroyNow(go);
+                }
+            }
             foreach (GameObject go in s_GameObjects)
             {
                 MarkDestroyed(go);

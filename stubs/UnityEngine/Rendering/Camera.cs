@@ -58,14 +58,20 @@ namespace UnityEngine
         {
             get
             {
+                // With scenes loaded side by side, the active scene's camera comes first.
+                Camera found = null;
                 foreach (Camera camera in AllLive<Camera>())
                 {
-                    if (camera.enabled && camera.CompareTag("MainCamera"))
+                    if (camera.enabled && camera.gameObject.activeInHierarchy && camera.CompareTag("MainCamera"))
                     {
-                        return camera;
+                        if (camera.gameObject.scene == SceneManagement.SceneManager.GetActiveScene())
+                        {
+                            return camera;
+                        }
+                        found = found ?? camera;
                     }
                 }
-                return null;
+                return found;
             }
         }
 
