@@ -18,6 +18,16 @@ public static class Game
         return Manager.Get<StateMachineManager>();
     }
 
+    // From the title to gameplay in the first world, as a player gets there.
+    public static StateMachineManager Play()
+    {
+        StateMachineManager machine = Start();
+        Run("click Play");
+        Run("tap 400 300");
+        EngineHost.Run(3f);
+        return machine;
+    }
+
     public static string Screen()
     {
         return Host.Commands.Screen();
