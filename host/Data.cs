@@ -104,13 +104,14 @@ namespace Host
             return giver;
         }
 
-        // The scripted first quests: plain item quests.
+        // The scripted first quests: two item quests, then buying land on the map.
         public static List<Quest> InitialQuests()
         {
             return new List<Quest>
             {
-                Gather("quest.start.wood", "quest.end.wood", "Wood", 3),
-                Gather("quest.start.stone", "quest.end.stone", "Stone", 3)
+                Gather("quest.start.wood", "quest.end.wood", "Wood", 6),
+                Gather("quest.start.stone", "quest.end.stone", "Stone", 3),
+                Action("quest.start.land", "quest.end.land", "bought.land")
             };
         }
 
@@ -122,6 +123,19 @@ namespace Host
                 Gather("quest.random.start", "quest.random.end", "Wood", 5),
                 Gather("quest.random.start", "quest.random.end", "Stone", 5),
                 Gather("quest.random.start", "quest.random.end", "Metal", 2)
+            };
+        }
+
+        static Quest Action(string startKey, string endKey, string action)
+        {
+            return new Quest
+            {
+                goalType = GoalType.Action,
+                itemNames = new string[0],
+                numberOfItemsRequired = new List<int>(),
+                actionRequired = action,
+                startLineTranslationKey = startKey,
+                endLineTranslationKey = endKey
             };
         }
 

@@ -35,11 +35,12 @@ namespace Host
             experience.experiencePerLevelB = 0;
             managers.AddComponent<SoftCurrencyManager>().currencyIcon = Data.Sprite("Coin");
             managers.AddComponent<CurrencyBankManager>().bankLimit = 1000f;
-            managers.AddComponent<PlaceableManager>();
+            managers.AddComponent<PlaceableManager>().possibleObjects = Placeables.Build(items);
             PassiveResourceGeneratorsManager generators = managers.AddComponent<PassiveResourceGeneratorsManager>();
             generators.spriteForCategory = new[] { Data.Sprite("CategoryFarm"), Data.Sprite("CategoryAnimals"), Data.Sprite("CategoryFields") };
             generators.ingameBuildingNotificationPrefab = EngineHost.NewPrefab("BuildingNotification", typeof(SpriteRenderer));
             SetField(managers.AddComponent<FarmingManager>(), "possibleSeeds", Data.Seeds(items));
+            Generators.Add(managers, items);
 
             Quests(managers);
             managers.AddComponent<TutorialManager>().tutorialWasShown = new UnityEngine.Events.UnityEvent();
@@ -51,7 +52,7 @@ namespace Host
             managers.AddComponent<LocalNotificationsManager>();
             managers.AddComponent<CatalogManager>();
             managers.AddComponent<ConnectionInfoManager>().gameName = "Island";
-            managers.AddComponent<SkinManager>().skins = new List<Skin> { new Skin { index = 0, gender = Skin.Gender.Male }, new Skin { index = 1, gender = Skin.Gender.Female } };
+            managers.AddComponent<SkinManager>().skins = DevMode.Skins();
             managers.AddComponent<AvatarManager>().avatars = new List<Sprite> { Data.Sprite("AvatarMale"), Data.Sprite("AvatarFemale") };
             managers.AddComponent<FenceManager>();
             managers.AddComponent<StartingResource>();
@@ -70,13 +71,15 @@ namespace Host
             quests.questGivers = new List<QuestGiver> { Data.Grandpa() };
             quests.questRandomizer = managers.AddComponent<QuestRandomizer>();
             quests.questRandomizer.possibleQuests = Data.RandomQuests();
-            managers.GetComponent<ModelManager>().farmSettings.questRewards = new List<int> { 50, 80 };
+            managers.GetComponent<ModelManager>().farmSettings.questRewards = new List<int> { 50, 80, 100 };
             managers.GetComponent<TranslationsManager>().translations.AddRange(new[]
             {
-                Text("quest.start.wood", "Hello! Bring me 3 wood for the fence, please."),
+                Text("quest.start.wood", "Hello! Bring me 6 wood for the fence, please."),
                 Text("quest.end.wood", "Thank you for the wood!"),
                 Text("quest.start.stone", "Now I need 3 stones for the well."),
-                Text("quest.end.stone", "Thank you for the stones!")
+                Text("quest.end.stone", "Thank you for the stones!"),
+                Text("quest.start.land", "The farm needs room: buy a piece of land on the map."),
+                Text("quest.end.land", "What a fine piece of land!")
             });
         }
 

@@ -24,6 +24,7 @@ namespace Host
             supervisor.playerController = player;
             supervisor.biomChecker = player.gameObject.AddComponent<BiomChecker>();
             new GameObject("WorldStarter", typeof(WorldStarter));
+            Minigames.Build();
         }
 
         public static void Layers()
@@ -54,7 +55,7 @@ namespace Host
             supervisor.structureSupervisor = world.GetComponent<StructureSupervisor>();
             supervisor.mobSupervisor = world.GetComponent<MobsSupervisor>();
             supervisor.structuresGridResolution = 4;
-            supervisor.structuresProbability = new ProbabilityByType();
+            supervisor.structuresProbability = StructureAssets.Probability();
             supervisor.mobsMin = 0;
             supervisor.mobsMax = 2;
 
@@ -74,9 +75,10 @@ namespace Host
             // The lists issues of structures and mobs fill.
             GameObject structureList = new GameObject("StructureList", typeof(BaseStructureList));
             structureList.transform.SetParent(world.transform, false);
-            structureList.GetComponent<BaseStructureList>().items = new System.Collections.Generic.List<BaseStructure>();
+            structureList.GetComponent<BaseStructureList>().items = StructureAssets.All();
+            structureList.GetComponent<BaseStructureList>().items.AddRange(Placeables.StructureList());
             supervisor.structureSupervisor.listHolder = structureList.GetComponent<BaseStructureList>();
-            supervisor.mobSupervisor.mobList = ScriptableObject.CreateInstance<MobList>();
+            supervisor.mobSupervisor.mobList = MobAssets.List();
 
             SunSupervisor sun = supervisor.sunSupervisor;
             sun.sun = Sun();

@@ -41,6 +41,10 @@ namespace Host
             GameplayState gameplay = Scenes.AddState<GameplayState>(states, GameplayView());
             gameplay.possibleGamePlaymodules = Modules();
             Scenes.AddState<PromoPopupState>(states, PromoPopupView());
+            Minigames.AddState(states);
+            Quests.AddStates(states);
+            Tutorials.AddStates(states, gameplay);
+            MobAssets.AddStates(states);
         }
 
         // The HUD: the place changer under everything, the stick, the camera drag area, a button or
@@ -85,6 +89,7 @@ namespace Host
             connector.fpsPanel = (GameObject)Views.Part(view.transform, "fpsPanel", typeof(GameObject));
             DebugButtonsPanel debug = (DebugButtonsPanel)Views.Part(view.transform, "debugPanel", typeof(DebugButtonsPanel));
             Fill(debug);
+            DevMode.TerrainEditingButton(debug.transform);
             connector.debugPanel = debug.gameObject;
             foreach (GameObject panel in new[] { connector.teleportPanel, connector.fpsPanel, connector.debugPanel })
             {
@@ -92,6 +97,7 @@ namespace Host
             }
             connector.playerBar = PlayerBarView(view.transform);
             Views.Part(view.transform, "LooseModulesGroup", typeof(RectTransform));
+            Quests.AddTracker(view.transform);
 
             connector.blende = (GameObject)Views.Part(view.transform, "blende", typeof(GameObject));
             connector.blende.AddComponent<Image>().color = new Color(0, 0, 0, 0.5f);
@@ -174,14 +180,14 @@ namespace Host
             {
                 Farming(),
                 Module<FurniturePlacingModule>(GameplayModules.FurniturePlacing, false, "roundPos"),
-                Module<GeneratingStructureModule>(GameplayModules.GeneratingStructure, true, "structure"),
+                GeneratingStructure(),
                 Module<MobRidingModule>(GameplayModules.Riding, false, "rideableScript"),
                 StructurePlacing(),
                 TerrainEditing(),
                 Module<ConstructionSiteModule>(GameplayModules.ConstructionSite, true, "constructionSite"),
                 Interaction(),
                 Module<MinigameInteractionModule>(GameplayModules.MinigameInteraction, true, "minigame"),
-                Module<MobInteractionModule>(GameplayModules.MobInteraction, true),
+                MobInteraction(),
                 Module<StructurePickupIndicatorModule>(GameplayModules.StructurePickup, true, "structure"),
             };
         }
@@ -197,6 +203,17 @@ namespace Host
                 view.transform.Find(name).SetParent(null, false);
                 typeof(T).GetField(name).SetValue(module, null);
             }
+            return module;
+        }
+
+        // Near a mob: the pet area shows its icon, the follow button its follow or unfollow icon.
+        static GameplayModule MobInteraction()
+        {
+            MobInteractionModule module = Module<MobInteractionModule>(GameplayModules.MobInteraction, true);
+            module.petButton.gameObject.AddComponent<Image>().sprite = Resources.Load<Sprite>("Icons/pet");
+            module.mobFollowIcon.transform.SetParent(module.followButton.transform, false);
+            module.mobFollowSprite = Resources.Load<Sprite>("Icons/follow");
+            module.mobUnfollowSprite = Resources.Load<Sprite>("Icons/unfollow");
             return module;
         }
 
@@ -219,14 +236,30 @@ namespace Host
             icons.second = new IdIcon { id = "disabled", sprite = Resources.Load<Sprite>("Icons/" + name + "Disabled") };
         }
 
-        // The farming module: its interact button's two icons, a seed button per seed, the water slider 0..1.
+        // The farming module: its interact button's two icons, the seed panel (a button per seed and its
+        // close button), the water slider 0..1, the water item watering takes.
         static GameplayModule Farming()
         {
             FarmingModule module = Module<FarmingModule>(GameplayModules.Farming, true, "field", "seedButtonPrefab");
             Icons(module.interactButton.transform, "water");
-            module.seedButtonPrefab = Views.Make<SeedToPlantItem>();
+            module.seedButtonPrefab = Generators.SeedButton();
             module.waterLevelSlider.minValue = 0;
             module.waterLevelSlider.maxValue = 1;
+            module.SeedButtonsHolder.SetParent(module.plantingModule.transform, false);
+            module.closePlanting.transform.SetParent(module.plantingModule.transform, false);
+            module.water = UnityEngine.Object.FindObjectOfType<Equipment.ItemManager>().itemContrainer.GetItem("Water");
+            return module;
+        }
+
+        // The generating building's module: the open button, and the upgrade's countdown, slider and
+        // "upgrade now" in the panel shown while it upgrades.
+        static GameplayModule GeneratingStructure()
+        {
+            GeneratingStructureModule module = Module<GeneratingStructureModule>(GameplayModules.GeneratingStructure, true, "structure");
+            foreach (Component part in new Component[] { module.upgradeTextCounter, module.upgradeNowButton, module.progressSlider })
+            {
+                part.transform.SetParent(module.upgradeInProgressPanel.transform, false);
+            }
             return module;
         }
 
@@ -237,6 +270,8 @@ namespace Host
             module.placementCube = EngineHost.NewPrefab("placementCube");
             module.cubeVisualizationPrefab = EngineHost.NewPrefab("cubeVisualization", typeof(MeshFilter), typeof(MeshRenderer));
             module.placementGrid = EngineHost.NewPrefab("placementGrid", typeof(MeshFilter), typeof(MeshRenderer));
+            module.cubeVisualizationPrefab.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "placementTint" };
+            module.placementGrid.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "placementGrid" };
             return module;
         }
 
@@ -249,6 +284,8 @@ namespace Host
             module.roundBrushObjects = new List<GameObject> { module.upTerrain.gameObject, module.lowerTerrain.gameObject, module.brushSizeUp.gameObject, module.brushSizeDown.gameObject };
             module.deleteObjects = new List<GameObject> { module.deleteButton.gameObject };
             module.paintObjects = new List<GameObject> { module.paintButton.gameObject, module.biomDropdown.gameObject };
+            module.modeDropdown.AddOptions(new List<Dropdown.OptionData> { new Dropdown.OptionData { text = "Flatten" }, new Dropdown.OptionData { text = "Round" }, new Dropdown.OptionData { text = "Delete" }, new Dropdown.OptionData { text = "Paint" } });
+            module.modeDropdown.value = 1;
             return module;
         }
     }

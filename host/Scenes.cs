@@ -56,8 +56,11 @@ namespace Host
             AddState<RateUsState>(states, RateUsView());
             AddState<IntroState>(states, Views.Make<IntroStateConnector>());
             GameManagers.Add(managers);
+            DevMode.Add(managers);
             Hud.AddStates(states);
+            BuildingMenus.AddStates(managers, states);
             TitleFlow.Build(managers.transform, states);
+            Map.Add(managers.transform);
         }
 
         public static T AddState<T>(Transform parent, GameObject connectorPrefab) where T : State

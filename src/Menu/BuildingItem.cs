@@ -77,7 +77,7 @@ namespace Menu
             buildAction.Invoke(placeable);
         });
 
-        this.constructionButton.GetComponentInChildren<Button>().onClick.AddListener(delegate () {
+        this.constructionButton.GetComponentInChildren<Button>(true).onClick.AddListener(delegate () {
             finishBuildAction.Invoke(placeable);
         });
 

@@ -142,6 +142,7 @@ namespace Menu
         {
             UINotificationManager notificationManager = Manager.Get<UINotificationManager>();
             notifications.ForEach(obj => DestroyUtil.DestroyIfNotNull(obj));
+            notificationManager.DestroyNotificationAt(connector.GetRectTransformButton(GameplayButtons.Map).gameObject.GetInstanceID());
             notifications.Add(notificationManager.TryToAddNotification("map", connector.GetRectTransformButton(GameplayButtons.Map), new Vector2(0.9f, 0.85f), true));
             notifications.RemoveAll(obj => obj == null);
         }

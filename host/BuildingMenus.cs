@@ -1,0 +1,105 @@
+// The building menus the HUD opens: the build list (BuildingState), the marketplace, the catalog of
+// structures placed from the inventory and the Manage screen, each with its connector view and rows;
+// the market's prices and the catalog's furniture.
+using System.Collections.Generic;
+using Common.Managers;
+using Equipment;
+using Menu;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static class BuildingMenus
+    {
+        public static void AddStates(GameObject managers, Transform states)
+        {
+            // What one of each item sells for at the market, eggs first.
+            List<MarketSettingsModule.MarketConfig> market = managers.GetComponent<ModelManager>().marketSettings.marketConfigs;
+            foreach (string name in new[] { "Egg", "Wood", "Stone", "Metal", "Wheat", "Carrot" })
+            {
+                if (market.Find(config => config.name == name) == null)
+                {
+                    market.Add(new MarketSettingsModule.MarketConfig { name = name, price = name == "Metal" ? 5 : 2 });
+                }
+            }
+            Scenes.AddState<BuildingState>(states, BuildingView());
+            Scenes.AddState<MarketplaceState>(states, MarketplaceView());
+            Scenes.AddState<CatalogState>(states, CatalogView());
+            Scenes.AddState<ManagedState>(states, ManagedView());
+        }
+
+        // Build: category tabs (generator categories), a row per placeable, the menu tabs.
+        static GameObject BuildingView()
+        {
+            GameObject view = Views.Make<BuildingStateConnector>();
+            BuildingStateConnector connector = view.GetComponent<BuildingStateConnector>();
+            connector.categoryItemPrefab = Prefab(connector.categoryItemPrefab, Views.Make<CategoryItem>());
+            connector.buildingItemPrefab = Prefab(connector.buildingItemPrefab, BuildingItemView());
+            TitleFlow.CategoryPanel(view.transform);
+            return view;
+        }
+
+        // A row: every field a part; the build and construction buttons are objects holding a Button.
+        static GameObject BuildingItemView()
+        {
+            GameObject row = Views.Make<BuildingItem>();
+            BuildingItem item = row.GetComponent<BuildingItem>();
+            foreach (GameObject holder in new[] { item.buildButton, item.lockedButton, item.constructionButton })
+            {
+                Button button = (Button)Views.Part(holder.transform, holder.name, typeof(Button));
+                button.GetComponentInChildren<Text>().text = holder.name;
+            }
+            return row;
+        }
+
+        // The market: a row per priced item, the menu tabs.
+        static GameObject MarketplaceView()
+        {
+            GameObject view = Views.Make<MarketplaceStateConnector>();
+            MarketplaceStateConnector connector = view.GetComponent<MarketplaceStateConnector>();
+            connector.marketplaceItemPrefab = Prefab(connector.marketplaceItemPrefab, Views.Make<MarketplaceItem>());
+            TitleFlow.CategoryPanel(view.transform);
+            return view;
+        }
+
+        static GameObject CatalogView()
+        {
+            GameObject view = Views.Make<CatalogStateConnector>();
+            CatalogStateConnector connector = view.GetComponent<CatalogStateConnector>();
+            connector.categoryItemPrefab = Prefab(connector.categoryItemPrefab, Views.Make<CategoryItem>());
+            connector.catalogItemPrefab = Prefab(connector.catalogItemPrefab, Views.Make<CatalogItem>());
+            return view;
+        }
+
+        // Manage: a row per built placeable with five stars (each with its lit child) and its costs.
+        static GameObject ManagedView()
+        {
+            GameObject view = Views.Make<ManagedStateConnector>();
+            ManagedStateConnector connector = view.GetComponent<ManagedStateConnector>();
+            GameObject row = Views.Make<ManagedItem>();
+            ManagedItem item = row.GetComponent<ManagedItem>();
+            item.levelIndicator.stars = new GameObject[5];
+            for (int i = 0; i < 5; i++)
+            {
+                GameObject star = (GameObject)Views.Part(item.levelIndicator.transform, "star" + (i + 1), typeof(GameObject));
+                star.AddComponent<Image>();
+                ((GameObject)Views.Part(star.transform, "full", typeof(GameObject))).AddComponent<Image>();
+                item.levelIndicator.stars[i] = star;
+            }
+            item.costItemPrefab = Prefab(item.costItemPrefab, Views.Make<UpgradeCostItem>());
+            connector.managedItemPrefab = Prefab(connector.managedItemPrefab, row);
+            connector.blende.SetActive(false);
+            // The bank the passive income fills: its button shows the banked coins and collects them.
+            ((Button)Views.Part(view.transform, "bankButton", typeof(Button))).gameObject.AddComponent<BankCollectButton>();
+            return view;
+        }
+
+        // Replaces the child the view builder made for a prefab field by a prefab of its own.
+        static GameObject Prefab(GameObject child, GameObject prefab)
+        {
+            child.transform.SetParent(null, false);
+            return prefab;
+        }
+    }
+}

@@ -1,0 +1,165 @@
+// The world map: districts drawn and selected, land bought, teleports, through the scenes the start builds.
+using System.Linq;
+using Common.Managers;
+using Equipment;
+using Menu;
+using UnityEngine;
+using WorldGenerator;
+using Xunit;
+
+public class MapTests
+{
+    static MapState OpenMap()
+    {
+        StateMachineManager machine = Game.Play();
+        Game.Run("click Map");
+        EngineHost.Run(0.2f);
+        return Assert.IsType<MapState>(machine.currentState);
+    }
+
+    // A tap where the map camera shows the district's centre.
+    static void Tap(MapState map, SimplePolygon district)
+    {
+        Vector3 point = map.mapCamera.WorldToScreenPoint(new Vector3(30000f + (float)district.centroid.x, 0f, (float)district.centroid.y));
+        Game.Run("tap " + Mathf.RoundToInt(point.x) + " " + Mathf.RoundToInt(point.y));
+    }
+
+    static SimplePolygon Start(MapState map)
+    {
+        return map.polygonSectorDrawer.polygonsData[WorldSupervisor.instance.GetWorldConfig().startingPolygonId];
+    }
+
+    // The neighbours of the starting district that can be bought, in order.
+    static SimplePolygon[] ForSale(MapState map)
+    {
+        var drawer = map.polygonSectorDrawer;
+        return Start(map).neighours.Where(drawer.polygonsData.ContainsKey).Select(id => drawer.polygonsData[id]).Where(p => !p.isOwned).ToArray();
+    }
+
+    static int Coins()
+    {
+        return Manager.Get<SoftCurrencyManager>().softCurrency;
+    }
+
+    static int Scrolls()
+    {
+        return Manager.Get<ItemManager>().playerItems.ItemCount("scroll.teleportation");
+    }
+
+    static Color Fill(MapState map, int id)
+    {
+        return map.polygonSectorDrawer.polygonIdToDistrict[id].GetComponent<MeshRenderer>().material.color;
+    }
+
+    [Fact]
+    public void TheMapButtonDrawsTheDistrictsIntoTheMapImageWithItsModules()
+    {
+        MapState map = OpenMap();
+
+        MapStateConnector connector = Object.FindObjectOfType<MapStateConnector>();
+        Assert.Same(map.renderTexture, connector.realMap.texture);
+        Assert.Same(map.renderTexture, map.mapCamera.targetTexture);
+        SimplePolygon start = Start(map);
+        Assert.Equal(start.id, map.polygonSectorDrawer.selectedPolygon);
+        Assert.Equal(map.polygonSectorDrawer.colorOwned, Fill(map, start.id));
+        Assert.Equal(map.polygonSectorDrawer.colorNeighbourOwned, Fill(map, ForSale(map)[0].id));
+        Assert.Contains("MapPointer(Clone)", Game.Run("find MapPointer"));
+        Assert.Contains("MapBase(Clone)", Game.Run("find MapBase"));
+        string screen = Game.Screen();
+        Assert.Contains("teleportButton", screen);
+        Assert.Contains("Back to base", screen);
+        Assert.Contains("map district " + start.id + " owned", screen);
+    }
+
+    [Fact]
+    public void ATapSelectsTheDistrictUnderItAndZoomStepsStopAtTheEnds()
+    {
+        MapState map = OpenMap();
+        SimplePolygon next = ForSale(map)[0];
+
+        Tap(map, next);
+
+        Assert.Equal(next.id, map.polygonSectorDrawer.selectedPolygon);
+        Assert.Contains("priceText \"150\"", Game.Screen());
+
+        float size = map.mapCamera.orthographicSize;
+        Game.Run("click zoomIn");
+        Assert.Equal(size * 0.75f, map.mapCamera.orthographicSize, 3);
+        for (int i = 0; i < 8; i++)
+        {
+            Game.Run("click zoomOut");
+        }
+        Assert.Equal(size * 1.2f, map.mapCamera.orthographicSize, 3);
+    }
+
+    [Fact]
+    public void BuyingANeighbourPaysOwnsFencesAndRaisesTheNextPrice()
+    {
+        MapState map = OpenMap();
+        SimplePolygon next = ForSale(map)[0];
+        int fences = Object.FindObjectsOfType<Fence>().Length;
+
+        Tap(map, next);
+        Game.Run("click Buy land");
+        EngineHost.Run(0.2f);
+
+        Assert.True(next.isOwned);
+        Assert.Equal(500 - 150, Coins());
+        Assert.Equal(map.polygonSectorDrawer.colorOwned, Fill(map, next.id));
+        Assert.True(Object.FindObjectsOfType<Fence>().Length > fences);
+        Tap(map, ForSale(map)[0]);
+        Assert.Contains("priceText \"225\"", Game.Screen());
+    }
+
+    [Fact]
+    public void OnlyLandNextToOwnedLandIsSoldAndTooFewCoinsOffersCoinsForAVideo()
+    {
+        MapState map = OpenMap();
+        var drawer = map.polygonSectorDrawer;
+        SimplePolygon far = drawer.polygonsData.Values.First(p => !p.isOwned && !drawer.IsNeighbourOwned(p));
+
+        Tap(map, far);
+        Game.Run("click Buy land");
+        Assert.False(far.isOwned);
+        Assert.Equal(500, Coins());
+
+        Tap(map, ForSale(map)[0]);
+        Game.Run("click Buy land");
+        Tap(map, ForSale(map)[0]);
+        Game.Run("click Buy land");
+        Assert.Equal(500 - 150 - 225, Coins());
+        SimplePolygon third = ForSale(map)[0];
+        Tap(map, third);
+        Game.Run("click Buy land");
+
+        Assert.False(third.isOwned);
+        Assert.IsType<GetForAdPopupState>(Manager.Get<StateMachineManager>().currentState);
+    }
+
+    [Fact]
+    public void ATeleportScrollMovesThePlayerAndBackToBaseWithoutScrollsGivesSomeForAVideo()
+    {
+        MapState map = OpenMap();
+        Vector3 home = WorldSupervisor.instance.GetPlayerObject().transform.position;
+        SimplePolygon next = ForSale(map)[0];
+        Tap(map, next);
+        Game.Run("click Buy land");
+        Assert.Equal(1, Scrolls());
+
+        Game.Run("click Teleport");
+
+        Assert.IsType<TeleporationState>(Manager.Get<StateMachineManager>().currentState);
+        Assert.Equal(0, Scrolls());
+        Vector3 there = WorldSupervisor.instance.GetPlayerObject().transform.position;
+        Assert.True(Vector3.Distance(home, there) > 10f, "moved to " + there);
+        EngineHost.Run(3f);
+        Assert.IsType<GameplayState>(Manager.Get<StateMachineManager>().currentState);
+
+        Game.Run("click Map");
+        Game.Run("click Back to base");
+
+        Assert.Equal(TeleportMapModule.buyCount, Scrolls());
+        Vector3 back = WorldSupervisor.instance.GetPlayerObject().transform.position;
+        Assert.True(Vector3.Distance(home, back) < 3f, "back at " + back);
+    }
+}

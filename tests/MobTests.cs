@@ -1,0 +1,155 @@
+// Mobs and pets: placed per chunk by biome, moved by their behaviour tree, and near one the mob
+// interaction module pets, follows, rides and chats.
+using System.Linq;
+using Common.Managers;
+using Menu;
+using Mobs;
+using UnityEngine;
+using Xunit;
+
+public class MobTests
+{
+    // Gameplay with the first-play tutorial pages read, so game time runs.
+    static PlayerController Play()
+    {
+        StateMachineManager machine = Game.Play();
+        for (int i = 0; i < 5 && machine.IsCurrentStateA<MultiPageTutorialState>(); i++)
+        {
+            Game.Run("click rightButton");
+        }
+        Assert.True(machine.IsCurrentStateA<GameplayState>());
+        return WorldSupervisor.instance.GetPlayerScript();
+    }
+
+    static Mob[] Mobs()
+    {
+        return Object.FindObjectsOfType<Mob>();
+    }
+
+    // The nearest mob, held still just beyond the player where the camera looks, so the player sees it.
+    static Mob MobInView(PlayerController player, float petLevel = 0f)
+    {
+        Mob mob = Mobs().OrderBy(m => Vector3.Distance(m.transform.position, player.playerObject.transform.position)).First();
+        Ray ray = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
+        float toPlayer = Vector3.Distance(Camera.main.transform.position, player.playerObject.transform.position);
+        mob.shouldUpdateBehavior = false;
+        mob.navigator.ForceEndMovement();
+        mob.body.isKinematic = true;
+        mob.GetComponent<Pettable>().petLevel = petLevel;
+        mob.transform.position = ray.GetPoint(toPlayer + 2f) - Vector3.up * 0.5f;
+        Game.Run("wait 0.5");
+        return mob;
+    }
+
+    [Fact]
+    public void ChunksGetMobsOfTheirBiomesThatWanderAround()
+    {
+        Play();
+        Assert.Contains("Cow(Clone) at", Game.Run("find Cow"));
+        MobsSupervisor supervisor = WorldSupervisor.instance.mobSupervisor;
+        Mob[] mobs = Mobs();
+        Assert.All(mobs, m => Assert.Contains(m.runtimeData.biom, supervisor.GetInfoByName(m.runtimeData.mobName).bioms));
+
+        Vector3[] before = mobs.Select(m => m.transform.position).ToArray();
+        Game.Run("wait 15");
+        Assert.Contains(mobs.Where((m, i) => m.gameObject.activeInHierarchy && Vector3.Distance(before[i], m.transform.position) > 1f), m => m.navigator != null);
+    }
+
+    // Something ahead that is not terrain turns the mob away.
+    [Fact]
+    public void AMobTurnsAwayFromAnObstacleAhead()
+    {
+        PlayerController player = Play();
+        Mob mob = MobInView(player);
+        Quaternion facing = mob.transform.rotation;
+        GameObject wall = new GameObject("Wall", typeof(BoxCollider));
+        wall.GetComponent<BoxCollider>().size = new Vector3(3f, 3f, 0.5f);
+        wall.transform.position = mob.forwardObstacleIndicator.transform.position;
+        mob.shouldUpdateBehavior = true;
+        Game.Run("wait 1");
+        Assert.True(Quaternion.Angle(facing, mob.transform.rotation) > 10f);
+    }
+
+    [Fact]
+    public void HoldingPetTamesTheMobThenItFollowsThePlayer()
+    {
+        PlayerController player = Play();
+        Mob mob = MobInView(player);
+        Assert.Contains("image petButton pet", Game.Screen());
+        Assert.DoesNotContain("button followButton", Game.Screen());
+
+        string held = Game.Run("hold petButton 3");
+        Assert.True(mob.GetComponent<Pettable>().isTamed, held + " " + mob.GetComponent<Pettable>().petLevel + Game.Screen());
+        Assert.True(mob.GetComponent<Pettable>().tamedIndicator.activeSelf);
+        Assert.Contains("button followButton", Game.Screen());
+
+        Game.Run("click followButton");
+        Assert.True(mob.isFollowingPlayer);
+        mob.shouldUpdateBehavior = true;
+        Game.Run("stick 0 -1 0.6");
+        float away = Vector3.Distance(mob.transform.position, player.playerObject.transform.position);
+        Game.Run("wait 6");
+        Assert.True(Vector3.Distance(mob.transform.position, player.playerObject.transform.position) < away - 2f);
+    }
+
+    [Fact]
+    public void ATamedMobCarriesThePlayerUntilDismount()
+    {
+        PlayerController player = Play();
+        Mob mob = MobInView(player, Pettable.TAMED_LEVEL);
+        Game.Run("click rideButton");
+        Assert.Equal(PlayerMovement.MovementMode.Riding, player.currentMovementMode);
+        Assert.Contains("button dismountButton", Game.Screen());
+
+        Vector3 mobStart = mob.transform.position;
+        Vector3 playerStart = player.playerObject.transform.position;
+        Game.Run("stick 0 1 1");
+        Vector3 moved = player.playerObject.transform.position - playerStart;
+        Assert.True(moved.magnitude > 2f);
+        Assert.True(Vector3.Distance(mob.transform.position - mobStart, moved) < 0.5f);
+
+        Game.Run("click dismountButton");
+        Assert.Equal(PlayerMovement.MovementMode.Walking, player.currentMovementMode);
+        Assert.False(mob.GetComponent<Rideable>().isMounted);
+        Assert.NotNull(mob.transform.parent.GetComponent<Chunk>());
+    }
+
+    [Fact]
+    public void ChatOpensTheChatWithTheMobThatAnswers()
+    {
+        PlayerController player = Play();
+        Mob mob = MobInView(player);
+        Game.Run("click chatButton");
+        Assert.True(Manager.Get<StateMachineManager>().IsCurrentStateA<ChatBotState>());
+        Assert.Contains("Hi! I am " + mob.GetComponent<Chattable>().botName, Game.Screen());
+
+        Object.FindObjectOfType<ChatBotStateConnector>().messageInput.text = "Hello there";
+        Game.Run("click sendButton");
+        Assert.Contains("You: Hello there", Game.Screen());
+        Assert.Equal(2, mob.GetComponent<Chattable>().rememberedMessages.Count(m => !m.player));
+
+        Game.Run("click closeButton");
+        Assert.True(Manager.Get<StateMachineManager>().IsCurrentStateA<GameplayState>());
+    }
+}
+public class ScratchW1b
+{
+    [Fact]
+    public void Dbg()
+    {
+        Game.Play();
+        for (int i = 0; i < 3; i++) Game.Run("click rightButton");
+        var player = WorldSupervisor.instance.GetPlayerScript();
+        string o = "";
+        foreach (string d in new[] { "", "drag 900 400 900 300", "drag 900 400 900 300", "drag 900 300 900 400", "drag 900 300 900 400", "drag 900 300 900 400" })
+        {
+            if (d != "") o += Game.Run(d) + " ";
+            Game.Run("wait 0.5");
+            Ray ray = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
+            RaycastHit ground;
+            bool h = Physics.Raycast(ray, out ground, 100f, LayerConst.GetTerrainLayerMask());
+            o += "cam " + Camera.main.transform.position + " fwd " + Camera.main.transform.forward + " hit " + h + " " + ground.point + " player " + player.playerObject.transform.position + " dist " + Vector3.Distance(ground.point, player.playerObject.transform.position) + "\n";
+        }
+        Assert.Fail(o);
+    }
+}

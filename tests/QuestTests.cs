@@ -1,0 +1,137 @@
+// Quests: the tracker's new-quest button, the giver's dialogue, goals counted from the player's items
+// and reported actions, the finish dialogue and its reward, the quests kept across a restart, and the
+// district gather goals claimed through the gift popup.
+using System;
+using Common.Managers;
+using Equipment;
+using Menu;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class QuestTests
+{
+    // Into gameplay with the first-run pages turned through, then the tracker's button after its delay.
+    static StateMachineManager PlayAndAskForAQuest()
+    {
+        // The world store is one object for the whole process: a new process starts with it empty.
+        WorldPlayerPrefs.get.Clear();
+        StateMachineManager machine = Game.Play();
+        for (int i = 0; i < 3; i++)
+        {
+            Game.Run("click rightButton");
+        }
+        Game.Run("wait 6");
+        Assert.Equal("clicked newQuestButton", Game.Run("click New quest"));
+        return machine;
+    }
+
+    // The same data folder, a new start, back into the same world.
+    static StateMachineManager Restart()
+    {
+        string data = Environment.GetEnvironmentVariable("PROGRAM_DATA");
+        EngineHost.Reset();
+        WorldPlayerPrefs.get.Clear();
+        Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
+        Host.Scenes.Register();
+        SceneManager.LoadScene("Title");
+        EngineHost.Run(0.2f);
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        EngineHost.Run(3f);
+        return Manager.Get<StateMachineManager>();
+    }
+
+    [Fact]
+    public void TheGiversQuestCountsTheWoodAndItsFinishPaysAndTheNextQuestFollows()
+    {
+        StateMachineManager machine = PlayAndAskForAQuest();
+        Assert.IsType<QuestState>(machine.currentState);
+        Assert.Contains("Bring me 6 wood", Game.Screen());
+
+        Game.Run("click okButton");
+        Game.Run("wait 1");
+        Assert.IsType<GameplayState>(machine.currentState);
+        Assert.Contains("progressText \"5/6\"", Game.Screen());
+
+        Manager.Get<ItemManager>().playerItems.AddItem("Wood", 1);
+        Game.Run("wait 1");
+        Assert.IsType<QuestState>(machine.currentState);
+        Assert.Contains("Thank you for the wood!", Game.Screen());
+        Assert.Contains("Quest complete!", Game.Screen());
+
+        Game.Run("click okButton");
+        Assert.Equal(550, Manager.Get<SoftCurrencyManager>().softCurrency);
+        Assert.Equal(0, Manager.Get<ItemManager>().playerItems.ItemCount("Wood"));
+        Assert.DoesNotContain("progressText", Game.Screen());
+
+        Game.Run("wait 6");
+        Game.Run("click New quest");
+        Assert.Contains("Now I need 3 stones", Game.Screen());
+    }
+
+    [Fact]
+    public void ARestartKeepsTheAcceptedQuestAndTheQueueAfterIt()
+    {
+        PlayAndAskForAQuest();
+        Game.Run("click okButton");
+        Game.Run("wait 1");
+
+        StateMachineManager machine = Restart();
+        Assert.Contains("progressText \"5/6\"", Game.Screen());
+        Manager.Get<ItemManager>().playerItems.AddItem("Wood", 1);
+        Game.Run("wait 1");
+        Assert.Contains("Thank you for the wood!", Game.Screen());
+        Game.Run("click okButton");
+        Game.Run("wait 6");
+        Game.Run("click New quest");
+        Assert.Contains("Now I need 3 stones", Game.Screen());
+    }
+
+    // The land quest ends on the action the map reports; then the randomizer's item quests come,
+    // never the same one twice in a row.
+    [Fact]
+    public void AfterTheActionQuestRandomQuestsComeWithoutAnImmediateRepeat()
+    {
+        StateMachineManager machine = PlayAndAskForAQuest();
+        QuestManager quests = Manager.Get<QuestManager>();
+        Game.Run("click okButton");
+        Manager.Get<ItemManager>().playerItems.AddItem("Wood", 1);
+        Game.Run("wait 1");
+        Game.Run("click okButton");
+        quests.CheckForQuests();
+        Game.Run("click okButton");
+        Game.Run("wait 1");
+        Game.Run("click okButton");
+        Assert.Equal(630, Manager.Get<SoftCurrencyManager>().softCurrency);
+
+        quests.CheckForQuests();
+        Assert.Contains("buy a piece of land", Game.Screen());
+        Game.Run("click okButton");
+        Assert.Contains("showQuestButton", Game.Screen());
+        quests.OnActionPerformed("built.hut");
+        Game.Run("wait 4");
+        Assert.IsType<GameplayState>(machine.currentState);
+        quests.OnActionPerformed("bought.land");
+        Game.Run("wait 4");
+        Assert.Contains("What a fine piece of land!", Game.Screen());
+        Game.Run("click okButton");
+        Assert.Equal(730, Manager.Get<SoftCurrencyManager>().softCurrency);
+
+        string last = null;
+        for (int i = 0; i < 4; i++)
+        {
+            quests.CheckForQuests();
+            Assert.True(quests.currentQuest.isRandomized);
+            string asked = quests.currentQuest.itemNames[0];
+            Assert.Contains("I need " + asked + " x ", Game.Screen());
+            Assert.NotEqual(last, asked);
+            last = asked;
+            Game.Run("click okButton");
+            Manager.Get<ItemManager>().playerItems.AddItem(asked, quests.currentQuest.numberOfItemsRequired[0]);
+            Game.Run("wait 1");
+            Assert.Contains("Thanks for the " + asked, Game.Screen());
+            Game.Run("click okButton");
+        }
+    }
+}

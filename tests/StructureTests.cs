@@ -1,0 +1,98 @@
+// World structures: spawned per chunk by biome from the Gameplay scene's structure list, the same
+// for the same world, flattening the ground under buildings, and player-placed ones saved per chunk.
+using System;
+using System.IO;
+using System.Linq;
+using Common.Managers;
+using UnityEngine;
+using WorldGenerator;
+using Xunit;
+
+public class StructureTests
+{
+    static BasicStructure[] Placed()
+    {
+        return UnityEngine.Object.FindObjectsOfType<BasicStructure>().Where(s => s.runtimeData != null).ToArray();
+    }
+
+    [Fact]
+    public void ChunksGetTreesAndRocksOnLandOnlyAndRegisterTheirResources()
+    {
+        Game.Play();
+        Assert.Contains("Tree(Clone) at", Game.Run("find Tree"));
+        Assert.Contains("Rock(Clone) at", Game.Run("find Rock"));
+
+        BasicStructure[] placed = Placed();
+        Assert.NotEmpty(placed);
+        PixelColorsProvider.PixelType[] water = { PixelColorsProvider.PixelType.OCEAN, PixelColorsProvider.PixelType.LAKE, PixelColorsProvider.PixelType.RIVER };
+        Assert.All(placed, s => Assert.True(!water.Contains(s.runtimeData.biom), s.name + " " + s.runtimeData.biom + " " + s.runtimeData.placePosition + " " + s.transform.position));
+        Assert.All(placed, s => Assert.True((s.structureInfo.biomFlags & s.runtimeData.biom) != 0, s.name + " in " + s.runtimeData.biom));
+
+        // Each resource placed is counted in the district it stands in.
+        SectorKeeper keeper = WorldSupervisor.instance.sectorKeeper;
+        BasicStructure tree = placed.First(s => s.structureInfo.structName == "Tree" && s.gameObject.activeInHierarchy);
+        Assert.True(keeper.GetResourceDistric(tree.GetId()) >= 0);
+        Assert.Equal(-1, keeper.GetResourceDistric(placed.First(s => !s.structureInfo.isResource).GetId()));
+    }
+
+    [Fact]
+    public void TheSameWorldGivesTheSameStructures()
+    {
+        Game.Play();
+        string first = Game.Run("find Tree") + Game.Run("find Rock");
+        Game.Play();
+        Assert.Equal(first, Game.Run("find Tree") + Game.Run("find Rock"));
+    }
+
+    // Huts flatten the ground under them; here the one a chunk near the start places among its first.
+    [Fact]
+    public void AHutFlattensTheGroundUnderIt()
+    {
+        Game.Play();
+        BasicStructure[] huts = Placed().Where(s => s.structureInfo.structName == "Hut").ToArray();
+        Assert.Contains(huts, hut =>
+        {
+            Vector3 at = hut.transform.position;
+            return new[] { new Vector2(1f, 1f), new Vector2(-1f, 1f), new Vector2(1f, -1f), new Vector2(-1f, -1f) }.All(d =>
+            {
+                RaycastHit hit;
+                return Physics.Raycast(new Vector3(at.x + d.x, at.y + 50f, at.z + d.y), Vector3.down, out hit, 100f, LayerConst.GetTerrainLayerMask())
+                    && Mathf.Abs(hit.point.y - at.y) < 0.01f;
+            });
+        });
+    }
+
+    // A structure the player placed is written to the chunk's file and comes back after a restart.
+    [Fact]
+    public void APlacedStructureIsSavedAndComesBackAfterARestart()
+    {
+        Game.Play();
+        WorldSupervisor world = WorldSupervisor.instance;
+        Vector3 player = world.GetPlayerScript().playerObject.transform.position;
+        ChunkIndex index = ChunkIndex.GetFromPosition(player, world.GetWorldConfig().sizeOfChunk);
+        Chunk chunk = world.chunkCreator.chunkIndexToChunk[index];
+        StructureInstanceData data = new StructureInstanceData("Bush", new Vector2(3f, 3f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one * 3f, true, "Player");
+        chunk.structureGenerator.AddStructure(new AffectedRegion(data, new Rect(3f, 3f, 0f, 0f)), new Bounds(), false, data);
+        chunk.structureGenerator.ForcePlaceStructure(data);
+        EngineHost.Run(0.5f);
+        Vector3 placed = chunk.structureGenerator.structures[data.GetHashCode()].transform.position;
+
+        string saved = Path.Combine(Application.persistentDataPath, "Structures");
+        Assert.Single(Directory.GetFiles(saved));
+
+        Game.Start();
+        string folder = Path.Combine(Application.persistentDataPath, "Structures");
+        Directory.CreateDirectory(folder);
+        foreach (string file in Directory.GetFiles(saved))
+        {
+            File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+        }
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        EngineHost.Run(3f);
+        BasicStructure back = Placed().Single(s => s.runtimeData.shouldSave);
+        Assert.Equal("Bush", back.runtimeData.prefabID);
+        Assert.Equal("Player", back.runtimeData.owner);
+        Assert.True(Vector3.Distance(placed, back.transform.position) < 0.01f, placed + " " + back.transform.position);
+    }
+}

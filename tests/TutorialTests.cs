@@ -1,0 +1,101 @@
+// Tutorials: the first-run pages in a world without the farm tutorial, shown once per install; the
+// farm tutorial of the tutorial world, whose steps go on with the clicks they ask for; the structure
+// tutorials of the tutorial world's farm, shown once and in order.
+using System;
+using System.Linq;
+using Common.Managers;
+using Menu;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class TutorialTests
+{
+    // The ad-locked second world is the tutorial world: two videos open it.
+    static void PlayTheTutorialWorld()
+    {
+        WorldPlayerPrefs.get.Clear();
+        Game.Start();
+        Game.Run("click Play");
+        Game.Run("click right");
+        Game.Run("wait 1");
+        Game.Run("click unlock");
+        Game.Run("click watchButton");
+        Game.Run("wait 1");
+        Game.Run("click watchButton");
+        Game.Run("wait 1");
+        Game.Run("tap 400 300");
+        Game.Run("wait 6");
+    }
+
+    [Fact]
+    public void TheFirstPlayShowsThePagesOnceAndALaterStartDoesNot()
+    {
+        StateMachineManager machine = Game.Play();
+        Assert.IsType<MultiPageTutorialState>(machine.currentState);
+        Assert.Contains("Walk with the stick", Game.Screen());
+        Assert.DoesNotContain("leftButton", Game.Screen());
+        Game.Run("click rightButton");
+        Assert.Contains("gather them for your farm", Game.Screen());
+        Game.Run("click leftButton");
+        Assert.Contains("Walk with the stick", Game.Screen());
+        Game.Run("click rightButton");
+        Game.Run("click rightButton");
+        Game.Run("click rightButton");
+        Assert.IsType<GameplayState>(machine.currentState);
+
+        string data = Environment.GetEnvironmentVariable("PROGRAM_DATA");
+        EngineHost.Reset();
+        Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
+        Host.Scenes.Register();
+        SceneManager.LoadScene("Title");
+        EngineHost.Run(0.2f);
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        EngineHost.Run(3f);
+        Assert.IsType<GameplayState>(Manager.Get<StateMachineManager>().currentState);
+    }
+
+    [Fact]
+    public void TheFarmTutorialLocksMovementAndGoesOnWithTheClicksItAsksFor()
+    {
+        PlayTheTutorialWorld();
+        Assert.Equal(1, PlayerPrefs.GetInt("hasShownTutorial", 0));
+        Assert.Contains("Welcome young farmer", Game.Screen());
+        Assert.Contains("moving None", Game.Screen());
+
+        Game.Run("click TutorialMask");
+        Game.Run("wait 1");
+        Assert.Contains("Press this button to show available seeds!", Game.Screen());
+        Assert.DoesNotContain("button button \"Wheat\"", Game.Screen());
+
+        // The hole over the sow button passes the click on: the seeds show.
+        Assert.StartsWith("clicked", Game.Run("click TutorialHole"));
+        Game.Run("wait 1");
+        Assert.Contains("Now you can choose what you want to sow!", Game.Screen());
+        Assert.Contains("button button \"Wheat\"", Game.Screen());
+    }
+
+    // The farm's hen house carries the first structure tutorial, its field the second: the field's
+    // waits until the hen house's has shown, and each shows once.
+    [Fact]
+    public void StructureTutorialsShowInOrderAndOnce()
+    {
+        PlayTheTutorialWorld();
+        TutorialManager tutorials = Manager.Get<TutorialManager>();
+        TutorialObject[] objects = UnityEngine.Object.FindObjectsOfType<TutorialObject>();
+        TutorialObject henHouse = objects.Single(o => o.tutorialIndex == 1);
+        TutorialObject field = objects.Single(o => o.tutorialIndex == 2);
+        Assert.Contains("TutorialHighlight(Clone)", Game.Run("find TutorialHighlight"));
+
+        field.ShowTutorial();
+        Assert.False(tutorials.WasTutorialShown(1));
+
+        henHouse.ShowTutorial();
+        henHouse.ShowTutorial();
+        Game.Run("wait 0.1");
+        Assert.True(tutorials.WasTutorialShown(0));
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<FarmHenHouseTutorialGenerator>());
+        Assert.True(tutorials.IsThisNextTutorial(1));
+    }
+}
