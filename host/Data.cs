@@ -104,13 +104,12 @@ namespace Host
             return giver;
         }
 
-        // The scripted first quests: two item quests, then buying land on the map.
+        // The scripted first quests: an item quest, then buying land on the map.
         public static List<Quest> InitialQuests()
         {
             return new List<Quest>
             {
                 Gather("quest.start.wood", "quest.end.wood", "Wood", 6),
-                Gather("quest.start.stone", "quest.end.stone", "Stone", 3),
                 Action("quest.start.land", "quest.end.land", "bought.land")
             };
         }

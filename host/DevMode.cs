@@ -1,6 +1,6 @@
 // Developer mode: the managers hold the DeveloperModeBehaviour, switched on from the start when the
 // environment variable PROGRAM_DEVELOPER is 1, or later with `menu Developer mode`. Also the debug
-// panel's terrain-editing button and the player's skins.
+// panel's further parts, the test world's resources and the player's skins.
 using System;
 using System.Collections.Generic;
 using Common.Behaviours;
@@ -17,14 +17,40 @@ namespace Host
         {
             DeveloperModeBehaviour developer = managers.AddComponent<DeveloperModeBehaviour>();
             developer.isDeveloper = Environment.GetEnvironmentVariable("PROGRAM_DEVELOPER") == "1";
+            TestWorld();
         }
 
-        // The debug panel's button that turns terrain editing on (its module's close button turns it off).
-        public static void TerrainEditingButton(Transform debugPanel)
+        static WorldGenerator.SectorAsset testIsland;
+
+        // The developer's test world as Resources held it: a small island of its own (GoToTestWorld
+        // scales its textures in place) and a copy of the first world's config named "testWorld".
+        static void TestWorld()
+        {
+            if (testIsland == null)
+            {
+                testIsland = Islands.Make(9, 64, 40);
+            }
+            EngineHost.RegisterResource("Data/RealTestWorld/realTestWorld", testIsland);
+            WorldCreatorConfig config = UnityEngine.Object.Instantiate(Worlds.Config(0));
+            config.worldName = "testWorld";
+            EngineHost.RegisterResource("Data/RealTestWorld/TestWorldConfig", config);
+        }
+
+        // The debug panel's further parts: the button that turns terrain editing on (its module's close
+        // button turns it off), the minimap of the biomes with the player's track and the compass.
+        public static void DebugPanel(Transform debugPanel)
         {
             Button button = (Button)Views.Part(debugPanel, "terrainEditingButton", typeof(Button));
             button.GetComponentInChildren<Text>().text = "Terrain";
             button.gameObject.AddComponent<TerrainEditingSwitch>();
+
+            GameObject minimap = (GameObject)Views.Part(debugPanel, "DebugMinimap", typeof(GameObject));
+            minimap.AddComponent<RawImage>();
+            minimap.AddComponent<DebugMinimap>();
+            GameObject compass = (GameObject)Views.Part(debugPanel, "DebugCompass", typeof(GameObject));
+            DebugCompass arrows = compass.AddComponent<DebugCompass>();
+            arrows.northArrow = (Image)Views.Part(compass.transform, "northArrow", typeof(Image));
+            arrows.southArrow = (Image)Views.Part(compass.transform, "southArrow", typeof(Image));
         }
 
         // The button's click as the scene wired it: TerrainEditingModule.ActivateMode.

@@ -71,13 +71,11 @@ namespace Host
             quests.questGivers = new List<QuestGiver> { Data.Grandpa() };
             quests.questRandomizer = managers.AddComponent<QuestRandomizer>();
             quests.questRandomizer.possibleQuests = Data.RandomQuests();
-            managers.GetComponent<ModelManager>().farmSettings.questRewards = new List<int> { 50, 80, 100 };
+            managers.GetComponent<ModelManager>().farmSettings.questRewards = new List<int> { 50, 80 };
             managers.GetComponent<TranslationsManager>().translations.AddRange(new[]
             {
                 Text("quest.start.wood", "Hello! Bring me 6 wood for the fence, please."),
                 Text("quest.end.wood", "Thank you for the wood!"),
-                Text("quest.start.stone", "Now I need 3 stones for the well."),
-                Text("quest.end.stone", "Thank you for the stones!"),
                 Text("quest.start.land", "The farm needs room: buy a piece of land on the map."),
                 Text("quest.end.land", "What a fine piece of land!")
             });

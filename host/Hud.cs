@@ -89,7 +89,7 @@ namespace Host
             connector.fpsPanel = (GameObject)Views.Part(view.transform, "fpsPanel", typeof(GameObject));
             DebugButtonsPanel debug = (DebugButtonsPanel)Views.Part(view.transform, "debugPanel", typeof(DebugButtonsPanel));
             Fill(debug);
-            DevMode.TerrainEditingButton(debug.transform);
+            DevMode.DebugPanel(debug.transform);
             connector.debugPanel = debug.gameObject;
             foreach (GameObject panel in new[] { connector.teleportPanel, connector.fpsPanel, connector.debugPanel })
             {

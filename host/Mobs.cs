@@ -58,7 +58,8 @@ namespace Host
             body.constraints = RigidbodyConstraints.FreezeRotation;
             BoxCollider box = prefab.GetComponent<BoxCollider>();
             box.size = size;
-            box.center = new Vector3(0f, size.y / 2f, 0f);
+            // Reaching a little below the feet, so the mob's own rays from its feet start inside it.
+            box.center = new Vector3(0f, size.y / 2f - 0.1f, 0f);
             prefab.GetComponent<Interactable>().moduleToShow = GameplayModules.MobInteraction;
             mob.navigator = navigator;
             mob.body = body;

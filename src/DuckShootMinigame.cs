@@ -141,14 +141,14 @@ public class DuckShootMinigame : TapMinigame
             return;
         if (duckShowing)
         {
-            // ForceEnd does not return from Update, so the chance count is still pushed and a new
-            // cycle starts afterwards.
+            // ForceEnd leaves the minigame state, so Update returns after it.
             if (currentDuckTime <= 0)
             {
                 chancesLeft--;
                 if (chancesLeft <= 0)
                 {
                     ForceEnd();
+                    return;
                 }
                 TapMinigameState state = Manager.Get<StateMachineManager>().currentState as TapMinigameState;
                 state.UpdateChances(chancesLeft);

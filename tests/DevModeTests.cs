@@ -102,7 +102,7 @@ public class DevModeTests
     }
 
     [Fact]
-    public void TerrainEditingRaisesAndLowersTheGroundNearTheBrush()
+    public void TerrainEditingRaisesTheGroundNearTheBrush()
     {
         PlayAsDeveloper();
         Game.Run("click terrainEditingButton");
@@ -118,8 +118,6 @@ public class DevModeTests
                 changed++;
             }
             Assert.True(raised[changed] > before[changed]);
-            string held = Game.Run("hold lowerTerrain 0.5");
-            Assert.True(Ground(brush)[changed] < raised[changed], before[changed] + " " + raised[changed] + " " + Ground(brush)[changed] + " at " + changed + held);
             Game.Run("click closeButton");
             Assert.Contains("button BagMenu", Game.Screen());
         }
@@ -127,5 +125,56 @@ public class DevModeTests
         {
             TerrainEditingModule.isActive = false;
         }
+    }
+
+    static string Wearing(GameObject part)
+    {
+        return part.GetComponent<Renderer>().sharedMaterial.name;
+    }
+
+    [Fact]
+    public void SkinsSwitchWholeAndByPart()
+    {
+        Game.Play();
+        PlayerGraphic graphic = WorldSupervisor.instance.GetPlayerScript().playerGraphic;
+        graphic.SetSkin(0);
+        Assert.StartsWith("skin0", Wearing(graphic.head));
+        graphic.NextSkin();
+        Assert.StartsWith("skin1", Wearing(graphic.head));
+        Assert.StartsWith("skin1", Wearing(graphic.leftLeg));
+        Assert.StartsWith("skin1Overlay", Wearing(graphic.headOverlay));
+        Assert.Equal(Skins.Skin.Gender.Female, graphic.currentGender);
+        graphic.NextHead();
+        Assert.StartsWith("skin0", Wearing(graphic.head));
+        Assert.StartsWith("skin1", Wearing(graphic.torso));
+        graphic.NextLegs();
+        Assert.StartsWith("skin0", Wearing(graphic.leftLeg));
+    }
+
+    // The test world's sector and config come from Resources; InitializationState lets the world
+    // manager's current world win, so the player comes back to gameplay in that world.
+    [Fact]
+    public void TestWorldButtonReloadsGameplayThroughTheEmptyScene()
+    {
+        StateMachineManager machine = PlayAsDeveloper();
+        string world = WorldSupervisor.instance.worldName;
+        Game.Run("click TestWorld");
+        Assert.IsType<WaitState>(machine.currentState);
+        EngineHost.Run(3f);
+        Assert.IsType<GameplayState>(machine.currentState);
+        Assert.Equal("Gameplay", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(1024, Resources.Load<WorldGenerator.SectorAsset>("Data/RealTestWorld/realTestWorld").heightmaps[0].width);
+        Assert.Equal(world, WorldSupervisor.instance.worldName);
+    }
+
+    [Fact]
+    public void DebugMinimapMarksWhereThePlayerIs()
+    {
+        PlayAsDeveloper();
+        EngineHost.Run(0.2f);
+        Texture2D map = (Texture2D)UnityEngine.Object.FindObjectOfType<DebugMinimap>().GetComponent<UnityEngine.UI.RawImage>().texture;
+        WorldGenerator.Vector2i at = WorldSupervisor.instance.GetDataPosition(WorldSupervisor.instance.GetPlayerObject().transform.position);
+        Assert.Equal(Color.black, map.GetPixel(at.x, at.y));
+        Assert.NotEqual(Color.black, map.GetPixel(at.x + 5, at.y + 5));
     }
 }

@@ -28,6 +28,15 @@ public static class Game
         return machine;
     }
 
+    // Leaves the first-run pages a first play in the first world shows, as a player pages through them.
+    public static void ClosePages()
+    {
+        for (int i = 0; i < 5 && Manager.Get<StateMachineManager>().currentState is Menu.MultiPageTutorialState; i++)
+        {
+            Run("click rightButton");
+        }
+    }
+
     public static string Screen()
     {
         return Host.Commands.Screen();

@@ -14,6 +14,7 @@ public class ItemTests
         Game.Run("click Play");
         Game.Run("tap 400 300");
         EngineHost.Run(1.7f);
+        Game.ClosePages();
         Assert.IsType<GameplayState>(machine.currentState);
         Game.Run("stick 0 1 0.6");
         Assert.Contains("button interactionButton", Game.Screen());

@@ -34,6 +34,7 @@ public class MobTests
         float toPlayer = Vector3.Distance(Camera.main.transform.position, player.playerObject.transform.position);
         mob.shouldUpdateBehavior = false;
         mob.navigator.ForceEndMovement();
+        mob.shouldChangeKinematic = false;
         mob.body.isKinematic = true;
         mob.GetComponent<Pettable>().petLevel = petLevel;
         mob.transform.position = ray.GetPoint(toPlayer + 2f) - Vector3.up * 0.5f;
@@ -78,8 +79,8 @@ public class MobTests
         Assert.Contains("image petButton pet", Game.Screen());
         Assert.DoesNotContain("button followButton", Game.Screen());
 
-        string held = Game.Run("hold petButton 3");
-        Assert.True(mob.GetComponent<Pettable>().isTamed, held + " " + mob.GetComponent<Pettable>().petLevel + Game.Screen());
+        Game.Run("hold petButton 3");
+        Assert.True(mob.GetComponent<Pettable>().isTamed);
         Assert.True(mob.GetComponent<Pettable>().tamedIndicator.activeSelf);
         Assert.Contains("button followButton", Game.Screen());
 
@@ -130,26 +131,5 @@ public class MobTests
 
         Game.Run("click closeButton");
         Assert.True(Manager.Get<StateMachineManager>().IsCurrentStateA<GameplayState>());
-    }
-}
-public class ScratchW1b
-{
-    [Fact]
-    public void Dbg()
-    {
-        Game.Play();
-        for (int i = 0; i < 3; i++) Game.Run("click rightButton");
-        var player = WorldSupervisor.instance.GetPlayerScript();
-        string o = "";
-        foreach (string d in new[] { "", "drag 900 400 900 300", "drag 900 400 900 300", "drag 900 300 900 400", "drag 900 300 900 400", "drag 900 300 900 400" })
-        {
-            if (d != "") o += Game.Run(d) + " ";
-            Game.Run("wait 0.5");
-            Ray ray = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
-            RaycastHit ground;
-            bool h = Physics.Raycast(ray, out ground, 100f, LayerConst.GetTerrainLayerMask());
-            o += "cam " + Camera.main.transform.position + " fwd " + Camera.main.transform.forward + " hit " + h + " " + ground.point + " player " + player.playerObject.transform.position + " dist " + Vector3.Distance(ground.point, player.playerObject.transform.position) + "\n";
-        }
-        Assert.Fail(o);
     }
 }

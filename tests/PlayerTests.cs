@@ -16,6 +16,7 @@ public class PlayerTests
         EngineHost.Run(0.2f);
         Game.Run("click introSkip");
         EngineHost.Run(1.5f);
+        Game.ClosePages();
         Assert.IsType<GameplayState>(machine.currentState);
         WaitForGround();
         return machine;
@@ -69,6 +70,8 @@ public class PlayerTests
         Assert.Equal(0f, Time.timeScale);
         Game.Run("click watchButton");
         EngineHost.Run(0.2f);
+
+        Game.ClosePages();
 
         Assert.IsType<GameplayState>(machine.currentState);
         Assert.Equal(MovementMode.Flying, Player().currentMovementMode);

@@ -2,6 +2,7 @@
 // and reported actions, the finish dialogue and its reward, the quests kept across a restart, and the
 // district gather goals claimed through the gift popup.
 using System;
+using System.Text.RegularExpressions;
 using Common.Managers;
 using Equipment;
 using Menu;
@@ -67,7 +68,7 @@ public class QuestTests
 
         Game.Run("wait 6");
         Game.Run("click New quest");
-        Assert.Contains("Now I need 3 stones", Game.Screen());
+        Assert.Contains("buy a piece of land", Game.Screen());
     }
 
     [Fact]
@@ -85,7 +86,7 @@ public class QuestTests
         Game.Run("click okButton");
         Game.Run("wait 6");
         Game.Run("click New quest");
-        Assert.Contains("Now I need 3 stones", Game.Screen());
+        Assert.Contains("buy a piece of land", Game.Screen());
     }
 
     // The land quest ends on the action the map reports; then the randomizer's item quests come,
@@ -99,11 +100,7 @@ public class QuestTests
         Manager.Get<ItemManager>().playerItems.AddItem("Wood", 1);
         Game.Run("wait 1");
         Game.Run("click okButton");
-        quests.CheckForQuests();
-        Game.Run("click okButton");
-        Game.Run("wait 1");
-        Game.Run("click okButton");
-        Assert.Equal(630, Manager.Get<SoftCurrencyManager>().softCurrency);
+        Assert.Equal(550, Manager.Get<SoftCurrencyManager>().softCurrency);
 
         quests.CheckForQuests();
         Assert.Contains("buy a piece of land", Game.Screen());
@@ -116,7 +113,7 @@ public class QuestTests
         Game.Run("wait 4");
         Assert.Contains("What a fine piece of land!", Game.Screen());
         Game.Run("click okButton");
-        Assert.Equal(730, Manager.Get<SoftCurrencyManager>().softCurrency);
+        Assert.Equal(630, Manager.Get<SoftCurrencyManager>().softCurrency);
 
         string last = null;
         for (int i = 0; i < 4; i++)
@@ -133,5 +130,57 @@ public class QuestTests
             Assert.Contains("Thanks for the " + asked, Game.Screen());
             Game.Run("click okButton");
         }
+    }
+
+    // Gathering a district's resources (the item manager's CollectItem, as each gather ends) fills
+    // its goal and raises the claim notification; the map's claim opens the gift, whose button pays.
+    [Fact]
+    public void ADistrictGoalFillsFromGatheringAndItsGiftPaysCoins()
+    {
+        Game.Play();
+        for (int i = 0; i < 3; i++)
+        {
+            Game.Run("click rightButton");
+        }
+        // The first district beside the start whose resources make a goal (two kinds at least).
+        ItemManager items = Manager.Get<ItemManager>();
+        Game.Run("click Map");
+        Game.Run("wait 1");
+        string map = Game.Screen();
+        GoalGather goal = null;
+        Match place = null;
+        foreach (Match neighbour in Regex.Matches(map, @"(\d+) [a-z ]+ at (\d+) (\d+)"))
+        {
+            goal = items.playerGoals.GetGatherGoal(int.Parse(neighbour.Groups[1].Value), true);
+            if (goal != null)
+            {
+                place = neighbour;
+                break;
+            }
+        }
+        Assert.NotNull(goal);
+        int district = goal.GetDistrict();
+        Game.Run("click CloseButton");
+        foreach (CollectableInteractable resource in UnityEngine.Object.FindObjectsOfType<CollectableInteractable>())
+        {
+            if (resource.GetDistrict() == district && !goal.IsFinished())
+            {
+                items.CollectItem(resource, resource.collectable, 1);
+            }
+        }
+        Assert.True(goal.IsReadyForClaim());
+        Assert.True(Manager.Get<UINotificationManager>().ExplicitNotification(goal.GetNotificationId()));
+
+        int coins = Manager.Get<SoftCurrencyManager>().softCurrency;
+        Game.Run("click Map");
+        Game.Run("wait 1");
+        Game.Run("tap " + place.Groups[2].Value + " " + place.Groups[3].Value);
+        Assert.Contains("100%", Game.Screen());
+        Game.Run("click Claim");
+        Assert.IsType<GiftState>(Manager.Get<StateMachineManager>().currentState);
+        Assert.Contains("Claim " + goal.GoldReward(), Game.Screen());
+        Game.Run("click claimButton");
+        Assert.Equal(coins + goal.GoldReward(), Manager.Get<SoftCurrencyManager>().softCurrency);
+        Assert.True(goal.rewardClaimed);
     }
 }

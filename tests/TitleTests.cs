@@ -71,6 +71,7 @@ public class TitleTests
         EngineHost.Run(3f);
         Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
         Assert.False(SceneManager.GetSceneByName("Intro").IsValid());
+        Game.ClosePages();
         Assert.IsType<GameplayState>(machine.currentState);
     }
 
@@ -84,6 +85,7 @@ public class TitleTests
         Game.Run("click introSkip");
         EngineHost.Run(0.2f);
         Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+        Game.ClosePages();
         Assert.IsType<GameplayState>(machine.currentState);
 
         // A new start keeps the saved flag: no intro, the Title scene stays under Gameplay.
@@ -97,6 +99,7 @@ public class TitleTests
         Game.Run("tap 400 300");
         EngineHost.Run(0.2f);
         Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+        Game.ClosePages();
         Assert.IsType<GameplayState>(Manager.Get<StateMachineManager>().currentState);
         Assert.True(SceneManager.GetSceneByName("Title").IsValid());
         Assert.False(SceneManager.GetSceneByName("Intro").IsValid());

@@ -57,7 +57,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void TheFarmTutorialLocksMovementAndGoesOnWithTheClicksItAsksFor()
+    public void TheFarmTutorialLocksMovementSowsWatersAndEndsWithTheClicksItAsksFor()
     {
         PlayTheTutorialWorld();
         Assert.Equal(1, PlayerPrefs.GetInt("hasShownTutorial", 0));
@@ -74,6 +74,20 @@ public class TutorialTests
         Game.Run("wait 1");
         Assert.Contains("Now you can choose what you want to sow!", Game.Screen());
         Assert.Contains("button button \"Wheat\"", Game.Screen());
+
+        // The first seed is sown and paid, the field watered; the last word ends it and frees the player.
+        Game.Run("click TutorialHole");
+        Game.Run("wait 1");
+        Assert.Contains("needs to be properly irrigated", Game.Screen());
+        Assert.Equal(490, Manager.Get<SoftCurrencyManager>().softCurrency);
+        Game.Run("click TutorialHole");
+        Game.Run("wait 5");
+        Assert.Contains("take care of our chickens", Game.Screen());
+        Assert.Contains("Water 2", Game.Screen());
+        Game.Run("click TutorialMask");
+        Game.Run("wait 1");
+        Assert.Contains("moving Walking", Game.Screen());
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<GenericTutorial>());
     }
 
     // The farm's hen house carries the first structure tutorial, its field the second: the field's

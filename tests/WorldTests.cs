@@ -23,6 +23,7 @@ public class WorldTests
         EngineHost.Run(0.1f);
         states.SetState<InitializationState>();
         EngineHost.Run(1f);
+        Game.ClosePages();
         Settle(WorldSupervisor.instance);
         return WorldSupervisor.instance;
     }
@@ -61,6 +62,8 @@ public class WorldTests
         Settle(world);
         List<BiomChecker.BiomChangedArgs> changes = new List<BiomChecker.BiomChangedArgs>();
         world.biomChecker.BiomChanged += (sender, args) => changes.Add(args);
+
+        Game.ClosePages();
 
         Assert.IsType<GameplayState>(states.currentState);
         Assert.Equal("Green Island", world.worldName);
