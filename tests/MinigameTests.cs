@@ -105,4 +105,16 @@ public class MinigameTests
         Assert.Equal(5, Coins());
         Assert.Contains("NOT ENOUGH COINS!", Game.Screen());
     }
+
+    [Fact]
+    public void DucksLeftUnshotUseUpTheChancesAndEndTheGame()
+    {
+        StateMachineManager machine = ToStand(0.5f);
+        int before = Coins();
+        Game.Run("click useButton");
+        EngineHost.Run(30f);
+        Assert.IsType<GameplayState>(machine.currentState);
+        Assert.Equal(before - 10, Coins());
+        Assert.Equal("Main Camera", Camera.main.name);
+    }
 }
