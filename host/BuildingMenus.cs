@@ -23,6 +23,9 @@ namespace Host
                     market.Add(new MarketSettingsModule.MarketConfig { name = name, price = name == "Metal" ? 5 : 2 });
                 }
             }
+            CatalogManager catalog = managers.GetComponent<CatalogManager>();
+            catalog.catalogStructures = Placeables.Furniture();
+            catalog.spriteForCategory = new[] { Data.Sprite("CategoryDecorations"), Data.Sprite("CategoryFurniture"), Data.Sprite("CategoryPlants") };
             Scenes.AddState<BuildingState>(states, BuildingView());
             Scenes.AddState<MarketplaceState>(states, MarketplaceView());
             Scenes.AddState<CatalogState>(states, CatalogView());
@@ -34,7 +37,7 @@ namespace Host
         {
             GameObject view = Views.Make<BuildingStateConnector>();
             BuildingStateConnector connector = view.GetComponent<BuildingStateConnector>();
-            connector.categoryItemPrefab = Prefab(connector.categoryItemPrefab, Views.Make<CategoryItem>());
+            connector.categoryItemPrefab = Prefab(connector.categoryItemPrefab, Labelled(Views.Make<CategoryItem>()));
             connector.buildingItemPrefab = Prefab(connector.buildingItemPrefab, BuildingItemView());
             TitleFlow.CategoryPanel(view.transform);
             return view;
@@ -67,8 +70,8 @@ namespace Host
         {
             GameObject view = Views.Make<CatalogStateConnector>();
             CatalogStateConnector connector = view.GetComponent<CatalogStateConnector>();
-            connector.categoryItemPrefab = Prefab(connector.categoryItemPrefab, Views.Make<CategoryItem>());
-            connector.catalogItemPrefab = Prefab(connector.catalogItemPrefab, Views.Make<CatalogItem>());
+            connector.categoryItemPrefab = Prefab(connector.categoryItemPrefab, Labelled(Views.Make<CategoryItem>()));
+            connector.catalogItemPrefab = Prefab(connector.catalogItemPrefab, Labelled(Views.Make<CatalogItem>()));
             return view;
         }
 
@@ -84,9 +87,12 @@ namespace Host
             {
                 GameObject star = (GameObject)Views.Part(item.levelIndicator.transform, "star" + (i + 1), typeof(GameObject));
                 star.AddComponent<Image>();
-                ((GameObject)Views.Part(star.transform, "full", typeof(GameObject))).AddComponent<Image>();
+                ((GameObject)Views.Part(star.transform, "full", typeof(GameObject))).AddComponent<Image>().sprite = Data.Sprite("Star");
                 item.levelIndicator.stars[i] = star;
             }
+            // The upgrade text is the upgrade button's label.
+            item.button.transform.Find("Text").gameObject.SetActive(false);
+            item.upgradeText.transform.SetParent(item.button.transform, false);
             item.costItemPrefab = Prefab(item.costItemPrefab, Views.Make<UpgradeCostItem>());
             connector.managedItemPrefab = Prefab(connector.managedItemPrefab, row);
             connector.blende.SetActive(false);
@@ -95,11 +101,27 @@ namespace Host
             return view;
         }
 
+        // A row (a category tab, a catalog item) whose button is labelled with the icon the game gives it.
+        static GameObject Labelled(GameObject row)
+        {
+            row.AddComponent<IconLabel>();
+            return row;
+        }
+
         // Replaces the child the view builder made for a prefab field by a prefab of its own.
         static GameObject Prefab(GameObject child, GameObject prefab)
         {
             child.transform.SetParent(null, false);
             return prefab;
+        }
+    }
+
+    // Labels a row's button with the name of the icon the game gave the row, so rows are told apart.
+    public class IconLabel : MonoBehaviour
+    {
+        void Start()
+        {
+            GetComponentInChildren<Button>().GetComponentInChildren<Text>().text = GetComponentInChildren<Image>().sprite.name;
         }
     }
 }

@@ -31,7 +31,8 @@ namespace Host
                     Item("Wheat", ItemTypes.Resource),
                     Item("Carrot", ItemTypes.Resource)),
                 Group("Objects",
-                    Item("scroll.teleportation", ItemTypes.Object))
+                    Item("scroll.teleportation", ItemTypes.Object),
+                    Item("Bench", ItemTypes.Object))
             };
             return container;
         }
@@ -74,7 +75,7 @@ namespace Host
                 new ItemEntry(items.GetItem("Stone"), 5),
                 new ItemEntry(items.GetItem("Water"), 3)
             };
-            pack.simpleEntries = new List<SimpleEntry> { new SimpleEntry("scroll.teleportation", 1) };
+            pack.simpleEntries = new List<SimpleEntry> { new SimpleEntry("scroll.teleportation", 1), new SimpleEntry("Bench", 2) };
             return pack;
         }
 

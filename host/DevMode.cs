@@ -3,6 +3,7 @@
 // panel's further parts, the test world's resources and the player's skins.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Common.Behaviours;
 using Skins;
 using Menu;
@@ -22,18 +23,25 @@ namespace Host
 
         static WorldGenerator.SectorAsset testIsland;
 
-        // The developer's test world as Resources held it: a small island of its own (GoToTestWorld
-        // scales its textures in place) and a copy of the first world's config named "testWorld".
+        // The developer's test world as Resources held it: a small sector of its own, flat grassland
+        // at the height GoToTestWorld lays its rows out at (it scales the textures in place to the
+        // sector's width, 1024), and a copy of the first world's config named "testWorld" for a 1024 texture.
         static void TestWorld()
         {
+            WorldCreatorConfig config = UnityEngine.Object.Instantiate(Worlds.Config(0));
+            config.worldName = "testWorld";
+            config.sizeOfTexture = 1024;
+            // Chunks out to where the rows are laid out, some 90 m from the start.
+            config.spawningRange = 8;
+            EngineHost.RegisterResource("Data/RealTestWorld/TestWorldConfig", config);
             if (testIsland == null)
             {
                 testIsland = Islands.Make(9, 64, 40);
+                testIsland.width = 1024;
+                testIsland.heightmaps[0].SetPixels(Enumerable.Repeat(WorldGenerator.SectorDrawer.HeightToColor(40f / config.scaleY), 64 * 64).ToArray());
+                testIsland.biomesTextures[0].SetPixels(Enumerable.Repeat(WorldGenerator.PixelColorsProvider.GetColor(WorldGenerator.PixelColorsProvider.PixelType.GRASSLAND), 64 * 64).ToArray());
             }
             EngineHost.RegisterResource("Data/RealTestWorld/realTestWorld", testIsland);
-            WorldCreatorConfig config = UnityEngine.Object.Instantiate(Worlds.Config(0));
-            config.worldName = "testWorld";
-            EngineHost.RegisterResource("Data/RealTestWorld/TestWorldConfig", config);
         }
 
         // The debug panel's further parts: the button that turns terrain editing on (its module's close

@@ -37,7 +37,7 @@ namespace Host
             managers.AddComponent<CurrencyBankManager>().bankLimit = 1000f;
             managers.AddComponent<PlaceableManager>().possibleObjects = Placeables.Build(items);
             PassiveResourceGeneratorsManager generators = managers.AddComponent<PassiveResourceGeneratorsManager>();
-            generators.spriteForCategory = new[] { Data.Sprite("CategoryFarm"), Data.Sprite("CategoryAnimals"), Data.Sprite("CategoryFields") };
+            generators.spriteForCategory = new[] { Data.Sprite("CategoryFarm"), Data.Sprite("CategoryAnimals"), Data.Sprite("CategoryFields"), Data.Sprite("CategoryBuildings") };
             generators.ingameBuildingNotificationPrefab = EngineHost.NewPrefab("BuildingNotification", typeof(SpriteRenderer));
             SetField(managers.AddComponent<FarmingManager>(), "possibleSeeds", Data.Seeds(items));
             Generators.Add(managers, items);
@@ -130,7 +130,7 @@ namespace Host
         /// <summary>The resources each world shows on the HUD and in district goals.</summary>
         public static Item[] MainResources()
         {
-            ItemContainer items = Manager.Get<ItemManager>().itemContrainer;
+            ItemContainer items = Object.FindObjectOfType<ItemManager>().itemContrainer;
             return new[] { items.GetItem("Wood"), items.GetItem("Stone"), items.GetItem("Metal") };
         }
 

@@ -1,11 +1,9 @@
 // The resource-generating placeables as their assets held them: a hen house that lays eggs while it
-// has feed (two levels) and a field that grows the sown seed's crop while it is watered. Their
-// buildings carry an Interactable that shows the GeneratingStructure or the Farming module; the
-// world's StructureGenerator gives them IngameResourceGeneratingStructure / IngameFarmingField as it
-// spawns them. Also the states these open (a generator's screen, the generators' list, the sow-now
-// popup) with their views, and GeneratorPlacer: the editor's context menu items "Place HenHouse" and
-// "Place Field" put a finished building 5 m ahead of the player, through the same Place call a
-// finished construction site makes.
+// has feed (two levels), a well that draws water and a field that grows the sown seed's crop while it
+// is watered. Their buildings carry an Interactable that shows the GeneratingStructure or the Farming
+// module; the world's StructureGenerator gives them IngameResourceGeneratingStructure /
+// IngameFarmingField as it spawns them. Also the states these open (a generator's screen, the
+// generators' list, the sow-now popup) with their views.
 using System.Collections.Generic;
 using Common.Managers;
 using Equipment;
@@ -24,7 +22,6 @@ namespace Host
             Scenes.AddState<GeneratingStructureState>(managers.transform, StateView());
             Scenes.AddState<GeneratingStructureManageState>(managers.transform, ManageView());
             Scenes.AddState<SowingPopupState>(managers.transform, SowingView());
-            managers.AddComponent<GeneratorPlacer>();
             if (managers.GetComponent<CubeAnimationsManager>() == null)
             {
                 Animations(managers.AddComponent<CubeAnimationsManager>());
@@ -58,7 +55,12 @@ namespace Host
             field.itemsNeededToWork = new[] { items.GetItem("Water") };
             field.placeableType = PlaceableTypes.Fields;
             field.amountToGenerate = 1;
-            return new List<PlaceableObject> { henHouse, field };
+            ResourceGeneratingPlaceable well = Placeables.Placeable<ResourceGeneratingPlaceable>("Well", resource, new List<Item> { items.GetItem("Stone") }, site, new Vector3(2f, 2f, 2f), GameplayModules.GeneratingStructure, 2);
+            well.generatedItem = items.GetItem("Water");
+            well.itemsNeededToWork = new Item[0];
+            well.placeableType = PlaceableTypes.Fields;
+            well.amountToGenerate = 1;
+            return new List<PlaceableObject> { henHouse, field, well };
         }
 
         /// <summary>A seed's row: its name is the button's label.</summary>
@@ -147,33 +149,6 @@ namespace Host
             Button close = (Button)Views.Part(view.transform, "CloseButton", typeof(Button));
             close.gameObject.AddComponent<CloseButton>();
             return view;
-        }
-    }
-
-    public class GeneratorPlacer : MonoBehaviour
-    {
-        [ContextMenu("Place HenHouse")]
-        void PlaceHenHouse()
-        {
-            Place("HenHouse");
-        }
-
-        [ContextMenu("Place Field")]
-        void PlaceField()
-        {
-            Place("Field");
-        }
-
-        /// <summary>Puts the placeable's current building 5 m ahead of the player, as a finished construction site does.</summary>
-        public static void Place(string placeableName)
-        {
-            PlaceableObject placeable = Manager.Get<PlaceableManager>().GetByName(placeableName);
-            Transform player = WorldSupervisor.instance.GetPlayerScript().playerObject.transform;
-            Vector3 at = player.position + player.forward * 5f;
-            WorldCreatorConfig config = WorldSupervisor.instance.GetWorldConfig();
-            ChunkIndex index = ChunkIndex.GetFromPosition(at, config.sizeOfChunk);
-            Vector2 grid = index.RealPositionToGrid(at, config.sizeOfChunk, config.dataSize);
-            placeable.GetCurrentWorldRep().Place(index, grid, Vector3.zero, 0f, BiomChecker.WorldPositionToBiom(at), Vector3.one, true, "Player", placeable.placeableName);
         }
     }
 }

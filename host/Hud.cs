@@ -96,6 +96,7 @@ namespace Host
                 panel.SetActive(false);
             }
             connector.playerBar = PlayerBarView(view.transform);
+            Bars(view.transform);
             Views.Part(view.transform, "LooseModulesGroup", typeof(RectTransform));
             Quests.AddTracker(view.transform);
 
@@ -136,6 +137,23 @@ namespace Host
             bar.fxObjectPrefab = fx.gameObject;
             bar.fxObjectPrefab.SetActive(false);
             return bar;
+        }
+
+        // Under the player's bar: the coins, a count per main resource, the level with its experience.
+        static void Bars(Transform view)
+        {
+            GameObject entry = Views.Make<UpgradeCostItem>("entry");
+            ResourcesBar coins = (ResourcesBar)Views.Part(view, "resourcesBar", typeof(ResourcesBar));
+            Place(coins.gameObject, new Rect(110, 605, 100, 30));
+            coins.elementPrefab = entry;
+            coins.items = new Equipment.Item[0];
+            coins.coinRrepresentation = Data.Sprite("Coin");
+            ResourceIndicator counts = (ResourceIndicator)Views.Part(view, "resourceIndicator", typeof(ResourceIndicator));
+            Place(counts.gameObject, new Rect(280, 605, 200, 30));
+            counts.resourceItemPrefab = entry;
+            LevelIndicator level = (LevelIndicator)Views.Part(view, "levelIndicator", typeof(LevelIndicator));
+            Place(level.gameObject, new Rect(520, 605, 240, 30));
+            Fill(level);
         }
 
         // A part at a fixed place on the screen, anchored to the bottom left corner.
@@ -179,7 +197,7 @@ namespace Host
             return new List<GameplayModule>
             {
                 Farming(),
-                Module<FurniturePlacingModule>(GameplayModules.FurniturePlacing, false, "roundPos"),
+                FurniturePlacing(),
                 GeneratingStructure(),
                 Module<MobRidingModule>(GameplayModules.Riding, false, "rideableScript"),
                 StructurePlacing(),
@@ -260,6 +278,15 @@ namespace Host
             {
                 part.transform.SetParent(module.upgradeInProgressPanel.transform, false);
             }
+            return module;
+        }
+
+        // Placing furniture: the up and down buttons are the editor's, on its debug panel.
+        static GameplayModule FurniturePlacing()
+        {
+            FurniturePlacingModule module = Module<FurniturePlacingModule>(GameplayModules.FurniturePlacing, false, "roundPos");
+            module.moveUp.transform.SetParent(module.DebugPanel.transform, false);
+            module.moveDown.transform.SetParent(module.DebugPanel.transform, false);
             return module;
         }
 

@@ -56,6 +56,8 @@ namespace Host
             navigator.stoppingDistance = 0.5f;
             Rigidbody body = prefab.GetComponent<Rigidbody>();
             body.constraints = RigidbodyConstraints.FreezeRotation;
+            // Held still until the chunk it stands on says its ground collider is there.
+            body.isKinematic = true;
             BoxCollider box = prefab.GetComponent<BoxCollider>();
             box.size = size;
             // Reaching a little below the feet, so the mob's own rays from its feet start inside it.

@@ -171,10 +171,25 @@ namespace Host
             return structures;
         }
 
-        /// <summary>The structures of the placeables the game's PlaceableManager holds (none before it exists).</summary>
+        /// <summary>The structures of the placeables the game's PlaceableManager holds (none before it exists) and the catalog's.</summary>
         public static List<BaseStructure> StructureList()
         {
-            return Manager.Contains<PlaceableManager>() ? StructureList(Manager.Get<PlaceableManager>().possibleObjects) : new List<BaseStructure>();
+            List<BaseStructure> structures = Manager.Contains<PlaceableManager>() ? StructureList(Manager.Get<PlaceableManager>().possibleObjects) : new List<BaseStructure>();
+            if (Manager.Contains<CatalogManager>())
+            {
+                structures.AddRange(Manager.Get<CatalogManager>().catalogStructures);
+            }
+            return structures;
+        }
+
+        /// <summary>The catalog's furniture, placed from the inventory in front of the player and picked up again.</summary>
+        public static List<BaseStructure> Furniture()
+        {
+            StructureInfo bench = Piece("Bench", new Vector3(1.5f, 0.8f, 0.6f), GameplayModules.StructurePickup);
+            bench.placeMode = PlacingPlace.Furniture;
+            bench.catalogType = CatalogTypes.Furniture;
+            bench.terrainEffect = global::Structures.TerrainEffect.None;
+            return new List<BaseStructure> { bench };
         }
 
         /// <summary>A box mesh of the given size standing on the origin.</summary>

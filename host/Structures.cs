@@ -23,8 +23,8 @@ namespace Host
         public static List<BaseStructure> All()
         {
             StructureInfo tree = Info("Tree", Type.Tree, AllLand, new Vector3(1f, 6f, 1f), "Wood", 6);
-            StructureInfo rock = Info("Rock", Type.Rock, Rocky, new Vector3(1.6f, 1f, 1.6f), "Stone", 3);
-            StructureInfo metal = Info("MetalRock", Type.Rock, Rocky, new Vector3(1.2f, 0.8f, 1.2f), "Metal", 1);
+            StructureInfo rock = Info("Rock", Type.Rock, Rocky, new Vector3(1.6f, 2f, 1.6f), "Stone", 3);
+            StructureInfo metal = Info("MetalRock", Type.Rock, Rocky, new Vector3(1.2f, 2f, 1.2f), "Metal", 1);
             StructureInfo bush = Info("Bush", Type.Bush, AllLand, new Vector3(1f, 0.8f, 1f), null, 4);
             StructureInfo hut = Info("Hut", Type.Building, AllLand, new Vector3(3f, 3f, 3f), null, 1);
             hut.rotationMode = RotationMode.Fixed;
@@ -32,6 +32,9 @@ namespace Host
             hut.terrainEffect = TerrainEffect.FlattenRect;
             hut.xRange = 2;
             hut.yRange = 2;
+            // Used, the hut plays its animation while the HUD is gone.
+            hut.prefab.AddComponent<ActivateAnimationInteractable>().moduleToShow = GameplayModules.Interaction;
+            hut.prefab.AddComponent<Animator>().runtimeAnimatorController = EngineHost.MakeAnimatorController("Hut", EngineHost.MakeAnimationClip("Activate", 2f));
             return new List<BaseStructure> { tree, rock, metal, bush, hut, Camp(hut, bush) };
         }
 

@@ -36,16 +36,17 @@ namespace Host
             manager.queuedTutorials = true;
         }
 
-        // The tutorial world's farm as its saved structures held it (the "Field" and "HenHouse"
+        // The tutorial world's farm as its saved structures held it (the "Field", "HenHouse" and "Well"
         // placeables' buildings): a field 3 m ahead of the player's start, where the first tutorial turns
-        // the camera, and a hen house further on; they carry the indices of their structure tutorials.
-        // Returns the field's place.
+        // the camera, a hen house further on and a well to the left; they carry the indices of their
+        // structure tutorials. Returns the field's place.
         static Vector3 TutorialFarm(WorldCreatorConfig world, string gameName)
         {
             Vector3 field = world.playerStartingPosition + Vector3.forward * 3f;
             Dictionary<string, List<StructureInstanceData>> chunks = new Dictionary<string, List<StructureInstanceData>>();
             SavedStructure(chunks, world, gameName, "Field", field, 2);
             SavedStructure(chunks, world, gameName, "HenHouse", world.playerStartingPosition + Vector3.forward * 14f, 1);
+            SavedStructure(chunks, world, gameName, "Well", world.playerStartingPosition + new Vector3(-6f, 0f, 4f), 3);
             foreach (KeyValuePair<string, List<StructureInstanceData>> chunk in chunks)
             {
                 EngineHost.RegisterResource(chunk.Key, new TextAsset(JSONHelper.ToJson(chunk.Value.ToArray())));

@@ -101,9 +101,9 @@ namespace Host
             config.chunkLoopTimer = 1f;
             config.colliderChunkDisance = 2f;
             config.lodPow = 1f;
-            config.lodDiff = 3f;
+            config.lodDiff = 2f;
             config.lightMaterial = light;
-            config.mainResources = new Equipment.Item[0];
+            config.mainResources = GameManagers.MainResources();
 
             SimplePolygon start = StartingPolygon(sector);
             config.startingPolygonId = start.id;

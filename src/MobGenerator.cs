@@ -54,6 +54,7 @@ public class MobGenerator
         foreach (Mob mob in ownedMobs)
         {
             mob.LoadLod(lod);
+            PutOnTerrain(mob.transform, data.points);
         }
     }
 
@@ -67,19 +68,26 @@ public class MobGenerator
         Vector2 smallerPosition;
         Vector3 worldPosition;
         chunk.GetPositionsFromGrid(points.GetLength(0), mobData.placePosition, out smallerPosition, out worldPosition);
-        worldPosition += mobData.positionOffset;
-        if (smallerPosition.x >= 0 && smallerPosition.y >= 0)
-        {
-            Plane plane = chunk.GetTriangleHit(points, smallerPosition);
-            float y;
-            plane.Raycast(new Ray(worldPosition, Vector3.up), out y);
-            worldPosition = new Vector3(worldPosition.x, y, worldPosition.z);
-        }
-        mob.transform.position = worldPosition;
+        mob.transform.position = worldPosition + mobData.positionOffset;
         mob.transform.rotation = Quaternion.Euler(0f, mobData.yRot, 0f);
 
         RegisterMobToChunk(mob.gameObject);
+        PutOnTerrain(mob.transform, points);
         mob.Init(mobData, lod, index);
+    }
+
+    // Stands a mob of this chunk on the terrain of the lod's points, as structures are placed again
+    // for each lod: one placed on a coarser lod would be under the finer ground.
+    private void PutOnTerrain(Transform mob, float[,] points)
+    {
+        int length = points.GetLength(0);
+        Vector2 at = index.RealPositionToGrid(mob.position, dto.sizeOfChunk, length);
+        if (mob.parent == chunk.transform && at.x >= 0 && at.y >= 0 && at.x < length - 1 && at.y < length - 1)
+        {
+            float y;
+            chunk.GetTriangleHit(points, at).Raycast(new Ray(mob.position.WithY(0f), Vector3.up), out y);
+            mob.position = mob.position.WithY(y);
+        }
     }
 
     // Makes the chunk hold the object: it becomes the chunk's child, and a mob leaves the chunk

@@ -1,8 +1,9 @@
-// Categories of resource-generating placeables; the value indexes
+// Categories of resource-generating placeables (Buildings: the others); the value indexes
 // PassiveResourceGeneratorsManager.spriteForCategory.
 public enum PlaceableTypes
 {
     Production,
     Animals,
-    Fields
+    Fields,
+    Buildings
 }

@@ -256,10 +256,8 @@ public class PlayerController : MonoBehaviour
         }
         MovementInput input = ReadInput();
         movementController.AtUpdate(input);
-        cameraController.AtUpdate(input);
         CheckFlightTimer();
         CheckWater();
-        UpdateRaycaster();
     }
 
     private void LateUpdate()
@@ -268,7 +266,10 @@ public class PlayerController : MonoBehaviour
         {
             return;
         }
+        // The camera reads its drag after the HUD's rotate area has taken the frame's touch.
+        cameraController.AtUpdate(ReadInput());
         cameraController.AtLateUpdate(ReadInput());
+        UpdateRaycaster();
     }
 
     private void FixedUpdate()
@@ -335,8 +336,8 @@ public class PlayerController : MonoBehaviour
         return ground.point.y < water.point.y;
     }
 
-    // Offers the interactable the camera looks at: calls its OnVisible and puts its module into
-    // the player mode; the one looked at before gets OnVisible(false) and its module removed.
+    // Offers the interactable the camera looks at: calls OnVisible on it and the object's other
+    // interactables (a structure's TutorialObject) and puts its module into the player mode; the one looked at before gets OnVisible(false) and its module removed.
     private void UpdateRaycaster()
     {
         Interactable found = currentPlayerMode.showMenuButtons ? FindInteractable() : null;
@@ -346,7 +347,7 @@ public class PlayerController : MonoBehaviour
             visibleInteractable = found;
             if (found != null)
             {
-                found.OnVisible(true);
+                found.SendMessage("OnVisible", true);
             }
         }
         if (visibleInteractable != null && visibleInteractable.moduleToShow != GameplayModules.NONE && !currentPlayerMode.ContainsModule(visibleInteractable.moduleToShow))
@@ -358,7 +359,7 @@ public class PlayerController : MonoBehaviour
 
     private Interactable FindInteractable()
     {
-        Camera camera = CameraCache.mainCamera;
+        Camera camera = Camera.main;
         if (camera == null || !camera.gameObject.activeInHierarchy)
         {
             return null;

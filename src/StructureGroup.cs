@@ -71,7 +71,7 @@ public class StructureGroup : BaseStructure {
 		//computing the center position from the object grid
 		int sectorSize = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
 		int dataSize = WorldSupervisor.instance.GetWorldConfig().dataSize;
-		var center = chunkIndex.GridPositionToRealPosition(pos, sectorSize, dataSize);
+		var center = chunkIndex.GridPositionToRealPosition(pos, sectorSize, dataSize - 1);
 		//creating the data of each single object and adding it to the respective list
 		for (int i = 0; i < structuresUsed.Count; i++) {
 			var newPos = center.Add(positionsFromCenter[i].x,0 , positionsFromCenter[i].y);

@@ -91,9 +91,9 @@ public class WorldSupervisor : MonoBehaviour
         InitializeWorldCreation(sector, ChooseWorldConfig().playerStartingPosition);
     }
 
-    public void InitializeWorldCreation(SectorAsset sector, Vector3 startingPosition)
+    public void InitializeWorldCreation(SectorAsset sector, Vector3 startingPosition, WorldCreatorConfig config = null)
     {
-        currentConfig = ChooseWorldConfig();
+        currentConfig = config ?? ChooseWorldConfig();
         worldName = currentConfig.worldName;
         // the world's own store, read before the managers use it
         directory = System.IO.Path.Combine(Application.persistentDataPath, worldName);

@@ -56,4 +56,87 @@ public class BuildingTests
         Assert.Equal(2, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Wood"));
         Assert.Equal(coins + 3 * 2, Coins());
     }
+
+    // Past the first pages (after the given walk), a cottage bought from its tab and its site moved ahead.
+    static void BuyCottage(params string[] walk)
+    {
+        Game.Play();
+        Game.ClosePages();
+        foreach (string step in walk)
+        {
+            Game.Run(step);
+        }
+        Game.Run("click Build");
+        EngineHost.Run(0.2f);
+        Game.Run("click CategoryBuildings");
+        Game.Run("click buildButton");
+        EngineHost.Run(1f);
+        Game.Run("stick 0 1 1");
+    }
+
+    [Fact]
+    public void AVideoSkipsTheBuildingTime()
+    {
+        BuyCottage();
+        Game.Run("click apply");
+        EngineHost.Run(1f);
+        Assert.Contains("button skipButton \"Skip 1 Minutes\"", Game.Screen());
+        Game.Run("click skipButton");
+        EngineHost.Run(1f);
+        Assert.Contains("Cottage1", Game.Run("find Cottage"));
+    }
+
+    [Fact]
+    public void LandNotOwnedShowsAPopup()
+    {
+        System.IO.File.WriteAllText("/tmp/zzland.txt", "placer active " + Menu.StructurePlacerModule.isActive + " grid " + ToggleEditorSaving.buildingOnGrid + "\n");
+        BuyCottage("stick -1 0 0.3", "stick 0 1 1.2");
+        System.IO.File.AppendAllText("/tmp/zzland.txt", Game.Run("find Player") + Game.Run("find placementCube") + Game.Screen());
+        Game.Run("click apply");
+        EngineHost.Run(0.5f);
+        Assert.Contains("You don't own this land", Game.Screen());
+        Assert.DoesNotContain("ConstructionSite(Clone)", Game.Run("find ConstructionSite"));
+        Game.Run("click OK");
+        Game.Run("click cancel");
+    }
+
+    // Past the first pages, a bench from the catalog placed ahead of the player.
+    static void PlaceBench()
+    {
+        Game.Play();
+        Game.ClosePages();
+        Game.Run("click Catalog");
+        EngineHost.Run(0.2f);
+        Game.Run("click Bench");
+        EngineHost.Run(1f);
+        Game.Run("click apply");
+        EngineHost.Run(1f);
+    }
+
+    [Fact]
+    public void CatalogFurnitureIsPlacedAndTakesTheItem()
+    {
+        PlaceBench();
+        Assert.Contains("Bench(Clone)", Game.Run("find Bench"));
+        Assert.Equal(1, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Bench"));
+    }
+
+    [Fact]
+    public void PickedUpFurnitureMovesWithoutTakingAnother()
+    {
+        PlaceBench();
+        string placed = Game.Run("find Bench");
+        Game.Run("drag 820 450 820 300");
+        Game.Run("click pickupButton");
+        EngineHost.Run(1f);
+        Game.Run("stick 0 -1 0.1");
+        EngineHost.Run(0.5f);
+        Game.Run("click apply");
+        EngineHost.Run(1f);
+        Assert.DoesNotContain("button apply", Game.Screen());
+        string moved = Game.Run("find Bench");
+        Assert.StartsWith("Bench(Clone)", moved);
+        Assert.NotEqual(placed, moved);
+        Assert.Equal(1, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Bench"));
+    }
 }

@@ -1,5 +1,6 @@
 // Developer mode and its tools: the developer buttons and the debug panel of the gameplay HUD.
 using System;
+using System.Linq;
 using Common.Managers;
 using Equipment;
 using Menu;
@@ -88,36 +89,23 @@ public class DevModeTests
         Assert.Contains("button DebugRemoveAds", Game.Screen());
     }
 
-    // The ground's height on a 4 m grid around a place, where the terrain has loaded.
-    static float[] Ground(Vector3 place)
-    {
-        float[] heights = new float[21 * 21];
-        for (int i = 0; i < heights.Length; i++)
-        {
-            RaycastHit hit;
-            Vector3 at = place + new Vector3((i % 21 - 10) * 4f, 200f, (i / 21 - 10) * 4f);
-            heights[i] = Physics.Raycast(at, Vector3.down, out hit, 400f, LayerConst.GetTerrainLayerMask()) ? hit.point.y : float.NaN;
-        }
-        return heights;
-    }
-
+    // The brush's edits go to the height map (at the texels GoInCircles takes, off the brush by the
+    // module's own offsets) and rebuild the chunks by the brush.
     [Fact]
-    public void TerrainEditingRaisesTheGroundNearTheBrush()
+    public void TerrainEditingRaisesAndLowersTheHeightMap()
     {
         PlayAsDeveloper();
         Game.Run("click terrainEditingButton");
         try
         {
-            Vector3 brush = WorldSupervisor.instance.GetPlayerObject().transform.Find("brush(Clone)").position;
-            float[] before = Ground(brush);
+            SectorKeeper keeper = WorldSupervisor.instance.sectorKeeper;
+            int size = keeper.runtimeHeightMapTexture.width;
+            float before = keeper.GetHeights(0, 0, size, size).Sum();
             Game.Run("hold upTerrain 0.5");
-            float[] raised = Ground(brush);
-            int changed = 0;
-            while (changed < raised.Length - 1 && !(raised[changed] > before[changed]))
-            {
-                changed++;
-            }
-            Assert.True(raised[changed] > before[changed]);
+            float raised = keeper.GetHeights(0, 0, size, size).Sum();
+            Assert.True(raised > before + 1f);
+            Game.Run("hold lowerTerrain 0.5");
+            Assert.True(keeper.GetHeights(0, 0, size, size).Sum() < raised - 1f);
             Game.Run("click closeButton");
             Assert.Contains("button BagMenu", Game.Screen());
         }
@@ -151,20 +139,29 @@ public class DevModeTests
         Assert.StartsWith("skin0", Wearing(graphic.leftLeg));
     }
 
-    // The test world's sector and config come from Resources; InitializationState lets the world
-    // manager's current world win, so the player comes back to gameplay in that world.
+    // The test world's sector and config come from Resources; in it, the button lays out every
+    // structure in rows at 40 m and the mobs in a row behind them.
     [Fact]
-    public void TestWorldButtonReloadsGameplayThroughTheEmptyScene()
+    public void TestWorldButtonLoadsTheTestWorldWhereItLaysOutEveryStructureAndMob()
     {
         StateMachineManager machine = PlayAsDeveloper();
-        string world = WorldSupervisor.instance.worldName;
         Game.Run("click TestWorld");
         Assert.IsType<WaitState>(machine.currentState);
-        EngineHost.Run(3f);
+        EngineHost.Run(5f);
         Assert.IsType<GameplayState>(machine.currentState);
-        Assert.Equal("Gameplay", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.Equal(1024, Resources.Load<WorldGenerator.SectorAsset>("Data/RealTestWorld/realTestWorld").heightmaps[0].width);
-        Assert.Equal(world, WorldSupervisor.instance.worldName);
+        Assert.Equal("testWorld", WorldSupervisor.instance.worldName);
+
+        Game.Run("click TestWorld");
+        BasicStructure[] structures = UnityEngine.Object.FindObjectsOfType<BasicStructure>();
+        foreach (StructureInfo info in WorldSupervisor.instance.structureSupervisor.possibleStructures)
+        {
+            Assert.Contains(structures, s => s.name == info.structName + "(Clone)" && s.transform.position.y == 40f && (s.transform.position.z == 710f || s.transform.position.z == 720f));
+        }
+        Mobs.Mob[] mobs = UnityEngine.Object.FindObjectsOfType<Mobs.Mob>();
+        foreach (Mobs.MobInfo info in WorldSupervisor.instance.mobSupervisor.mobList.possibleMobs)
+        {
+            Assert.Contains(mobs, m => m.name == info.mobName + "(Clone)" && m.transform.position.y == 40f && m.transform.position.z == 735f);
+        }
     }
 
     [Fact]

@@ -1,18 +1,24 @@
+using System.Linq;
 using Common.Managers;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class FarmingTests
 {
-    // Into gameplay past the first tutorial, with a field ahead of the player.
+    // Into gameplay past the first tutorial, with a field built 3 m ahead of the player through the
+    // build menu's fields tab.
     static void Field()
     {
         Game.Play();
-        while (Game.Run("click rightButton").StartsWith("clicked"))
-        {
-        }
-        Game.Run("menu Place Field");
-        EngineHost.Run(2f);
+        Game.ClosePages();
+        Game.Run("click Build");
+        Game.Run("click CategoryFields");
+        Game.Run("click buildButton");
+        EngineHost.Run(1f);
+        Game.Run("stick 0 1 0.3");
+        Game.Run("click apply");
+        EngineHost.Run(22f);
     }
 
     [Fact]
@@ -21,7 +27,7 @@ public class FarmingTests
         Field();
         Game.Run("click interactButton");
         Game.Run("click Wheat");
-        Assert.Contains("coins 490", Game.Screen());
+        Assert.Contains("coins 340", Game.Screen());
         Game.Run("click interactButton");
         EngineHost.Run(3f);
         Assert.Contains("Water 2", Game.Screen());
@@ -49,12 +55,14 @@ public class FarmingTests
     {
         Field();
         Game.Run("click Build");
-        Game.Run("click MANAGE");
+        // The build menu's MANAGE tab (the HUD's Manage button, listed first, opens another screen).
+        Object.FindObjectsOfType<CategoryButton>().First(tab => tab.stateToOpen == CategoryState.MANAGE).GetComponentInChildren<Button>().onClick.Invoke();
+        EngineHost.Frame();
         Game.Run("click sowNowButton");
         Game.Run("click Carrot");
         Game.Run("click sowButton");
         EngineHost.Run(1f);
-        Assert.Contains("coins 490", Game.Screen());
+        Assert.Contains("coins 340", Game.Screen());
         Assert.Contains("CarrotStage1", Game.Run("find Stage"));
         GrowingResourceGenerator field = (GrowingResourceGenerator)Manager.Get<PassiveResourceGeneratorsManager>().generatingPlaceables[0];
         Assert.True(field.IsGenerating());

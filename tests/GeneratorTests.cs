@@ -2,19 +2,23 @@ using System;
 using Common.Managers;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class GeneratorTests
 {
-    // Into gameplay past the first tutorial, with a hen house built ahead of the player.
+    // Into gameplay past the first tutorial, with a hen house built 3 m ahead of the player as a player
+    // builds one: Build, its row, the site moved ahead, apply, then the building time.
     static void HenHouse()
     {
         Game.Play();
-        while (Game.Run("click rightButton").StartsWith("clicked"))
-        {
-        }
-        Game.Run("menu Place HenHouse");
-        EngineHost.Run(2f);
+        Game.ClosePages();
+        Game.Run("click Build");
+        Game.Run("click buildButton");
+        EngineHost.Run(1f);
+        Game.Run("stick 0 1 0.3");
+        Game.Run("click apply");
+        EngineHost.Run(22f);
     }
 
     [Fact]
@@ -30,18 +34,23 @@ public class GeneratorTests
         Assert.Contains("Egg 1", Game.Screen());
     }
 
+    // The next level's building stands where the first one stood, and shows its module again.
     [Fact]
     public void UpgradeCostsCoinsAndUpgradeNowPutsUpTheNextBuilding()
     {
         HenHouse();
+        string place = Game.Run("find HenHouse1").Substring("HenHouse1(Clone)".Length);
         Game.Run("click openButton");
         Game.Run("click upgradeButton");
-        Assert.Contains("coins 250", Game.Screen());
+        Assert.Contains("coins 100", Game.Screen());
         Assert.Contains("text upgradeTimer", Game.Screen());
         Game.Run("click upgradeNowButton");
         EngineHost.Run(3f);
-        Assert.Contains("HenHouse2", Game.Run("find HenHouse"));
+        Assert.Equal("HenHouse2(Clone)" + place, Game.Run("find HenHouse"));
         Assert.Equal(2, Manager.Get<PassiveResourceGeneratorsManager>().generatingPlaceables[0].currentLevel);
+        Game.Run("click closeButton");
+        EngineHost.Run(1f);
+        Assert.Contains("text structureName \"HenHouse2\"", Game.Screen());
     }
 
     [Fact]
@@ -54,22 +63,32 @@ public class GeneratorTests
         Assert.Equal(0, henHouse.currentGeneratedAmount);
     }
 
-    // A fed hen house saved 25 s ago (tick 10 s) has laid two eggs more when it loads.
+    // A hen house fed as the game was quit 22 s ago (tick 10 s) has laid the two eggs missed when the
+    // game starts again, and one more as its tick (a timer not saved) comes due at once.
     [Fact]
-    public void LoadCatchesUpWhatWasMissedWhileClosed()
+    public void ARestartCatchesUpWhatWasMissedWhileClosed()
     {
         HenHouse();
+        Game.Run("click openButton");
+        Game.Run("click refill");
+        Game.Run("click closeButton");
         ResourceGeneratingPlaceable henHouse = Manager.Get<PassiveResourceGeneratorsManager>().generatingPlaceables[0];
-        henHouse.RefillAll();
-        henHouse.Save();
+        EngineHost.Broadcast("OnApplicationQuit");
         JObject saved = JObject.Parse(WorldPlayerPrefs.get.GetString(henHouse.saveKey, ""));
-        saved["timeSaved"] = saved.Value<double>("timeSaved") - 25.0;
+        saved["timeSaved"] = saved.Value<double>("timeSaved") - 22.0;
         WorldPlayerPrefs.get.SetString(henHouse.saveKey, saved.ToString());
-        ResourceGeneratingPlaceable loaded = UnityEngine.Object.Instantiate(Manager.Get<PlaceableManager>().GetByName("HenHouse")) as ResourceGeneratingPlaceable;
-        loaded.worldUsed = henHouse.worldUsed;
-        loaded.buildNumber = henHouse.buildNumber;
-        loaded.LoadFromSaved();
-        Assert.Equal(henHouse.currentGeneratedAmount + 2, loaded.currentGeneratedAmount);
-        Assert.True(loaded.itemToCurrentFillValue[loaded.itemsNeededToWork[0]] < 1f);
+        WorldPlayerPrefs.get.Save();
+
+        string data = Environment.GetEnvironmentVariable("PROGRAM_DATA");
+        EngineHost.Reset();
+        Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
+        Host.Scenes.Register();
+        SceneManager.LoadScene("Title");
+        EngineHost.Run(0.2f);
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        EngineHost.Run(3f);
+        Game.Run("click openButton");
+        Assert.Contains("text generatedCounter \"3/5\"", Game.Screen());
     }
 }

@@ -45,7 +45,8 @@ public class IncomeTests
     {
         Game.Play();
         PlaceableObject cottage = OwnCottage();
-        Manager.Get<StateMachineManager>().PushState<ManagedState>();
+        Game.ClosePages();
+        Game.Run("click Manage");
         EngineHost.Run(0.5f);
         Assert.Contains("Cottage1", Game.Screen());
         Object.FindObjectOfType<ManagedItem>().button.onClick.Invoke();
@@ -54,5 +55,30 @@ public class IncomeTests
         Object.FindObjectOfType<ManagedItem>().button.onClick.Invoke();
         Assert.Equal(2, cottage.currentLevel);
         Assert.Contains("GenericPopupState", Game.Screen());
+    }
+
+    // Quit with a cottage earning 1 a second, 100 s before the game starts again: the bank holds the time away.
+    [Fact]
+    public void TimeAwayIsCreditedOnLoad()
+    {
+        Game.Play();
+        OwnCottage();
+        EngineHost.Broadcast("OnApplicationQuit");
+        PassiveIncomeController.SavedIncome saved = JsonUtility.FromJson<PassiveIncomeController.SavedIncome>(PlayerPrefs.GetString(PassiveIncomeController.INCOME_PREFS_KEY));
+        saved.savedTimeStamp -= 100.0;
+        PlayerPrefs.SetString(PassiveIncomeController.INCOME_PREFS_KEY, JsonUtility.ToJson(saved));
+        PlayerPrefs.Save();
+        int banked = Manager.Get<CurrencyBankManager>().bankedAmount;
+
+        string data = System.Environment.GetEnvironmentVariable("PROGRAM_DATA");
+        EngineHost.Reset();
+        System.Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
+        Host.Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
+        EngineHost.Run(0.2f);
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        EngineHost.Run(0.1f);
+        Assert.InRange(Manager.Get<CurrencyBankManager>().bankedAmount, banked + 100, banked + 105);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Common.Managers;
 using Equipment;
 using Menu;
@@ -27,6 +28,36 @@ public class ItemTests
         Assert.Contains("image icons interactDisabled", screen);
         Game.Run("click BagMenu");
         Assert.Contains("text count \"6\"", Game.Screen());
+    }
+
+    [Fact]
+    public void TheHudShowsCoinsTheMainResourcesAndTheLevel()
+    {
+        Game.Play();
+        Game.ClosePages();
+        Manager.Get<ItemManager>().playerItems.AddItem("Metal", 2);
+        Manager.Get<ExperienceManager>().IncreaseExperience(130);
+        EngineHost.Frame();
+
+        string screen = Game.Screen();
+        Assert.Contains("image resourceIcon Coin\n      text resourceCostText \"500\"", screen);
+        Assert.Contains("image resourceIcon Metal\n      text resourceCostText \"2\"", screen);
+        Assert.Contains("text levelText \"LVL 2\"", screen);
+        Assert.Contains("slider levelSlider 170 of 0..200", screen);
+    }
+
+    [Fact]
+    public void AHutPlaysItsAnimationWithoutTheHudThenGameplayReturns()
+    {
+        StateMachineManager machine = Game.Play();
+        Game.ClosePages();
+        UnityEngine.Object.FindObjectsOfType<ActivateAnimationInteractable>().First().Interact();
+        EngineHost.Run(1.5f);
+        Assert.IsType<EmptyState>(machine.currentState);
+        Assert.DoesNotContain("button playerBar", Game.Screen());
+        EngineHost.Run(1f);
+        Assert.IsType<GameplayState>(machine.currentState);
+        Assert.Contains("button playerBar", Game.Screen());
     }
 
     [Fact]

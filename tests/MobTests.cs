@@ -56,6 +56,22 @@ public class MobTests
         Assert.Contains(mobs.Where((m, i) => m.gameObject.activeInHierarchy && Vector3.Distance(before[i], m.transform.position) > 1f), m => m.navigator != null);
     }
 
+    // A mob placed on a far chunk's coarse ground is set on the finer ground as the player comes
+    // near, so it stands there instead of falling through.
+    [Fact]
+    public void AFarChunksMobStandsOnTheGroundOnceThePlayerIsNear()
+    {
+        PlayerController player = Play();
+        WorldSupervisor world = WorldSupervisor.instance;
+        Mob mob = Mobs().First(m => m.body.isKinematic && m.transform.position.y < world.sectorKeeper.GetHeightReal(world.GetDataPosition(m.transform.position)) - 2f);
+        player.playerObject.transform.position = mob.transform.position + new Vector3(-10f, 20f, 10f);
+        Game.Run("wait 3");
+        RaycastHit ground;
+        Assert.True(Physics.Raycast(mob.transform.position + Vector3.up * 50f, Vector3.down, out ground, 100f, LayerConst.GetTerrainLayerMask()));
+        Assert.False(mob.body.isKinematic);
+        Assert.InRange(mob.transform.position.y - ground.point.y, -0.2f, 0.2f);
+    }
+
     // Something ahead that is not terrain turns the mob away.
     [Fact]
     public void AMobTurnsAwayFromAnObstacleAhead()

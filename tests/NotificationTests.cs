@@ -136,6 +136,7 @@ public class NotificationTests
             EngineHost.Frame();
         }
         Game.Run("stick 1 0 0.5");
+        EngineHost.Run(3.5f);
 
         Game.Run("click useButton");
 

@@ -104,4 +104,28 @@ public class SaveTests
         Assert.Equal("first's", WorldPlayerPrefs.get.GetString("check", ""));
         WorldPlayerPrefs.get.Clear();
     }
+
+    // From gameplay the worlds tab re-creates another played world; each world keeps its own coins.
+    [Fact]
+    public void SwitchingWorldsFromGameplayKeepsEachWorldsOwnCoins()
+    {
+        Game.Play();
+        Manager.Get<SoftCurrencyManager>().OnCurrencyChange(-100);
+        Restart();
+        foreach (string command in new[] { "click Play", "click right", "click unlock", "click watchButton", "wait 0.2", "click watchButton", "wait 0.2", "tap 400 300", "wait 3" })
+        {
+            Game.Run(command);
+        }
+        Assert.Equal("Sunny Atoll", Manager.Get<WorldManager>().currentWorld.world.worldName);
+        Assert.Equal(500, Manager.Get<SoftCurrencyManager>().softCurrency);
+
+        // As the (hidden) worlds tab does.
+        Manager.Get<StateMachineManager>().SetState<ChangeWorldState>(new ChangeWorldState.ChangeWorldStateParameter { showMenu = true });
+        Game.Run("click left");
+        Game.Run("tap 400 300");
+        EngineHost.Run(3f);
+        Assert.Equal("Green Island", Manager.Get<WorldManager>().currentWorld.world.worldName);
+        Assert.Equal(400, Manager.Get<SoftCurrencyManager>().softCurrency);
+        Assert.Contains("chunk_0_0_0", Game.Run("find chunk_0_0_0"));
+    }
 }

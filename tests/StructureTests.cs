@@ -44,6 +44,16 @@ public class StructureTests
         Assert.Equal(first, Game.Run("find Tree") + Game.Run("find Rock"));
     }
 
+    // Chunks two or more chunk widths away load at the next detail level, and so do their structures.
+    [Fact]
+    public void FarChunksAndTheirStructuresSwitchToTheLowerDetail()
+    {
+        Game.Play();
+        BasicStructure far = Placed().First(s => s.gameObject.activeInHierarchy && s.GetComponentInParent<Chunk>().currentLodNumber == 1);
+        Assert.EndsWith("_lod1", far.GetComponent<MeshFilter>().mesh.name);
+        Assert.Contains(Placed(), s => s.GetComponentInParent<Chunk>().currentLodNumber == 0 && s.GetComponent<MeshFilter>().mesh.name.EndsWith("_lod0"));
+    }
+
     // Huts flatten the ground under them; here the one a chunk near the start places among its first.
     [Fact]
     public void AHutFlattensTheGroundUnderIt()

@@ -90,25 +90,32 @@ public class TutorialTests
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<GenericTutorial>());
     }
 
-    // The farm's hen house carries the first structure tutorial, its field the second: the field's
-    // waits until the hen house's has shown, and each shows once.
+    // The farm's hen house carries the first structure tutorial, its field the second: the field in
+    // view after the farm tutorial waits until the hen house's has shown, which walking up to the hen
+    // house shows, once.
     [Fact]
-    public void StructureTutorialsShowInOrderAndOnce()
+    public void StructureTutorialsShowInOrderAndOnceWhenTheStructureComesIntoView()
     {
         PlayTheTutorialWorld();
+        foreach (string click in new[] { "TutorialMask", "TutorialHole", "TutorialHole", "TutorialHole", "TutorialMask" })
+        {
+            Game.Run("click " + click);
+            Game.Run("wait 5");
+        }
         TutorialManager tutorials = Manager.Get<TutorialManager>();
-        TutorialObject[] objects = UnityEngine.Object.FindObjectsOfType<TutorialObject>();
-        TutorialObject henHouse = objects.Single(o => o.tutorialIndex == 1);
-        TutorialObject field = objects.Single(o => o.tutorialIndex == 2);
+        Assert.Contains("button interactButton", Game.Screen());
+        Assert.False(tutorials.WasTutorialShown(1));
         Assert.Contains("TutorialHighlight(Clone)", Game.Run("find TutorialHighlight"));
 
-        field.ShowTutorial();
-        Assert.False(tutorials.WasTutorialShown(1));
-
-        henHouse.ShowTutorial();
-        henHouse.ShowTutorial();
-        Game.Run("wait 0.1");
+        foreach (string push in new[] { "1 0 0.2", "0 1 0.3", "-1 0 0.15", "0 1 0.2", "0 1 0.2" })
+        {
+            Game.Run("stick " + push);
+            Game.Run("wait 1");
+        }
+        Assert.Contains("Let's check on our chickens!", Game.Screen());
         Assert.True(tutorials.WasTutorialShown(0));
+        UnityEngine.Object.FindObjectsOfType<TutorialObject>().Single(o => o.tutorialIndex == 1).ShowTutorial();
+        Game.Run("wait 0.1");
         Assert.Single(UnityEngine.Object.FindObjectsOfType<FarmHenHouseTutorialGenerator>());
         Assert.True(tutorials.IsThisNextTutorial(1));
     }

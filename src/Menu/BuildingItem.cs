@@ -73,7 +73,7 @@ namespace Menu
 
         Refresh();
 
-        this.buildButton.GetComponentInChildren<Button>().onClick.AddListener(delegate () {
+        this.buildButton.GetComponentInChildren<Button>(true).onClick.AddListener(delegate () {
             buildAction.Invoke(placeable);
         });
 

@@ -101,7 +101,7 @@ namespace Menu
             {
                 foreach (PlaceableTypes type in Enum.GetValues(typeof(PlaceableTypes)))
                 {
-                    if (Manager.Get<PassiveResourceGeneratorsManager>().GetBuildablePlaceablesForCategory(type).Count > 0)
+                    if (GetPlaceables(type).Count > 0)
                     {
                         categories.Add(type);
                     }
@@ -138,8 +138,14 @@ namespace Menu
                 }
             }
             List<PlaceableObject> placeables = new List<PlaceableObject>();
-            placeables.AddRange(Manager.Get<PassiveResourceGeneratorsManager>().GetBuildablePlaceablesForCategory(type).ToArray());
+            placeables.AddRange(GetPlaceables(type));
             ShowPlaceables(placeables);
+        }
+
+        // A tab's placeables: the generators of its type; the other buildings under Buildings.
+        private List<PlaceableObject> GetPlaceables(PlaceableTypes type)
+        {
+            return new List<PlaceableObject>(Manager.Get<PlaceableManager>().GetSortedPlaceables()).FindAll(placeable => placeable is ResourceGeneratingPlaceable ? ((ResourceGeneratingPlaceable)placeable).placeableType == type : type == PlaceableTypes.Buildings);
         }
 
         private void ShowPlaceables(List<PlaceableObject> placeables)

@@ -28,6 +28,7 @@ namespace Menu
 
             menuButtons.Add(GameplayButtons.BagMenu);
             menuButtons.Add(GameplayButtons.Map);
+            menuButtons.Add(GameplayButtons.Manage);
             menuButtons.Add(GameplayButtons.AnalogPlaceChanger);
 
             connector.Init(new MovementButtons(this), new GameplayMenuButtons(), new CameraButtons(this));

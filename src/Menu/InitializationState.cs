@@ -2,8 +2,8 @@
  * Starts world creation and then hands control to gameplay. It makes the "Gameplay" scene active
  * and picks where the sector and player start position come from. It then sets the biome materials
  * and starts creation on the WorldSupervisor singleton. Finally it switches the state machine to
- * GameplayState. InitializationStateStartParam carries a caller-chosen sector and start position
- * for use when no WorldManager is registered.
+ * GameplayState. InitializationStateStartParam carries a caller-chosen world config, sector and
+ * start position (the test world).
  */
 using System;
 using UnityEngine;
@@ -52,10 +52,9 @@ namespace Menu
 
             InitializationStateStartParam startParam = parameter as InitializationStateStartParam;
 
-            // A registered WorldManager wins even when a parameter was passed. Without one, a null
-            // parameter means default creation, and otherwise the parameter's sector and start
-            // position are used.
-            if (Manager.Contains<WorldManager>())
+            // A passed parameter's config, sector and start position win; without one, a registered
+            // WorldManager's current world, else default creation.
+            if (startParam == null && Manager.Contains<WorldManager>())
             {
                 var world = Manager.Get<WorldManager>();
                 // Uses the current world's own biome materials; the two branches below use the
@@ -71,7 +70,7 @@ namespace Menu
             else
             {
                 WorldSupervisor.instance.SetBiomMaterialsConfig(WorldSupervisor.instance.biomMaterials.biomMaterialsConfig);
-                WorldSupervisor.instance.InitializeWorldCreation(startParam.sectorAsset, startParam.startingPlayerPosition);
+                WorldSupervisor.instance.InitializeWorldCreation(startParam.sectorAsset, startParam.startingPlayerPosition, startParam.worldConfig);
             }
 
             // The switch to gameplay happens in the same call, right after world creation is
