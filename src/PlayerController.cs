@@ -337,7 +337,8 @@ public class PlayerController : MonoBehaviour
     }
 
     // Offers the interactable the camera looks at: calls OnVisible on it and the object's other
-    // interactables (a structure's TutorialObject) and puts its module into the player mode; the one looked at before gets OnVisible(false) and its module removed.
+    // interactables (a structure's TutorialObject) and puts its module into the player mode; the
+    // one looked at before gets OnVisible(false) and its module removed.
     private void UpdateRaycaster()
     {
         Interactable found = currentPlayerMode.showMenuButtons ? FindInteractable() : null;

@@ -89,9 +89,7 @@ public class BuildingTests
     [Fact]
     public void LandNotOwnedShowsAPopup()
     {
-        System.IO.File.WriteAllText("/tmp/zzland.txt", "placer active " + Menu.StructurePlacerModule.isActive + " grid " + ToggleEditorSaving.buildingOnGrid + "\n");
-        BuyCottage("stick -1 0 0.3", "stick 0 1 1.2");
-        System.IO.File.AppendAllText("/tmp/zzland.txt", Game.Run("find Player") + Game.Run("find placementCube") + Game.Screen());
+        BuyCottage("stick -1 0 0.3", "stick 0 1 3.5");
         Game.Run("click apply");
         EngineHost.Run(0.5f);
         Assert.Contains("You don't own this land", Game.Screen());
