@@ -9,9 +9,15 @@ public static class Game
 {
     public static StateMachineManager Start()
     {
-        EngineHost.Reset();
         string data = Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
+        return Restart();
+    }
+
+    // A new start on the same data folder, at the title.
+    public static StateMachineManager Restart()
+    {
+        EngineHost.Reset();
         Host.Scenes.Register();
         SceneManager.LoadScene("Title");
         EngineHost.Run(0.2f);

@@ -79,12 +79,7 @@ public class GeneratorTests
         WorldPlayerPrefs.get.SetString(henHouse.saveKey, saved.ToString());
         WorldPlayerPrefs.get.Save();
 
-        string data = Environment.GetEnvironmentVariable("PROGRAM_DATA");
-        EngineHost.Reset();
-        Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
-        Host.Scenes.Register();
-        SceneManager.LoadScene("Title");
-        EngineHost.Run(0.2f);
+        Game.Restart();
         Game.Run("click Play");
         Game.Run("tap 400 300");
         EngineHost.Run(3f);

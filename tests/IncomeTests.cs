@@ -70,12 +70,7 @@ public class IncomeTests
         PlayerPrefs.Save();
         int banked = Manager.Get<CurrencyBankManager>().bankedAmount;
 
-        string data = System.Environment.GetEnvironmentVariable("PROGRAM_DATA");
-        EngineHost.Reset();
-        System.Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
-        Host.Scenes.Register();
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
-        EngineHost.Run(0.2f);
+        Game.Restart();
         Game.Run("click Play");
         Game.Run("tap 400 300");
         EngineHost.Run(0.1f);

@@ -30,13 +30,9 @@ public class QuestTests
     // The same data folder, a new start, back into the same world.
     static StateMachineManager Restart()
     {
-        string data = Environment.GetEnvironmentVariable("PROGRAM_DATA");
         EngineHost.Reset();
         WorldPlayerPrefs.get.Clear();
-        Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
-        Host.Scenes.Register();
-        SceneManager.LoadScene("Title");
-        EngineHost.Run(0.2f);
+        Game.Restart();
         Game.Run("click Play");
         Game.Run("tap 400 300");
         EngineHost.Run(3f);

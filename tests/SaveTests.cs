@@ -14,11 +14,7 @@ public class SaveTests
     {
         EngineHost.Broadcast("OnApplicationQuit");
         whileClosed?.Invoke();
-        EngineHost.Reset();
-        Host.Scenes.Register();
-        SceneManager.LoadScene("Title");
-        EngineHost.Run(0.2f);
-        return Manager.Get<StateMachineManager>();
+        return Game.Restart();
     }
 
     [Fact]

@@ -89,12 +89,7 @@ public class TitleTests
         Assert.IsType<GameplayState>(machine.currentState);
 
         // A new start keeps the saved flag: no intro, the Title scene stays under Gameplay.
-        string data = Environment.GetEnvironmentVariable("PROGRAM_DATA");
-        EngineHost.Reset();
-        Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
-        Host.Scenes.Register();
-        SceneManager.LoadScene("Title");
-        EngineHost.Run(0.2f);
+        Game.Restart();
         Game.Run("click Play");
         Game.Run("tap 400 300");
         EngineHost.Run(0.2f);

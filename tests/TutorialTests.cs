@@ -44,12 +44,7 @@ public class TutorialTests
         Game.Run("click rightButton");
         Assert.IsType<GameplayState>(machine.currentState);
 
-        string data = Environment.GetEnvironmentVariable("PROGRAM_DATA");
-        EngineHost.Reset();
-        Environment.SetEnvironmentVariable("PROGRAM_DATA", data);
-        Host.Scenes.Register();
-        SceneManager.LoadScene("Title");
-        EngineHost.Run(0.2f);
+        Game.Restart();
         Game.Run("click Play");
         Game.Run("tap 400 300");
         EngineHost.Run(3f);
