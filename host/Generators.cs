@@ -107,7 +107,7 @@ namespace Host
             }
         }
 
-        // The generators' list: category tabs, the rows, a close button.
+        // The generators' list: category tabs, the rows, the close button.
         static GameObject ManageView()
         {
             GameObject view = Views.Make<GeneratingStructureManageStateConnector>();
@@ -116,8 +116,6 @@ namespace Host
             connector.categoryItemPrefab = Views.Make<CategoryItem>();
             connector.managedItemPrefab.transform.SetParent(null, false);
             connector.managedItemPrefab = ManagedItem();
-            Button close = (Button)Views.Part(view.transform, "CloseButton", typeof(Button));
-            close.gameObject.AddComponent<CloseButton>();
             return view;
         }
 

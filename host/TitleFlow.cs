@@ -129,7 +129,7 @@ namespace Host
                 button.inactiveColorInterior = new Color(0.5f, 0.5f, 0.5f);
                 button.interior = new Image[0];
                 button.interiorTexts = new Text[0];
-                ((Button)Views.Part(tab.transform, "button", typeof(Button))).GetComponentInChildren<Text>().text = category.ToString();
+                ((Button)Views.Part(tab.transform, tab.name, typeof(Button))).GetComponentInChildren<Text>().text = category.ToString();
                 panel.buttons.Add(button);
             }
             return panel;

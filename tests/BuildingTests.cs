@@ -49,7 +49,7 @@ public class BuildingTests
         Game.Play();
         int coins = Coins();
         Game.Run("click Build");
-        Game.Run("click MARKET");
+        Game.Run("click tabMARKET");
         MarketplaceItem wood = System.Array.Find(Object.FindObjectsOfType<MarketplaceItem>(), row => row.nameText.text == "Wood");
         wood.ChangeSellAmount(3);
         wood.acceptButton.onClick.Invoke();

@@ -55,8 +55,7 @@ public class FarmingTests
     {
         Field();
         Game.Run("click Build");
-        // The build menu's MANAGE tab (the HUD's Manage button, listed first, opens another screen).
-        Object.FindObjectsOfType<CategoryButton>().First(tab => tab.stateToOpen == CategoryState.MANAGE).GetComponentInChildren<Button>().onClick.Invoke();
+        Game.Run("click tabMANAGE");
         EngineHost.Frame();
         Game.Run("click sowNowButton");
         Game.Run("click Carrot");

@@ -17,6 +17,7 @@ namespace Menu
         public GameObject managedItemPrefab;
         public Transform itemsHolder;
         public GameObject emptyListInfo;
+        public UnityEngine.UI.Button closeButton;
 
         private List<CategoryItem> categoryItems = new List<CategoryItem>();
         private List<GeneratingManagedItem> managedItems = new List<GeneratingManagedItem>();
