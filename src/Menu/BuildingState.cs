@@ -19,12 +19,7 @@ namespace Menu
         public override void StartState(StartParameter startParameter)
         {
             base.StartState(startParameter);
-            connector.closeButton.onClick.AddListener(MenuCategoryNavigation.BackToGameplay);
-            categoryPanel = connector.GetComponentInChildren<CategoryPanelScript>();
-            if (categoryPanel != null)
-            {
-                categoryPanel.Init(typeof(BuildingState));
-            }
+            categoryPanel = MenuCategoryNavigation.StartTabScreen(connector, connector.closeButton, typeof(BuildingState));
             connector.Init(OnBuild, OnFinishBuild);
         }
 

@@ -12,12 +12,7 @@ namespace Menu
         public override void StartState(StartParameter startParameter)
         {
             base.StartState(startParameter);
-            connector.closeButton.onClick.AddListener(MenuCategoryNavigation.BackToGameplay);
-            CategoryPanelScript categoryPanel = connector.GetComponentInChildren<CategoryPanelScript>();
-            if (categoryPanel != null)
-            {
-                categoryPanel.Init(typeof(GeneratingStructureManageState));
-            }
+            MenuCategoryNavigation.StartTabScreen(connector, connector.closeButton, typeof(GeneratingStructureManageState));
             connector.Init();
         }
 

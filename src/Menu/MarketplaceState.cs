@@ -17,12 +17,7 @@ namespace Menu
         public override void StartState(StartParameter startParameter)
         {
             base.StartState(startParameter);
-            connector.closeButton.onClick.AddListener(MenuCategoryNavigation.BackToGameplay);
-            categoryPanel = connector.GetComponentInChildren<CategoryPanelScript>();
-            if (categoryPanel != null)
-            {
-                categoryPanel.Init(typeof(MarketplaceState));
-            }
+            categoryPanel = MenuCategoryNavigation.StartTabScreen(connector, connector.closeButton, typeof(MarketplaceState));
             connector.Init(Manager.Get<ModelManager>().marketSettings.marketConfigs);
         }
 

@@ -24,6 +24,18 @@ namespace Menu
             return null;
         }
 
+        // Starts a tab screen: its close button goes back to the game and its panel presses the tab of its state.
+        public static CategoryPanelScript StartTabScreen(Component connector, UnityEngine.UI.Button closeButton, System.Type state)
+        {
+            closeButton.onClick.AddListener(BackToGameplay);
+            CategoryPanelScript panel = connector.GetComponentInChildren<CategoryPanelScript>();
+            if (panel != null)
+            {
+                panel.Init(state);
+            }
+            return panel;
+        }
+
         public static void BackToGameplay()
         {
             StateMachineManager stateMachine = Manager.Get<StateMachineManager>();
