@@ -97,7 +97,9 @@ namespace Host
             STPetModule pets = ScriptableObject.CreateInstance<STPetModule>();
             pets.name = "STPetModule";
             pets.transformsParent = saved.transform;
-            managers.AddComponent<SaveTransformManager>().modules = new AbstractSTModule[] { mobs, pets };
+            SaveTransformManager manager = managers.AddComponent<SaveTransformManager>();
+            manager.modules = new AbstractSTModule[] { mobs, pets };
+            manager.prefabs = MobAssets.List().possibleMobs.ConvertAll(info => info.prefab);
         }
 
         static GameObject Badge(string name, params System.Type[] components)

@@ -114,6 +114,7 @@ public class Chunk : MonoBehaviour, IIndexable {
 		this.meshRenderer = GetComponent<MeshRenderer> ();
 		this.meshFilter = GetComponent<MeshFilter>();
 
+		currentLodNumber = lod;
 		CreateChunk (lod);
 	}
 

@@ -107,6 +107,13 @@ public class MobGenerator
         mob.LoadLod(currentLod);
     }
 
+    // The mob is kept elsewhere from now on, so the chunk's list no longer places it again.
+    public void ForgetMob(Mob mob)
+    {
+        if (chunkMobs != null)
+            chunkMobs.Remove(mob.runtimeData);
+    }
+
     public void OnChunkColliderEnable(bool enable)
     {
         colliderEnabled = enable;

@@ -109,6 +109,24 @@ public class MobTests
         Assert.True(Vector3.Distance(mob.transform.position, player.playerObject.transform.position) < away - 2f);
     }
 
+    // A tamed mob is kept as a pet: after a restart it stands where it was, still tamed.
+    [Fact]
+    public void ATamedMobComesBackAfterARestart()
+    {
+        PlayerController player = Play();
+        Mob mob = MobInView(player, Pettable.TAMED_LEVEL - 0.1f);
+        Game.Run("hold petButton 1");
+        Vector3 at = mob.transform.position.WithY(0f);
+        EngineHost.Broadcast("OnApplicationQuit");
+
+        Game.Restart();
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        Game.Run("wait 3");
+        Mob pet = Mobs().Single(m => m.GetComponent<Pettable>().isTamed);
+        Assert.True(Vector3.Distance(at, pet.transform.position.WithY(0f)) < 3f);
+    }
+
     [Fact]
     public void ATamedMobCarriesThePlayerUntilDismount()
     {

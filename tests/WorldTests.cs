@@ -105,12 +105,18 @@ public class WorldTests
         WorldSupervisor world = StartWorld();
         ChunkCreator chunks = world.chunkCreator;
         GameObject followed = chunks.followedObject;
-        Vector3 far = new Vector3(-224f, 80f, 160f);
+        Vector3 far = new Vector3(192f, 80f, 0f);
         followed.transform.position = far;
+        // New chunks whose structures flatten the ground are built again at their own detail, with no error.
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.IO.TextWriter stderr = System.Console.Error;
+        System.Console.SetError(log);
 
         EngineHost.Run(1.5f);
         followed.transform.position = far;
         Settle(world);
+        System.Console.SetError(stderr);
+        Assert.DoesNotContain("[Exception]", log.ToString());
 
         ChunkIndex there = IndexOf(world, far);
         Assert.Contains(there, chunks.spawnedChunks.Keys);
