@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Common.Managers;
 using Equipment;
 using Gameplay;
@@ -101,12 +102,18 @@ public class SaveTests
         WorldPlayerPrefs.get.Clear();
     }
 
-    // From gameplay the worlds tab re-creates another played world; each world keeps its own coins.
+    // From gameplay the worlds tab re-creates another played world; each world keeps its own coins
+    // and pets.
     [Fact]
-    public void SwitchingWorldsFromGameplayKeepsEachWorldsOwnCoins()
+    public void SwitchingWorldsFromGameplayKeepsEachWorldsOwnCoinsAndPets()
     {
         Game.Play();
         Manager.Get<SoftCurrencyManager>().OnCurrencyChange(-100);
+        Pettable pet = Object.FindObjectsOfType<Pettable>().First();
+        for (int i = 0; i < 5; i++)
+        {
+            pet.Tame();
+        }
         Restart();
         foreach (string command in new[] { "click Play", "click right", "click unlock", "click watchButton", "wait 0.2", "click watchButton", "wait 0.2", "tap 400 300", "wait 3" })
         {
@@ -114,6 +121,7 @@ public class SaveTests
         }
         Assert.Equal("Sunny Atoll", Manager.Get<WorldManager>().currentWorld.world.worldName);
         Assert.Equal(500, Manager.Get<SoftCurrencyManager>().softCurrency);
+        Assert.DoesNotContain(Object.FindObjectsOfType<Pettable>(), p => p.isTamed);
 
         // As the (hidden) worlds tab does.
         Manager.Get<StateMachineManager>().SetState<ChangeWorldState>(new ChangeWorldState.ChangeWorldStateParameter { showMenu = true });
@@ -122,6 +130,7 @@ public class SaveTests
         EngineHost.Run(3f);
         Assert.Equal("Green Island", Manager.Get<WorldManager>().currentWorld.world.worldName);
         Assert.Equal(400, Manager.Get<SoftCurrencyManager>().softCurrency);
+        Assert.Single(Object.FindObjectsOfType<Pettable>(), p => p.isTamed);
         Assert.Contains("chunk_0_0_0", Game.Run("find chunk_0_0_0"));
     }
 }
