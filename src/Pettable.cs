@@ -39,7 +39,7 @@ public class Pettable : MonoBehaviour
         Mob mob = GetComponent<Mob>();
         if (mob != null && mob.mobGenerator != null)
             mob.mobGenerator.ForgetMob(mob);
-        if (GetComponent<SaveTransform>() != null || !Manager.Contains<SaveTransformManager>())
+        if (!Manager.Contains<SaveTransformManager>())
             return;
         SaveTransform st = gameObject.AddComponent<SaveTransform>();
         st.PrefabName = name.Replace("(Clone)", string.Empty);
