@@ -162,6 +162,25 @@ public class PlayerTests
     }
 
     [Fact]
+    public void WhilePlacingABuildingTheHudShowsOnlyApplyAndCancel()
+    {
+        StartGameplay();
+        Game.Run("click Build");
+        Game.Run("click buildButton");
+        EngineHost.Run(1f);
+
+        string screen = Game.Screen();
+        Assert.Contains("moving None", screen);
+        Assert.Contains("button apply", screen);
+        Assert.DoesNotContain("button Fly", screen);
+        Assert.DoesNotContain("image Jump", screen);
+
+        // Cancel ends the placing (a static flag of the placer) and the walking buttons come back.
+        Game.Run("click cancel");
+        Assert.Contains("image Jump", Game.Screen());
+    }
+
+    [Fact]
     public void TheHudOpensTheBagAndShowsTheModuleOfWhatThePlayerLooksAt()
     {
         StateMachineManager machine = StartGameplay();

@@ -171,6 +171,8 @@ namespace Menu
                 EnableModule(mod.Key, true, mod.Value);
                 modulesEnabled.Add(mod.Key);
             }
+            // A module's OnSetActive may change the player's movement or camera: the buttons follow the player as it is now.
+            playerState = WorldSupervisor.instance.GetPlayerScript().GetPlayerState();
             HashSet<GameplayButtons> buttonsToEnable = ButtonsFromPlayerState(playerState);
             connector.EnableOnlyTheseButtons(buttonsToEnable);
             if (connector.playerBar != null)
