@@ -20,7 +20,8 @@ public class PlayerController : MonoBehaviour
     public Transform cameraTransform;
     public Audio.SoundSource soundSource;
     public ToolCollection toolCollection = new ToolCollection();
-    public CameraConfiguration firstPersonCameraConfig = new CameraConfiguration { distance = 0f, distanceMin = 0f, distanceMax = 0f, offset = new Vector3(0, 1.6f, 0) };
+    // The orbit turns by a drag scaled by its distance, so the first-person camera keeps a small one.
+    public CameraConfiguration firstPersonCameraConfig = new CameraConfiguration { distance = 0.4f, distanceMin = 0.4f, distanceMax = 0.4f, offset = new Vector3(0, 1.6f, 0) };
     // How far past the player the raycaster looks for interactables.
     public float interactionDistance = 6f;
 

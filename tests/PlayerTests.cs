@@ -162,6 +162,24 @@ public class PlayerTests
     }
 
     [Fact]
+    public void InFirstPersonADragTurnsThePlayerAndTheStickWalksTheNewWay()
+    {
+        StartGameplay();
+        Game.Run("menu Developer mode");
+        Game.Run("click CameraFirst");
+        EngineHost.Run(0.2f);
+
+        Game.Run("drag 1000 360 100 360");
+        Vector3 forward = Player().playerObject.transform.forward;
+        Assert.True(Vector3.Angle(Vector3.forward, forward) > 10f, "facing " + forward);
+        Vector3 start = Position();
+        Game.Run("stick 0 1 1");
+
+        Vector3 moved = Position() - start;
+        Assert.True(Vector3.Angle(new Vector3(moved.x, 0, moved.z), forward) < 10f, "moved " + moved + ", facing " + forward);
+    }
+
+    [Fact]
     public void WhilePlacingABuildingTheHudShowsOnlyApplyAndCancel()
     {
         StartGameplay();
