@@ -24,6 +24,9 @@ public class PlayerController : MonoBehaviour
     public CameraConfiguration firstPersonCameraConfig = new CameraConfiguration { distance = 0.4f, distanceMin = 0.4f, distanceMax = 0.4f, offset = new Vector3(0, 1.6f, 0) };
     // How far past the player the raycaster looks for interactables.
     public float interactionDistance = 6f;
+    // The upward speed of a jump and the pull that brings the body back down.
+    public float jumpSpeed = 10f;
+    public float jumpGravity = 20f;
 
     public PlayerMode currentPlayerMode = new PlayerMode();
     public MovementModeInformation currentMovementModeInformation;
@@ -155,11 +158,10 @@ public class PlayerController : MonoBehaviour
         {
             body.velocity = Vector3.zero;
         }
-        bool freeMovement = information.movementMode == MovementMode.Flying || information.movementMode == MovementMode.Swimming;
         YPositionKeeper keeper = playerObject.GetComponent<YPositionKeeper>();
         if (keeper != null)
         {
-            keeper.keepAtGround = !freeMovement;
+            keeper.keepAtGround = !IsFreeMovement();
         }
         if (information.movementMode == MovementMode.Flying)
         {
@@ -279,7 +281,37 @@ public class PlayerController : MonoBehaviour
         {
             return;
         }
-        movementController.AtFixedUpdate(ReadInput());
+        MovementInput input = ReadInput();
+        movementController.AtFixedUpdate(input);
+        Jump(input);
+    }
+
+    private bool IsFreeMovement()
+    {
+        return currentMovementMode == MovementMode.Flying || currentMovementMode == MovementMode.Swimming;
+    }
+
+    // A press of Jump on the ground lifts the body off the YPositionKeeper; it falls back until it
+    // meets the ground, where the keeper holds it again.
+    private void Jump(MovementInput input)
+    {
+        YPositionKeeper keeper = playerObject.GetComponent<YPositionKeeper>();
+        Rigidbody body = playerObject.GetComponent<Rigidbody>();
+        if (keeper == null || body == null || !movementEnabled || IsFreeMovement())
+        {
+            return;
+        }
+        if (keeper.keepAtGround && input.jumpButton)
+        {
+            keeper.keepAtGround = false;
+            body.velocity = new Vector3(body.velocity.x, jumpSpeed, body.velocity.z);
+        }
+        else if (!keeper.keepAtGround)
+        {
+            body.AddForce(Vector3.down * jumpGravity, ForceMode.Acceleration);
+            RaycastHit ground;
+            keeper.keepAtGround = body.velocity.y < 0f && (!Physics.Raycast(playerObject.transform.position, Vector3.down, out ground, 300f, LayerConst.GetFurnitureMask()) || ground.distance < 0.1f);
+        }
     }
 
     // The frame's input; none while the player stands still or there are no controls.

@@ -59,6 +59,20 @@ public class PlayerTests
     }
 
     [Fact]
+    public void JumpLiftsTheWalkingPlayerAndItComesBackToTheGround()
+    {
+        StartGameplay();
+        float ground = Position().y;
+
+        Game.Run("hold Jump 0.2");
+        Assert.True(Position().y > ground + 0.5f, "jumped from " + ground + " to " + Position().y);
+
+        EngineHost.Run(2f);
+        Assert.Equal(ground, Position().y, 1);
+        Assert.Equal(MovementMode.Walking, Player().currentMovementMode);
+    }
+
+    [Fact]
     public void TheFlyButtonOffersFlightForAnAdAndWatchingFliesUntilTheTimerEnds()
     {
         StateMachineManager machine = StartGameplay();
