@@ -221,7 +221,34 @@ namespace Host
                 view.transform.Find(name).SetParent(null, false);
                 typeof(T).GetField(name).SetValue(module, null);
             }
+            if (snapToModel)
+            {
+                SnapButtons(view.transform, module.transformToSnapToModel);
+            }
             return module;
+        }
+
+        // A module that follows its object: its buttons and repeat areas sit in a row on the point
+        // SnapToModel moves, each the size of a button.
+        static void SnapButtons(Transform view, RectTransform snapped)
+        {
+            List<Transform> buttons = new List<Transform>();
+            for (int i = 0; i < view.childCount; i++)
+            {
+                Transform part = view.GetChild(i);
+                if (part.GetComponent<Button>() != null || part.GetComponent<SimpleRepeatButton>() != null)
+                {
+                    buttons.Add(part);
+                }
+            }
+            for (int i = 0; i < buttons.Count; i++)
+            {
+                RectTransform rect = (RectTransform)buttons[i];
+                rect.SetParent(snapped, false);
+                rect.anchorMin = rect.anchorMax = new Vector2(0.5f, 0.5f);
+                rect.sizeDelta = new Vector2(100, 100);
+                rect.anchoredPosition = new Vector2(110 * i, 0);
+            }
         }
 
         // Near a mob: the pet area shows its icon, the follow button its follow or unfollow icon.
