@@ -1,6 +1,7 @@
-// The typed commands of the start: screen, click, hold, stick, tap, drag, wait, find, menu.
+// The typed commands of the start: screen, click, set, hold, stick, tap, drag, wait, find, menu.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -22,7 +23,11 @@ namespace Host
                 case "screen":
                     return Screen();
                 case "click":
-                    return Click(rest);
+                    return words.Length > 3 && float.TryParse(words[words.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out float x) && float.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)
+                        ? Click(string.Join(" ", words, 1, words.Length - 3), new Vector2(x, y))
+                        : Click(rest, null);
+                case "set":
+                    return Set(words[1], rest.Substring(words[1].Length).Trim());
                 case "hold":
                     return Hold(rest.Substring(0, rest.LastIndexOf(' ')).Trim(), Program.Number(words[words.Length - 1]));
                 case "stick":
@@ -75,6 +80,16 @@ namespace Host
             if (slider != null)
             {
                 return "slider " + element.name + " " + slider.value + " of " + slider.minValue + ".." + slider.maxValue;
+            }
+            InputField field = element.GetComponent<InputField>();
+            if (field != null)
+            {
+                return "field " + element.name + " \"" + field.text + "\"";
+            }
+            Dropdown dropdown = element.GetComponent<Dropdown>();
+            if (dropdown != null)
+            {
+                return "dropdown " + element.name + " " + string.Join(", ", dropdown.options.Select((o, i) => i == dropdown.value ? "[" + o.text + "]" : o.text));
             }
             Text label = element.GetComponent<Text>();
             if (label != null && !string.IsNullOrEmpty(label.text) && element.GetComponentInParent<Button>() == null)
@@ -144,16 +159,54 @@ namespace Host
             return null;
         }
 
-        static string Click(string text)
+        // A finger lifted from the button (at its centre or at the given point) as the click comes.
+        static string Click(string text, Vector2? point)
         {
             Transform element = Named(text, e => e.GetComponent<Button>() != null && e.GetComponent<Button>().IsActive() && e.GetComponent<Button>().interactable);
             if (element == null)
             {
                 return "no button " + text;
             }
-            element.GetComponent<Button>().OnPointerClick(Pointer(Center(element)));
+            Vector2 at = point ?? Center(element);
+            EngineHost.SetTouches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Ended });
+            element.GetComponent<Button>().OnPointerClick(Pointer(at));
+            EngineHost.SetTouches();
             EngineHost.Frame();
             return "clicked " + element.name;
+        }
+
+        // Types the text into an input field and ends the edit, moves a slider to the value or picks
+        // the dropdown's option of that text; each fires its events as a player's input does.
+        static string Set(string text, string value)
+        {
+            Transform element = Named(text, e => e.GetComponent<Selectable>() is Selectable input && (input is InputField || input is Slider || input is Dropdown) && input.IsActive() && input.interactable);
+            if (element == null)
+            {
+                return "no input field, slider or dropdown " + text;
+            }
+            InputField field = element.GetComponent<InputField>();
+            Slider slider = element.GetComponent<Slider>();
+            Dropdown dropdown = element.GetComponent<Dropdown>();
+            if (field != null)
+            {
+                field.text = value;
+                field.onEndEdit.Invoke(field.text);
+            }
+            else if (slider != null)
+            {
+                slider.value = Program.Number(value);
+            }
+            else
+            {
+                int option = dropdown.options.FindIndex(o => string.Equals(o.text, value, StringComparison.OrdinalIgnoreCase));
+                if (option < 0)
+                {
+                    return "no option " + value + " in " + element.name;
+                }
+                dropdown.value = option;
+            }
+            EngineHost.Frame();
+            return "set " + element.name + " to " + value;
         }
 
         static string Hold(string text, float seconds)
