@@ -40,7 +40,7 @@ public class MovementButtons
 	{
 		Debug.LogError(point);
 		Vector3 worldPoint;
-		RectTransformUtility.ScreenPointToWorldPointInRectangle(area, point, CameraCache.mainCamera, out worldPoint);
+		RectTransformUtility.ScreenPointToWorldPointInRectangle(area, point, null, out worldPoint);
 		toMove.anchoredPosition = worldPoint;
 	}
 }

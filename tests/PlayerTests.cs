@@ -238,4 +238,12 @@ public class PlayerTests
         Assert.False(gameplay.IsSpawnedAndActive(GameplayModules.Interaction));
         Assert.DoesNotContain("button interactionButton", Game.Screen());
     }
+
+    [Fact]
+    public void TheStickMovesToWhereAFingerPressesTheAnalogArea()
+    {
+        StartGameplay();
+        Game.Run("click AnalogPlaceChanger 200 300");
+        Assert.Equal(new Vector2(200, 300), Object.FindObjectOfType<Common.GameUI.AnalogController>().GetComponent<RectTransform>().anchoredPosition);
+    }
 }
