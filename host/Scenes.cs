@@ -54,6 +54,7 @@ namespace Host
             AddState<GenericPopupState>(states, GenericPopupView());
             AddState<GetForAdPopupState>(states, Views.Make<GetForAdPopupStateConnector>());
             AddState<RateUsState>(states, RateUsView());
+            AddState<FeedbackState>(states, Views.Make<FeedbackStateConnector>());
             AddState<IntroState>(states, Views.Make<IntroStateConnector>());
             GameManagers.Add(managers);
             DevMode.Add(managers);

@@ -273,7 +273,7 @@ public class LevelThingsContainer : MonoBehaviour
 				if (renderer != null)
 				{
 					Material material = renderer.material;
-					if (i == 0)
+					if (i == currentIndex)
 					{
 						material.SetFloat("_Brightness", 1f);
 					}

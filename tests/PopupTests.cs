@@ -57,8 +57,6 @@ public class PopupTests
 
         Assert.IsType<RateUsState>(machine.currentState);
         Assert.Contains("button returnButton", Game.Screen());
-        Game.Run("click star4");
-        Assert.IsType<RateUsState>(machine.currentState);
         Game.Run("click returnButton");
         Assert.IsType<TitleState>(machine.currentState);
     }

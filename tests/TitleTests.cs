@@ -33,9 +33,12 @@ public class TitleTests
         Assert.IsType<ChangeWorldState>(machine.currentState);
         string first = Game.Screen();
         Assert.Contains("button left \"<\" (disabled)", first);
+        Assert.Equal(1f, Brightness("world0"));
         Game.Run("click right");
         string second = Game.Screen();
         Assert.Contains("button right \">\" (disabled)", second);
+        Assert.Equal(0.05f, Brightness("world0"));
+        Assert.Equal(1f, Brightness("world1"));
         Assert.NotEqual(WorldName(first), WorldName(second));
         Assert.Equal(1, Manager.Get<WorldManager>().CurrentWorldIndex);
         Game.Run("click left");
@@ -178,8 +181,29 @@ public class TitleTests
         Assert.DoesNotContain("AdsRemovedStat", sent);
     }
 
+    [Fact]
+    public void RateUsStarOpensTheFeedbackScreenWhoseReturnBringsBackRateUs()
+    {
+        StateMachineManager machine = Game.Start();
+        Game.Run("click RATE US");
+        Game.Run("click star4");
+        Assert.IsType<FeedbackState>(machine.currentState);
+        Assert.DoesNotContain("star4", Game.Screen());
+
+        Game.Run("click returnButton");
+        Assert.IsType<RateUsState>(machine.currentState);
+        Assert.Contains("star4", Game.Screen());
+    }
+
     static string WorldName(string screen)
     {
         return screen.Split('\n').First(line => line.Contains("text worldName"));
+    }
+
+    // The carousel's model of a world: the selected one is lit, the others dimmed.
+    static float Brightness(string world)
+    {
+        return UnityEngine.Object.FindObjectsOfType<LevelRepresentation>().First(model => model.name == world + "(Clone)")
+            .GetComponentInChildren<MeshRenderer>().material.GetFloat("_Brightness");
     }
 }

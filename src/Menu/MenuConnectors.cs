@@ -45,12 +45,31 @@ namespace Menu
         }
     }
 
-    public class FeedbackState : State
+    public class FeedbackStateConnector : UIConnector
+    {
+        public Action onReturnButtonClicked;
+
+        public Button returnButton;
+
+        private void Awake()
+        {
+            returnButton.onClick.AddListener(() => onReturnButtonClicked());
+        }
+    }
+
+    // The feedback screen; in noEmailMode, the only mode asked for, it has no e-mail field and its return button runs onReturn.
+    public class FeedbackState : LowPolyState<FeedbackStateConnector>
     {
         public class FeedbackStateStartParameter : StartParameter
         {
             public Action onReturn;
             public bool noEmailMode;
+        }
+
+        public override void StartState(StartParameter startParameter)
+        {
+            base.StartState(startParameter);
+            connector.onReturnButtonClicked = ((FeedbackStateStartParameter)startParameter).onReturn;
         }
     }
 }

@@ -28,6 +28,7 @@ namespace Menu
 				},
 				noEmailMode = true
 			};
+			stateMachineManager.PushState<FeedbackState>(startParameter);
 		}
 
 		private void OnReturn()
