@@ -43,10 +43,12 @@ public class BuyLandMapModule : MapModule
         {
             if (Manager.Get<SoftCurrencyManager>().softCurrency >= worldManager.landValue)
             {
-                new LowPolyStatSender.LandBoughtStat(worldManager.landValue);
+                new LowPolyStatSender.LandBoughtStat(-worldManager.landValue);
                 Manager.Get<SoftCurrencyManager>().OnCurrencyChange(-worldManager.landValue);
                 worldManager.OnLandBought();
                 polygonSectorDrawer.polygonsData[selectedPolygonId].isOwned = true;
+                WorldPlayerPrefs.get.SetBool(SectorKeeper.BOUGHT_DISTRICT_KEY + selectedPolygonId, true);
+                WorldPlayerPrefs.get.Save();
                 // The loaded chunks of the bought district put up its fence now.
                 foreach (var index in WorldSupervisor.instance.sectorKeeper.discrictsToChunks[selectedPolygonId])
                 {

@@ -263,7 +263,7 @@ public class QuestManager : Manager, IGameCallbacksListener
 
     public void ShowCurrentQuestFinish(int goldReceived)
     {
-        new LowPolyStatSender.QuestStat("finished", currentQuest.isRandomized, goldReceived);
+        new LowPolyStatSender.QuestStat("finished", !currentQuest.isRandomized, goldReceived);
 
         string text = string.Empty;
 
@@ -352,9 +352,9 @@ public class QuestManager : Manager, IGameCallbacksListener
     public void SaveQuests()
     {
         string jsonQuestList;
-        // An empty queue is stored as an empty string, which LoadQuests treats as nothing to
-        // restore.
-        if (initialQuestQueue != null && initialQuestQueue.Count > 0)
+        // A missing queue is stored as an empty string, which LoadQuests treats as nothing to
+        // restore; an empty one is kept, so a finished scripted queue stays finished.
+        if (initialQuestQueue != null)
         {
             jsonQuestList = JsonUtility.ToJson(new QuestList(initialQuestQueue));
             WorldPlayerPrefs.get.SetString(PREFS_KEY_QUEUE, jsonQuestList);

@@ -33,6 +33,8 @@ public class SectorKeeper
     }
 
     private const string HEIGHT_MAP_FILE = "{0}_heightmap.bytes";
+    // The world's store keeps this key, followed by the district's id, for each district bought.
+    public const string BOUGHT_DISTRICT_KEY = "district.bought.";
 
     private SectorAsset sector;
     private WorldCreatorConfig config;
@@ -474,10 +476,14 @@ public class SectorKeeper
             }
         }
 
-        // The district the player starts in is theirs from the start.
+        // The district the player starts in is theirs from the start, and so are those bought.
         if (config.startingPolygonId >= 0 && config.startingPolygonId < sector.sector.polygons.Count)
         {
             sector.sector.polygons[config.startingPolygonId].isOwned = true;
+        }
+        foreach (SimplePolygon polygon in sector.sector.polygons)
+        {
+            polygon.isOwned |= WorldPlayerPrefs.get.GetBool(BOUGHT_DISTRICT_KEY + polygon.id);
         }
     }
 

@@ -14,10 +14,12 @@ public static class Game
         return Restart();
     }
 
-    // A new start on the same data folder, at the title.
+    // A new start on the same data folder, at the title. The world store is one object for the
+    // whole process: a new process starts with it empty.
     public static StateMachineManager Restart()
     {
         EngineHost.Reset();
+        WorldPlayerPrefs.get.Clear();
         Host.Scenes.Register();
         SceneManager.LoadScene("Title");
         EngineHost.Run(0.2f);

@@ -112,6 +112,29 @@ public class MapTests
     }
 
     [Fact]
+    public void BoughtLandIsStillOwnedWithItsFenceAfterARestart()
+    {
+        MapState map = OpenMap();
+        SimplePolygon next = ForSale(map)[0];
+        Tap(map, next);
+        Game.Run("click Buy land");
+        EngineHost.Run(0.2f);
+
+        // A new process makes the island afresh, with nothing owned yet.
+        foreach (SimplePolygon district in map.polygonSectorDrawer.polygonsData.Values)
+        {
+            district.isOwned = false;
+        }
+        Game.Restart();
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        EngineHost.Run(3f);
+
+        Assert.True(next.isOwned);
+        Assert.True(Manager.Get<FenceManager>().polygonToFence.ContainsKey(next));
+    }
+
+    [Fact]
     public void OnlyLandNextToOwnedLandIsSoldAndTooFewCoinsOffersCoinsForAVideo()
     {
         MapState map = OpenMap();

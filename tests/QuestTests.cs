@@ -15,8 +15,6 @@ public class QuestTests
     // Into gameplay with the first-run pages turned through, then the tracker's button after its delay.
     static StateMachineManager PlayAndAskForAQuest()
     {
-        // The world store is one object for the whole process: a new process starts with it empty.
-        WorldPlayerPrefs.get.Clear();
         StateMachineManager machine = Game.Play();
         for (int i = 0; i < 3; i++)
         {
@@ -30,8 +28,6 @@ public class QuestTests
     // The same data folder, a new start, back into the same world.
     static StateMachineManager Restart()
     {
-        EngineHost.Reset();
-        WorldPlayerPrefs.get.Clear();
         Game.Restart();
         Game.Run("click Play");
         Game.Run("tap 400 300");
@@ -126,6 +122,32 @@ public class QuestTests
             Assert.Contains("Thanks for the " + asked, Game.Screen());
             Game.Run("click okButton");
         }
+    }
+
+    // Past the scripted quests a restart keeps the random quest taken and offers no scripted one again.
+    [Fact]
+    public void ARestartAfterTheScriptedQuestsKeepsTheRandomQuest()
+    {
+        PlayAndAskForAQuest();
+        QuestManager quests = Manager.Get<QuestManager>();
+        Game.Run("click okButton");
+        Manager.Get<ItemManager>().playerItems.AddItem("Wood", 1);
+        Game.Run("wait 1");
+        Game.Run("click okButton");
+        quests.CheckForQuests();
+        Game.Run("click okButton");
+        quests.OnActionPerformed("bought.land");
+        Game.Run("wait 4");
+        Game.Run("click okButton");
+        quests.CheckForQuests();
+        Game.Run("click okButton");
+        string asked = quests.currentQuest.itemNames[0];
+
+        Restart();
+        quests = Manager.Get<QuestManager>();
+        Assert.True(quests.currentQuest.isRandomized);
+        Assert.Equal(asked, quests.currentQuest.itemNames[0]);
+        Assert.Empty(quests.initialQuestQueue);
     }
 
     // Gathering a district's resources (the item manager's CollectItem, as each gather ends) fills
