@@ -96,6 +96,17 @@ public class MinigameTests
     }
 
     [Fact]
+    public void ReturnFromTheDunkTankShowsTheStandsUseButtonAgain()
+    {
+        StateMachineManager machine = ToStand(0.85f);
+        Game.Run("click useButton");
+        Game.Run("click returnButton");
+        EngineHost.Run(0.5f);
+        Assert.IsType<GameplayState>(machine.currentState);
+        Assert.Contains("button useButton", Game.Screen());
+    }
+
+    [Fact]
     public void ShortOfCoinsTheTicketIsRefused()
     {
         StateMachineManager machine = ToStand(0.5f);

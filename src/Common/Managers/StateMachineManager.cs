@@ -79,6 +79,11 @@ namespace Common.Managers
 
         private void SetState(State state, StartParameter startParameter)
         {
+            // Setting the state that is already alone on the stack keeps it and its view.
+            if (stack.Count == 1 && currentState == state)
+            {
+                return;
+            }
             while (stack.Count > 0)
             {
                 State top = currentState;
