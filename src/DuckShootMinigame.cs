@@ -50,6 +50,7 @@ public class DuckShootMinigame : TapMinigame
     public override int ticketCost { get { return Manager.Get<ModelManager>().minigameSettings.GetConfigForName("duckshooting").entryCost; } }
     public GameObject gun;
     Animator gunAnimator;
+    Coroutine duckCycle;
 
     public override void Restart()
     {
@@ -108,6 +109,10 @@ public class DuckShootMinigame : TapMinigame
 
     public override void EndGame()
     {
+        if (duckCycle != null)
+        {
+            StopCoroutine(duckCycle);
+        }
         playing = false;
         gun.SetActive(false);
         OnReward();
@@ -215,7 +220,11 @@ public class DuckShootMinigame : TapMinigame
     void RandomizeDuck(bool hit = false)
     {
         timeToNextDuck = UnityEngine.Random.Range(minInterval, maxInterval);
-        StartCoroutine(HideAndMoveDuckRoutine(hit));
+        if (duckCycle != null)
+        {
+            StopCoroutine(duckCycle);
+        }
+        duckCycle = StartCoroutine(HideAndMoveDuckRoutine(hit));
     }
 
     void HideDuck()

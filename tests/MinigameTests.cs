@@ -69,6 +69,42 @@ public class MinigameTests
         Assert.DoesNotContain("chance3", screen);
     }
 
+    // Runs frames until the duck stand's duck plays its rising clip.
+    static void UntilTheDuckRises()
+    {
+        Animator duck = Object.FindObjectOfType<DuckShootMinigame>().duckAnimator;
+        for (int i = 0; i < 150 && duck.GetCurrentAnimatorClipInfo(0)[0].clip.name != "reset"; i++)
+        {
+            EngineHost.Frame();
+        }
+    }
+
+    [Fact]
+    public void AHitOnARisingDuckCostsNoChance()
+    {
+        StateMachineManager machine = ToStand(0.5f);
+        Game.Run("click useButton");
+        UntilTheDuckRises();
+        EngineHost.Run(0.2f);
+        Game.Run("click tapButton");
+        EngineHost.Run(1f);
+        string screen = Game.Screen();
+        Assert.Contains("text scoreText \"1\"", screen);
+        Assert.Contains("chance3", screen);
+    }
+
+    [Fact]
+    public void ANewRoundStartsWithoutTheLastRoundsDuck()
+    {
+        StateMachineManager machine = ToStand(0.5f);
+        Game.Run("click useButton");
+        UntilTheDuckRises();
+        Game.Run("click returnButton");
+        Game.Run("click useButton");
+        EngineHost.Run(0.6f);
+        Assert.Contains("chance3", Game.Screen());
+    }
+
     [Fact]
     public void DunkTankHitPaysOnceAndEnds()
     {
