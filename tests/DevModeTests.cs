@@ -164,6 +164,17 @@ public class DevModeTests
         }
     }
 
+    // The wait state covers the two scene loads; past its time the player keeps gameplay and its HUD.
+    [Fact]
+    public void TheTestWorldKeepsGameplayPastTheWaitStatesTime()
+    {
+        StateMachineManager machine = PlayAsDeveloper();
+        Game.Run("click TestWorld");
+        EngineHost.Run(12f);
+        Assert.IsType<GameplayState>(machine.currentState);
+        Assert.Contains("button Map", Game.Screen());
+    }
+
     [Fact]
     public void DebugMinimapMarksWhereThePlayerIs()
     {

@@ -90,6 +90,8 @@ namespace Common.Managers
                 stack.RemoveAt(stack.Count - 1);
                 top.FinishState();
             }
+            // The finished states' timed work on the machine (a WaitState's timed pop) ends with them.
+            StopAllCoroutines();
             stack.Add(state);
             state.StartState(startParameter);
         }
