@@ -31,6 +31,9 @@ namespace Host
             WorldCreatorConfig config = UnityEngine.Object.Instantiate(Worlds.Config(0));
             config.worldName = "testWorld";
             config.sizeOfTexture = 1024;
+            // Chunks of 64 m, samples 4 m apart: the 1024 texels span 4 km and hold the start (1040, 753)
+            // and the rows well inside (at the first world's 2 m the start sat on the sector's east edge).
+            config.sizeOfChunk = 64;
             // Chunks out to where the rows are laid out, some 90 m from the start.
             config.spawningRange = 8;
             EngineHost.RegisterResource("Data/RealTestWorld/TestWorldConfig", config);
