@@ -89,23 +89,39 @@ public class DevModeTests
         Assert.Contains("button DebugRemoveAds", Game.Screen());
     }
 
-    // The brush's edits go to the height map (at the texels GoInCircles takes, off the brush by the
-    // module's own offsets) and rebuild the chunks by the brush.
+    static float Ground(Vector3 position)
+    {
+        Assert.True(Physics.Raycast(position + Vector3.up * 200f, Vector3.down, out RaycastHit hit, 400f, LayerConst.GetTerrainLayerMask()));
+        return hit.point.y;
+    }
+
+    // The brush's edits go to the height map under the brush and rebuild the chunks there: raise and
+    // lower through their buttons, flatten to the slider's height, paint the chosen biome.
     [Fact]
-    public void TerrainEditingRaisesAndLowersTheHeightMap()
+    public void TerrainEditingChangesTheGroundUnderTheBrush()
     {
         PlayAsDeveloper();
         Game.Run("click terrainEditingButton");
         try
         {
-            SectorKeeper keeper = WorldSupervisor.instance.sectorKeeper;
-            int size = keeper.runtimeHeightMapTexture.width;
-            float before = keeper.GetHeights(0, 0, size, size).Sum();
+            TerrainEditingModule module = UnityEngine.Object.FindObjectOfType<TerrainEditingModule>();
+            Transform brush = WorldSupervisor.instance.GetPlayerObject().transform.Find("brush(Clone)");
+            float before = Ground(brush.position);
             Game.Run("hold upTerrain 0.5");
-            float raised = keeper.GetHeights(0, 0, size, size).Sum();
+            float raised = Ground(brush.position);
             Assert.True(raised > before + 1f);
             Game.Run("hold lowerTerrain 0.5");
-            Assert.True(keeper.GetHeights(0, 0, size, size).Sum() < raised - 1f);
+            Assert.True(Ground(brush.position) < raised - 1f);
+
+            module.modeDropdown.value = 0;
+            module.flattenHeightSlider.value = 0.5f;
+            Game.Run("hold flattenTerrain 0.5");
+            Assert.Equal(30f, Ground(brush.position), 0);
+
+            module.modeDropdown.value = 3;
+            module.biomDropdown.value = module.biomDropdown.options.FindIndex(option => option.text == "DESERT");
+            Game.Run("hold paintButton 0.5");
+            Assert.Equal(WorldGenerator.PixelColorsProvider.PixelType.DESERT, BiomChecker.WorldPositionToBiom(brush.position));
             Game.Run("click closeButton");
             Assert.Contains("button BagMenu", Game.Screen());
         }

@@ -27,8 +27,6 @@ namespace Menu
         public float editingVal = 1f;
         public float updateFrequency = 0.2f;
         public float brushSize = 10;
-        private int xplus = 34;
-        private int yplus = 24;
         public float brushSizeIncrement = 0.5f;
         private float timer = 0;
         private Texture2D runtimeHeightMapTexture;
@@ -302,8 +300,8 @@ namespace Menu
                 var chunkIndex = ChunkIndex.GetFromPosition(brushInstance.transform.position, sizeOfChunk);
 
                 var pos = WorldSupervisor.instance.GetDataPosition(brushInstance.transform.position);
-                pos.x += (38+xplus);
-                pos.y += (27+yplus);
+                pos.x -= (int)brushSize/4;
+                pos.y -= (int)brushSize/4;
                 WorldSupervisor.instance.sectorKeeper.SetColors(pos, col,  (int)brushSize / 2, (int)brushSize/2);
 
                 UpdateChunk(WorldSupervisor.instance.chunkCreator.chunkIndexToChunk[chunkIndex]);
@@ -319,8 +317,8 @@ namespace Menu
             var chunkIndex = ChunkIndex.GetFromPosition(brushInstance.transform.position, sizeOfChunk);
 
             var pos = WorldSupervisor.instance.GetDataPosition(brushInstance.transform.position);
-            pos.x += (xplus-(int)(brushSize/2));
-            pos.y += yplus;
+            pos.x -= (int)(brushSize/2);
+            pos.y -= (int)(brushSize/2);
             float[] heightMap = WorldSupervisor.instance.sectorKeeper.GetHeights(pos.x, pos.y, (int)brushSize,  (int)brushSize);
             Color[] newColors = new Color[heightMap.Length];
             GoInCircles(ref heightMap, ref newColors, increment);
@@ -341,8 +339,8 @@ namespace Menu
             var chunkIndex = ChunkIndex.GetFromPosition(brushInstance.transform.position, sizeOfChunk);
 
             var pos = WorldSupervisor.instance.GetDataPosition(brushInstance.transform.position);
-            pos.x += (xplus-(int)(brushSize/2));
-            pos.y += yplus;
+            pos.x -= (int)(brushSize/2);
+            pos.y -= (int)(brushSize/2);
             float[] heightMap = WorldSupervisor.instance.sectorKeeper.GetHeights(pos.x, pos.y, (int)brushSize,  (int)brushSize);
             Color[] newColors = new Color[heightMap.Length];
             FlattenInCircles(ref heightMap, ref newColors, flattenHeight);
