@@ -79,12 +79,19 @@ namespace Common.Managers
 
         private void SetState(State state, StartParameter startParameter)
         {
+            // Setting the state that is already alone on the stack keeps it and its view.
+            if (stack.Count == 1 && currentState == state)
+            {
+                return;
+            }
             while (stack.Count > 0)
             {
                 State top = currentState;
                 stack.RemoveAt(stack.Count - 1);
                 top.FinishState();
             }
+            // The finished states' timed work on the machine (a WaitState's timed pop) ends with them.
+            StopAllCoroutines();
             stack.Add(state);
             state.StartState(startParameter);
         }
