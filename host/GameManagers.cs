@@ -2,9 +2,7 @@
 // are given (host/Data.cs), and the item states the HUD's menu buttons push (BagState, EmptyState).
 // For the world (S2): a resource structure's prefab gets its CollectableInteractable from
 // GameManagers.AddCollectable(prefab, "Wood"); WorldCreatorConfig.mainResources from
-// GameManagers.MainResources(). Both read the ItemManager the Title scene made. While the world's
-// structure lists hold no resource, StartingResource puts one tree a few steps ahead of the player
-// when gameplay starts, so there is something to gather.
+// GameManagers.MainResources(). Both read the ItemManager the Title scene made.
 using System.Collections.Generic;
 using Common.Managers;
 using Equipment;
@@ -55,7 +53,6 @@ namespace Host
             managers.AddComponent<SkinManager>().skins = DevMode.Skins();
             managers.AddComponent<AvatarManager>().avatars = new List<Sprite> { Data.Sprite("AvatarMale"), Data.Sprite("AvatarFemale") };
             managers.AddComponent<FenceManager>();
-            managers.AddComponent<StartingResource>();
 
             Scenes.AddState<BagState>(managers.transform, BagView());
             GameObject empty = new GameObject("EmptyState", typeof(EmptyState));
@@ -143,62 +140,6 @@ namespace Host
             collectable.collectable = (Collectable)Manager.Get<ItemManager>().itemContrainer.GetItem(itemName);
             collectable.moduleToShow = GameplayModules.Interaction;
             return collectable;
-        }
-    }
-
-    // A tree beside the start while the world generates no resources: a collider on the
-    // Interactable layer with the wood's CollectableInteractable, as a resource structure holds them.
-    public class StartingResource : MonoBehaviour, IGameCallbacksListener
-    {
-        Vector3? place;
-
-        void Start()
-        {
-            Manager.Get<GameCallbacksManager>().RegisterListener(this);
-        }
-
-        public void OnGameplayStarted()
-        {
-            if (FindObjectOfType<CollectableInteractable>() != null || WorldSupervisor.instance == null)
-            {
-                return;
-            }
-            Transform player = WorldSupervisor.instance.GetPlayerScript().playerObject.transform;
-            place = player.position + player.forward * 8f;
-        }
-
-        // The tree stands on the ground once the terrain under it has loaded.
-        void Update()
-        {
-            RaycastHit ground;
-            if (place == null || !Physics.Raycast(place.Value + Vector3.up * 200f, Vector3.down, out ground, 400f, LayerConst.GetTerrainLayerMask()))
-            {
-                return;
-            }
-            place = null;
-            GameObject tree = new GameObject("Tree", typeof(BoxCollider));
-            tree.transform.position = ground.point;
-            BoxCollider box = tree.GetComponent<BoxCollider>();
-            box.size = new Vector3(1f, 8f, 1f);
-            box.center = new Vector3(0f, 4f, 0f);
-            GameManagers.AddCollectable(tree, "Wood");
-        }
-
-        public void OnGameplayRestarted()
-        {
-            OnGameplayStarted();
-        }
-
-        public void OnGameSavedFrequent()
-        {
-        }
-
-        public void OnGameSavedInfrequent()
-        {
-        }
-
-        public void OnGameplayFinishedWaiting()
-        {
         }
     }
 }

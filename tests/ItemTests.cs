@@ -17,7 +17,11 @@ public class ItemTests
         EngineHost.Run(1.7f);
         Game.ClosePages();
         Assert.IsType<GameplayState>(machine.currentState);
-        Game.Run("stick 0 1 0.6");
+        // Back, then left to stand before the generated tree nearest the start.
+        Game.Run("stick 0 -1 0.6");
+        Game.Run("wait 1");
+        Game.Run("stick -1 0 0.35");
+        Game.Run("wait 1");
         Assert.Contains("button interactionButton", Game.Screen());
         Assert.Contains("items Wood 5,", Game.Screen());
 
