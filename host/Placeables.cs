@@ -124,6 +124,7 @@ namespace Host
             site.tapeRenderer = new GameObject("tape", typeof(LineRenderer)).GetComponent<LineRenderer>();
             site.tapeRenderer.transform.SetParent(prefab.transform, false);
             site.tapeRenderer.positionCount = 5;
+            site.tapeRenderer.useWorldSpace = false;
             prefab.AddComponent<Interactable>().moduleToShow = GameplayModules.ConstructionSite;
             StructureInfo info = Info("ConstructionSite", prefab, Vector3.one);
             info.terrainEffect = global::Structures.TerrainEffect.None;

@@ -86,6 +86,18 @@ public class BuildingTests
         Assert.Contains("Cottage1", Game.Run("find Cottage"));
     }
 
+    // A site's bounds, which placing checks other buildings against, lie around the site, not back to the world's origin.
+    [Fact]
+    public void ASiteHasItsOwnBounds()
+    {
+        BuyCottage();
+        Game.Run("click apply");
+        EngineHost.Run(1f);
+        ConstructionSiteSpawningStructure site = Object.FindObjectOfType<ConstructionSiteSpawningStructure>();
+        Vector3 size = Manager.Get<PlaceableManager>().GetByName("Cottage").GetCurrentWorldRep().GetSize();
+        Assert.True(Vector3.Distance(site.bounds.center, site.transform.position) < 1f && site.bounds.size.magnitude < size.magnitude, site.bounds + " " + site.transform.position);
+    }
+
     [Fact]
     public void LandNotOwnedShowsAPopup()
     {
