@@ -1,5 +1,5 @@
 // The building menus the HUD opens: the build list (BuildingState), the marketplace, the catalog of
-// structures placed from the inventory and the Manage screen, each with its connector view and rows;
+// structures placed from the inventory and the Manage screen (with the bank), each with its connector view and rows;
 // the market's prices and the catalog's furniture.
 using System.Collections.Generic;
 using Common.Managers;
@@ -98,6 +98,19 @@ namespace Host
             connector.blende.SetActive(false);
             // The bank the passive income fills: its button shows the banked coins and collects them.
             ((Button)Views.Part(view.transform, "bankButton", typeof(Button))).gameObject.AddComponent<BankCollectButton>();
+            // Beside it, the bank's coin stacks (shown by how full it is) and the earnings: coins and each resource's total.
+            BankAnimationScript bank = (BankAnimationScript)Views.Part(view.transform, "bank", typeof(BankAnimationScript));
+            for (int i = 0; i < bank.coinStacks.Length; i++)
+            {
+                bank.coinStacks[i] = (GameObject)Views.Part(bank.transform, "coinStack" + (i + 1), typeof(GameObject));
+                bank.coinStacks[i].AddComponent<Image>().sprite = Data.Sprite("Coin");
+            }
+            EarningIndicator earnings = (EarningIndicator)Views.Part(view.transform, "earningIndicator", typeof(EarningIndicator));
+            earnings.softCurrencyImage = (Image)Views.Part(earnings.transform, "softCurrencyImage", typeof(Image));
+            earnings.softCurrencyImage.sprite = Data.Sprite("Coin");
+            earnings.earningsText = (Text)Views.Part(earnings.transform, "earningsText", typeof(Text));
+            earnings.resourceImage = (Image)Views.Part(earnings.transform, "resourceImage", typeof(Image));
+            earnings.resourceValueText = (Text)Views.Part(earnings.transform, "resourceValueText", typeof(Text));
             return view;
         }
 
