@@ -45,7 +45,8 @@ namespace Host
         }
 
         // The debug panel's further parts: the button that turns terrain editing on (its module's close
-        // button turns it off), the minimap of the biomes with the player's track and the compass.
+        // button turns it off), the minimap of the biomes with the player's track, the compass and the
+        // buttons that change the player's skin, whole or a part at a time.
         public static void DebugPanel(Transform debugPanel)
         {
             Button button = (Button)Views.Part(debugPanel, "terrainEditingButton", typeof(Button));
@@ -59,6 +60,22 @@ namespace Host
             DebugCompass arrows = compass.AddComponent<DebugCompass>();
             arrows.northArrow = (Image)Views.Part(compass.transform, "northArrow", typeof(Image));
             arrows.southArrow = (Image)Views.Part(compass.transform, "southArrow", typeof(Image));
+
+            foreach (string handler in new[] { "NextSkin", "NextHead", "NextBody", "NextLegs" })
+            {
+                ((Button)Views.Part(debugPanel, handler, typeof(Button))).gameObject.AddComponent<SkinSwitch>().handler = handler;
+            }
+        }
+
+        // A skin button's click as the scene wired it: the named handler of the player's PlayerGraphic.
+        class SkinSwitch : MonoBehaviour
+        {
+            public string handler;
+
+            void Awake()
+            {
+                GetComponent<Button>().onClick.AddListener(() => typeof(PlayerGraphic).GetMethod(handler).Invoke(WorldSupervisor.instance.GetPlayerScript().playerGraphic, null));
+            }
         }
 
         // The button's click as the scene wired it: TerrainEditingModule.ActivateMode.
