@@ -74,6 +74,7 @@ public class BuildingTests
         Game.Run("stick 0 1 1");
     }
 
+    // Each site's skip works: the tower's too, after the cottage's site and its module are gone.
     [Fact]
     public void AVideoSkipsTheBuildingTime()
     {
@@ -84,6 +85,18 @@ public class BuildingTests
         Game.Run("click skipButton");
         EngineHost.Run(1f);
         Assert.Contains("Cottage1", Game.Run("find Cottage"));
+
+        Game.Run("click Build");
+        EngineHost.Run(0.2f);
+        Game.Run("click CategoryBuildings");
+        Game.Run("click buildButton");
+        EngineHost.Run(1f);
+        Game.Run("stick -1 0 0.5");
+        Game.Run("click apply");
+        EngineHost.Run(1f);
+        Game.Run("click skipButton");
+        EngineHost.Run(1f);
+        Assert.Contains("Tower1", Game.Run("find Tower"));
     }
 
     // A site's bounds, which placing checks other buildings against, lie around the site, not back to the world's origin.

@@ -3,7 +3,7 @@
  * time. OnSetActive binds the site from the start data and labels the skip button in minutes from
  * the "buildingskip" reward config. Update refreshes the slider and countdown each frame from the
  * placeable's timer. Once the site object is gone, Update asks the player controller to update
- * gameplay instead. Skip clicks are throttled to one per four real-time seconds.
+ * gameplay instead. Skip clicks are throttled to one per four real-time seconds while the module is shown.
  */
 using Common.Managers;
 using Common.Managers.States.UI;
@@ -61,6 +61,11 @@ public class ConstructionSiteModule : GameplayModule {
 
 	System.Collections.IEnumerator WaitToShowAd(){
 		yield return new WaitForSecondsRealtime(4);
+		canClick = true;
+	}
+
+	// Deactivating the module stops that coroutine, so clicks are re-enabled here for the next site.
+	public override void OnDeactivate(){
 		canClick = true;
 	}
 
