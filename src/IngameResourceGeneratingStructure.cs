@@ -66,6 +66,8 @@ public class IngameResourceGeneratingStructure : IngamePlaceableStructure
 
     public override void OnUpgrade()
     {
+        // Raised from the Manage screen (the placeable) or from the building's own screen (its generator), both take the level.
+        generatingPlaceable.currentLevel = placeable.currentLevel = Mathf.Max(generatingPlaceable.currentLevel, placeable.currentLevel);
         Manager.Get<PassiveResourceGeneratorsManager>().RemoveIngameFromList(this);
         BasicStructure component = GetComponent<BasicStructure>();
         StructureInstanceData runtimeData = component.runtimeData;

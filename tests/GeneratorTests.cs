@@ -48,9 +48,23 @@ public class GeneratorTests
         EngineHost.Run(3f);
         Assert.Equal("HenHouse2(Clone)" + place, Game.Run("find HenHouse"));
         Assert.Equal(2, Manager.Get<PassiveResourceGeneratorsManager>().generatingPlaceables[0].currentLevel);
+        Assert.Equal(2, Manager.Get<PlaceableManager>().GetByName("HenHouse").currentLevel);
         Game.Run("click closeButton");
         EngineHost.Run(1f);
         Assert.Contains("text structureName \"HenHouse2\"", Game.Screen());
+    }
+
+    // The Manage screen's upgrade raises the building too: the next one stands and its own screen has the level.
+    [Fact]
+    public void AnUpgradeFromTheManageScreenPutsUpTheNextBuilding()
+    {
+        HenHouse();
+        Game.Run("click Manage");
+        EngineHost.Run(0.5f);
+        Game.Run("click UPGRADE");
+        EngineHost.Run(3f);
+        Assert.StartsWith("HenHouse2(Clone)", Game.Run("find HenHouse"));
+        Assert.Equal(2, Manager.Get<PassiveResourceGeneratorsManager>().generatingPlaceables[0].currentLevel);
     }
 
     [Fact]
