@@ -96,7 +96,7 @@ public class Chunk : MonoBehaviour, IIndexable {
 	}
 
 	public static int GetLodDataSize(int lod, int baseSize) {
-		return Mathf.Max (3, Mathf.FloorToInt (baseSize / Mathf.Pow(2, lod)));
+		return Mathf.Max (3, Mathf.FloorToInt ((baseSize - 1) / Mathf.Pow(2, lod)) + 1);
 	}
 
 

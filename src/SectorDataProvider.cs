@@ -96,7 +96,7 @@ public class SectorDataProvider : ChunkDataProvider
     public Vector2i GetGridPosition(ChunkIndex index, int lod)
     {
         int mul = (int)Mathf.Pow(2, lod);
-        Vector2i gridPos = index.GetGridPosition(blockSize / mul); // get height data
+        Vector2i gridPos = index.GetGridPosition((blockSize - 1) / mul + 1); // get height data
         gridPos.x *= -1;
         gridPos += halfSize/mul;
         return gridPos;

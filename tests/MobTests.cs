@@ -63,7 +63,7 @@ public class MobTests
     {
         PlayerController player = Play();
         WorldSupervisor world = WorldSupervisor.instance;
-        Mob mob = Mobs().First(m => m.body.isKinematic && m.transform.position.y < world.sectorKeeper.GetHeightReal(world.GetDataPosition(m.transform.position)) - 2f);
+        Mob mob = Mobs().First(m => m.body.isKinematic && m.transform.position.y < world.sectorKeeper.GetHeightReal(world.GetDataPosition(m.transform.position)) - 0.3f);
         player.playerObject.transform.position = mob.transform.position + new Vector3(-10f, 20f, 10f);
         Game.Run("wait 3");
         RaycastHit ground;

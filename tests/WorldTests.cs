@@ -145,6 +145,28 @@ public class WorldTests
         Assert.Equal(PixelColorsProvider.PixelType.OCEAN, BiomChecker.WorldPositionToBiom(sea));
     }
 
+    // A chunk at a lower detail level takes every second (fourth ...) texel of its own span of the
+    // height map: its land vertices lie on those texels' heights. Two chunks away from the start, the
+    // chunks left behind are at level 2.
+    [Fact]
+    public void LowerDetailChunksTakeTheHeightsOfTheirOwnPlace()
+    {
+        WorldSupervisor world = StartWorld();
+        GameObject followed = world.chunkCreator.followedObject;
+        Vector3 away = followed.transform.position + new Vector3(64f, 0f, 64f);
+        followed.transform.position = away;
+        EngineHost.Run(1.5f);
+        followed.transform.position = away;
+        Settle(world);
+        foreach (int lod in new[] { 1, 2 })
+        {
+            Chunk chunk = world.chunkCreator.chunkIndexToChunk.Values.First(c => c.currentLodNumber == lod
+                && c.GetComponent<MeshFilter>().mesh.vertices.Count(v => BiomChecker.WorldPositionToBiom(c.transform.position + v) != PixelColorsProvider.PixelType.OCEAN) > 3);
+            Assert.All(chunk.GetComponent<MeshFilter>().mesh.vertices.Select(v => chunk.transform.position + v).Where(p => BiomChecker.WorldPositionToBiom(p) != PixelColorsProvider.PixelType.OCEAN),
+                p => Assert.Equal(world.sectorKeeper.GetHeightReal(world.GetDataPosition(p)), p.y, 2));
+        }
+    }
+
     [Fact]
     public void EachWorldGetsTheIslandOfItsSeed()
     {
