@@ -154,10 +154,6 @@ public class Chunk : MonoBehaviour, IIndexable {
 
 		RegenerateCollider ();
 
-		structureGenerator.ApplyStructureData ();
-		if (needsToRegenerate) {
-			StartCoroutine (Regenerate ());
-		}
 		// free up resources
 		meshData.Clear ();
 
@@ -166,7 +162,7 @@ public class Chunk : MonoBehaviour, IIndexable {
 		}
 	}
 
-	IEnumerator Regenerate() {
+	public IEnumerator Regenerate() {
 		yield return new WaitForEndOfFrame ();
 		CreateChunk (currentLodNumber);
 		needsToRegenerate = false;

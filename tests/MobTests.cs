@@ -56,14 +56,15 @@ public class MobTests
         Assert.Contains(mobs.Where((m, i) => m.gameObject.activeInHierarchy && Vector3.Distance(before[i], m.transform.position) > 1f), m => m.navigator != null);
     }
 
-    // A mob placed on a far chunk's coarse ground is set on the finer ground as the player comes
-    // near, so it stands there instead of falling through.
+    // A mob placed on a far chunk's coarse ground (the one deepest under the map's heights) is set on
+    // the finer ground as the player comes near, so it stands there instead of falling through.
     [Fact]
     public void AFarChunksMobStandsOnTheGroundOnceThePlayerIsNear()
     {
         PlayerController player = Play();
         WorldSupervisor world = WorldSupervisor.instance;
-        Mob mob = Mobs().First(m => m.body.isKinematic && m.transform.position.y < world.sectorKeeper.GetHeightReal(world.GetDataPosition(m.transform.position)) - 0.3f);
+        Mob mob = Mobs().Where(m => m.body.isKinematic && m.GetComponentInParent<Chunk>().currentLodNumber > 0)
+            .OrderBy(m => m.transform.position.y - world.sectorKeeper.GetHeightReal(world.GetDataPosition(m.transform.position))).First();
         player.playerObject.transform.position = mob.transform.position + new Vector3(-10f, 20f, 10f);
         Game.Run("wait 3");
         RaycastHit ground;

@@ -54,20 +54,23 @@ public class StructureTests
         Assert.Contains(Placed(), s => s.GetComponentInParent<Chunk>().currentLodNumber == 0 && s.GetComponent<MeshFilter>().mesh.name.EndsWith("_lod0"));
     }
 
-    // Huts flatten the ground under them; here the one a chunk near the start places among its first.
+    // Huts flatten the ground under them: every hut of the chunks around the start, the first a chunk
+    // places as well as those it places frames later.
     [Fact]
     public void AHutFlattensTheGroundUnderIt()
     {
         Game.Play();
-        BasicStructure[] huts = Placed().Where(s => s.structureInfo.structName == "Hut").ToArray();
-        Assert.Contains(huts, hut =>
+        BasicStructure[] huts = Placed().Where(s => s.structureInfo.structName == "Hut" && s.GetComponentInParent<Chunk>().GetComponent<MeshCollider>() != null
+            && s.GetComponentInParent<Chunk>().GetComponent<MeshCollider>().enabled).ToArray();
+        Assert.NotEmpty(huts);
+        Assert.All(huts, hut =>
         {
             Vector3 at = hut.transform.position;
-            return new[] { new Vector2(1f, 1f), new Vector2(-1f, 1f), new Vector2(1f, -1f), new Vector2(-1f, -1f) }.All(d =>
+            Assert.All(new[] { new Vector2(1f, 1f), new Vector2(-1f, 1f), new Vector2(1f, -1f), new Vector2(-1f, -1f) }, d =>
             {
                 RaycastHit hit;
-                return Physics.Raycast(new Vector3(at.x + d.x, at.y + 50f, at.z + d.y), Vector3.down, out hit, 100f, LayerConst.GetTerrainLayerMask())
-                    && Mathf.Abs(hit.point.y - at.y) < 0.01f;
+                Assert.True(Physics.Raycast(new Vector3(at.x + d.x, at.y + 50f, at.z + d.y), Vector3.down, out hit, 100f, LayerConst.GetTerrainLayerMask()));
+                Assert.Equal(at.y, hit.point.y, 2);
             });
         });
     }

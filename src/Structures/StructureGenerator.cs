@@ -205,6 +205,10 @@ namespace Structures {
 				if (wasChanged) {
 					placingDone.Add(index);
 				}
+				ApplyStructureData();
+				if (chunk.needsToRegenerate) {
+					chunk.StartCoroutine(chunk.Regenerate());
+				}
 			}
 		}
 
