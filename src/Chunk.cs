@@ -347,6 +347,8 @@ public class Chunk : MonoBehaviour, IIndexable {
 
 	public Plane GetTriangleHit(float[,] positions, Vector2 pos) {
 		var length = positions.GetLength (0);
+		// a place on the far edge lies in the last cell
+		pos = new Vector2 (Mathf.Min (pos.x, length - 1.001f), Mathf.Min (pos.y, length - 1.001f));
 		var xInArray = Mathf.FloorToInt (pos.x);
 		var yInArray = Mathf.FloorToInt (pos.y);
 
