@@ -40,6 +40,9 @@ public class SpawningStructure : BasicStructure
             Manager.Get<PlaceableManager>().ObjectRemoved(GetPlaceable());
             return;
         }
+        // Destroyed with its chunk: the site the chunk loads again finishes the building.
+        if (this == null)
+            return;
         finished = true;
         int scale = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
         var index = ChunkIndex.GetFromPosition(transform.position, scale);

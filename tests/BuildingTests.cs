@@ -29,6 +29,33 @@ public class BuildingTests
         Assert.Equal(1, Manager.Get<PlaceableManager>().GetByName("HenHouse").currentOwned);
     }
 
+    // A site whose chunk is dropped while it is built ends as one building and one owned, whether its
+    // timer ends after the chunk is back or while it is away.
+    [Theory]
+    [InlineData(5f)]
+    [InlineData(30f)]
+    public void ASiteWhoseChunkIsDroppedEndsAsOneBuilding(float away)
+    {
+        Game.Play();
+        Game.ClosePages();
+        Game.Run("click Build");
+        Game.Run("click buildButton");
+        EngineHost.Run(1f);
+        Game.Run("click apply");
+        EngineHost.Run(1f);
+        Transform player = WorldSupervisor.instance.GetPlayerObject().transform;
+        Vector3 start = player.position;
+        player.position = start + new Vector3(0f, 0f, -320f);
+        EngineHost.Run(away);
+        Assert.Equal("nothing named ConstructionSite", Game.Run("find ConstructionSite"));
+        player.position = start;
+        EngineHost.Run(1.5f);
+        player.position = start;
+        EngineHost.Run(30f);
+        Assert.Single(Game.Run("find HenHouse").Split('\n'), line => line.StartsWith("HenHouse1"));
+        Assert.Equal(1, Manager.Get<PlaceableManager>().GetByName("HenHouse").currentOwned);
+    }
+
     [Fact]
     public void CancelRefundsTheCost()
     {

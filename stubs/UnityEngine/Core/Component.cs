@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Component, Behaviour, MonoBehaviour (coroutines) and ScriptableObject.
+// Stand-in for the Unity engine: Component, Behaviour, MonoBehaviour (coroutines), ScriptableObject and
+// MissingReferenceException (a destroyed component's transform throws it, as in Unity).
 using System;
 using System.Collections;
 
@@ -15,7 +16,14 @@ namespace UnityEngine
 
         public Transform transform
         {
-            get { return m_GameObject.m_Transform; }
+            get
+            {
+                if (m_Destroyed)
+                {
+                    throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+                }
+                return m_GameObject.m_Transform;
+            }
         }
 
         internal override string GetName()
@@ -136,6 +144,13 @@ namespace UnityEngine
             EngineHost.CallMessage(so, "Awake", null);
             EngineHost.CallMessage(so, "OnEnable", null);
             return so;
+        }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
         }
     }
 }
