@@ -146,6 +146,24 @@ public class BuildingTests
         Assert.Equal(1, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Bench"));
     }
 
+    // A building placed over the player's bench asks before it removes it.
+    [Fact]
+    public void BuildingOverTheBenchAsksFirst()
+    {
+        PlaceBench();
+        Game.Run("click Build");
+        EngineHost.Run(0.2f);
+        Game.Run("click buildButton");
+        EngineHost.Run(1f);
+        Game.Run("stick 0 1 0.3");
+        Game.Run("click apply");
+        EngineHost.Run(0.5f);
+        Assert.Contains("Placing this structure will remove exsisting", Game.Screen());
+        Assert.Contains("Bench(Clone)", Game.Run("find Bench"));
+        Game.Run("click cancelButton");
+        Game.Run("click cancel");
+    }
+
     [Fact]
     public void PickedUpFurnitureMovesWithoutTakingAnother()
     {

@@ -311,7 +311,7 @@ namespace Menu
 			int dataSize = WorldSupervisor.instance.GetWorldConfig().dataSize;
 			ChunkIndex fromPosition = ChunkIndex.GetFromPosition(prefabInstance.transform.position, sizeOfChunk);
 			Vector2 grid = fromPosition.RealPositionToGrid(prefabInstance.transform.position, sizeOfChunk, dataSize);
-			StructureInstanceData structureInstanceData = new StructureInstanceData(structureInfo.structName, grid, Vector3.zero, prefabInstance.transform.eulerAngles.y, BiomChecker.WorldPositionToBiom(prefabInstance.transform.position), prefabInstance.transform.lossyScale, true);
+			StructureInstanceData structureInstanceData = new StructureInstanceData(structureInfo.structName, grid, Vector3.zero, prefabInstance.transform.eulerAngles.y, BiomChecker.WorldPositionToBiom(prefabInstance.transform.position), prefabInstance.transform.lossyScale, true, "Player");
 			structureInstanceData.animateOnShow = true;
 			structureInstanceData.yPosition = prefabInstance.transform.position.y;
 			if (pickedUpInstanceData != null)
