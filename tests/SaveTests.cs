@@ -79,6 +79,26 @@ public class SaveTests
         Assert.Contains(PassiveResourceGeneratorsManager.SAVED_KEY_LIST_KEY, File.ReadAllText(file));
     }
 
+    // A world file cut short is left unread, with an error logged, and the world starts.
+    [Fact]
+    public void ACutWorldFileIsLeftAndTheWorldStarts()
+    {
+        Game.Start();
+        string folder = Path.Combine(Application.persistentDataPath, "Green Island");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "worldplayerprefs.json"), "{\n  \"ints\": {},\n  \"strings\": {\n    \"quests.saved");
+        StringWriter log = new StringWriter();
+        TextWriter stderr = System.Console.Error;
+        System.Console.SetError(log);
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        EngineHost.Run(3f);
+        System.Console.SetError(stderr);
+        Assert.Contains("[Error] Could not load WorldPlayerPrefs from file.", log.ToString());
+        Assert.IsNotType<Menu.InitializationState>(Manager.Get<StateMachineManager>().currentState);
+        Assert.NotEmpty(WorldSupervisor.instance.chunkCreator.spawnedChunks);
+    }
+
     [Fact]
     public void TheWorldStoreKeepsEachWorldsValuesInItsOwnFile()
     {

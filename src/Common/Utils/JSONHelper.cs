@@ -10,9 +10,17 @@ namespace Common.Utils
             return JsonConvert.SerializeObject(value, indented ? Formatting.Indented : Formatting.None);
         }
 
+        // Text that is not such JSON (a cut or damaged file) gives the type's default, null for objects.
         public static T Deserialize<T>(string json)
         {
-            return JsonConvert.DeserializeObject<T>(json);
+            try
+            {
+                return JsonConvert.DeserializeObject<T>(json);
+            }
+            catch (JsonException)
+            {
+                return default(T);
+            }
         }
 
         // An array as {"Items":[...]} through JsonUtility, so the items' serialization callbacks run.
