@@ -121,7 +121,7 @@ public class PlaceableObject : ScriptableObject
 
     public string GetTimerKey()
     {
-        return "timer.placeable." + placeableName;
+        return Manager.Get<WorldManager>().currentWorld.world.worldName + ".timer.placeable." + placeableName;
     }
 
     public int GetPlaceableIndex()

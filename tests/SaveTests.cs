@@ -122,6 +122,29 @@ public class SaveTests
         WorldPlayerPrefs.get.Clear();
     }
 
+    // A building's timer is its world's: while Green Island's hen house is built, Sunny Atoll's row
+    // offers its build button.
+    [Fact]
+    public void ABuildingTimerIsItsWorlds()
+    {
+        Game.Play();
+        Game.ClosePages();
+        foreach (string command in new[] { "click Build", "click buildButton", "wait 1", "stick 0 1 0.3", "click apply", "wait 1" })
+        {
+            Game.Run(command);
+        }
+        Restart();
+        foreach (string command in new[] { "click Play", "click right", "click unlock", "click watchButton", "wait 0.2", "click watchButton", "wait 0.2", "tap 400 300", "wait 3" })
+        {
+            Game.Run(command);
+        }
+        Game.ClosePages();
+        Assert.Equal("Sunny Atoll", Manager.Get<WorldManager>().currentWorld.world.worldName);
+        Game.Run("click Build");
+        Assert.DoesNotContain("constructionButton", Game.Screen());
+        Assert.Contains("buildButton", Game.Screen());
+    }
+
     // From gameplay the worlds tab re-creates another played world; each world keeps its own coins
     // and pets.
     [Fact]
