@@ -96,7 +96,7 @@ public class Chunk : MonoBehaviour, IIndexable {
 	}
 
 	public static int GetLodDataSize(int lod, int baseSize) {
-		return Mathf.Max (3, Mathf.FloorToInt (baseSize / Mathf.Pow(2, lod)));
+		return Mathf.Max (3, Mathf.FloorToInt ((baseSize - 1) / Mathf.Pow(2, lod)) + 1);
 	}
 
 
@@ -154,10 +154,6 @@ public class Chunk : MonoBehaviour, IIndexable {
 
 		RegenerateCollider ();
 
-		structureGenerator.ApplyStructureData ();
-		if (needsToRegenerate) {
-			StartCoroutine (Regenerate ());
-		}
 		// free up resources
 		meshData.Clear ();
 
@@ -166,7 +162,7 @@ public class Chunk : MonoBehaviour, IIndexable {
 		}
 	}
 
-	IEnumerator Regenerate() {
+	public IEnumerator Regenerate() {
 		yield return new WaitForEndOfFrame ();
 		CreateChunk (currentLodNumber);
 		needsToRegenerate = false;
@@ -351,6 +347,8 @@ public class Chunk : MonoBehaviour, IIndexable {
 
 	public Plane GetTriangleHit(float[,] positions, Vector2 pos) {
 		var length = positions.GetLength (0);
+		// a place on the far edge lies in the last cell
+		pos = new Vector2 (Mathf.Min (pos.x, length - 1.001f), Mathf.Min (pos.y, length - 1.001f));
 		var xInArray = Mathf.FloorToInt (pos.x);
 		var yInArray = Mathf.FloorToInt (pos.y);
 

@@ -79,6 +79,26 @@ public class SaveTests
         Assert.Contains(PassiveResourceGeneratorsManager.SAVED_KEY_LIST_KEY, File.ReadAllText(file));
     }
 
+    // A world file cut short is left unread, with an error logged, and the world starts.
+    [Fact]
+    public void ACutWorldFileIsLeftAndTheWorldStarts()
+    {
+        Game.Start();
+        string folder = Path.Combine(Application.persistentDataPath, "Green Island");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "worldplayerprefs.json"), "{\n  \"ints\": {},\n  \"strings\": {\n    \"quests.saved");
+        StringWriter log = new StringWriter();
+        TextWriter stderr = System.Console.Error;
+        System.Console.SetError(log);
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        EngineHost.Run(3f);
+        System.Console.SetError(stderr);
+        Assert.Contains("[Error] Could not load WorldPlayerPrefs from file.", log.ToString());
+        Assert.IsNotType<Menu.InitializationState>(Manager.Get<StateMachineManager>().currentState);
+        Assert.NotEmpty(WorldSupervisor.instance.chunkCreator.spawnedChunks);
+    }
+
     [Fact]
     public void TheWorldStoreKeepsEachWorldsValuesInItsOwnFile()
     {
@@ -100,6 +120,29 @@ public class SaveTests
         WorldPlayerPrefs.get.Load();
         Assert.Equal("first's", WorldPlayerPrefs.get.GetString("check", ""));
         WorldPlayerPrefs.get.Clear();
+    }
+
+    // A building's timer is its world's: while Green Island's hen house is built, Sunny Atoll's row
+    // offers its build button.
+    [Fact]
+    public void ABuildingTimerIsItsWorlds()
+    {
+        Game.Play();
+        Game.ClosePages();
+        foreach (string command in new[] { "click Build", "click buildButton", "wait 1", "stick 0 1 0.3", "click apply", "wait 1" })
+        {
+            Game.Run(command);
+        }
+        Restart();
+        foreach (string command in new[] { "click Play", "click right", "click unlock", "click watchButton", "wait 0.2", "click watchButton", "wait 0.2", "tap 400 300", "wait 3" })
+        {
+            Game.Run(command);
+        }
+        Game.ClosePages();
+        Assert.Equal("Sunny Atoll", Manager.Get<WorldManager>().currentWorld.world.worldName);
+        Game.Run("click Build");
+        Assert.DoesNotContain("constructionButton", Game.Screen());
+        Assert.Contains("buildButton", Game.Screen());
     }
 
     // From gameplay the worlds tab re-creates another played world; each world keeps its own coins
