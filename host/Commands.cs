@@ -175,8 +175,8 @@ namespace Host
             return "clicked " + element.name;
         }
 
-        // Types the text into an input field and ends the edit, moves a slider to the value or picks
-        // the dropdown's option of that text; each fires its events as a player's input does.
+        // Types the text into an input field, moves a slider to the value or picks the dropdown's option
+        // of that text; the slider and the dropdown fire their events as a player's input does.
         static string Set(string text, string value)
         {
             Transform element = Named(text, e => e.GetComponent<Selectable>() is Selectable input && (input is InputField || input is Slider || input is Dropdown) && input.IsActive() && input.interactable);
@@ -190,7 +190,6 @@ namespace Host
             if (field != null)
             {
                 field.text = value;
-                field.onEndEdit.Invoke(field.text);
             }
             else if (slider != null)
             {
