@@ -90,9 +90,10 @@ namespace Host
                 ((GameObject)Views.Part(star.transform, "full", typeof(GameObject))).AddComponent<Image>().sprite = Data.Sprite("Star");
                 item.levelIndicator.stars[i] = star;
             }
-            // The upgrade text is the upgrade button's label.
+            // The upgrade text is the upgrade button's label; the button is hidden with its panel at the highest level.
             item.button.transform.Find("Text").gameObject.SetActive(false);
             item.upgradeText.transform.SetParent(item.button.transform, false);
+            item.button.transform.SetParent(item.upgradablePanel.transform, false);
             item.costItemPrefab = Prefab(item.costItemPrefab, Views.Make<UpgradeCostItem>());
             connector.managedItemPrefab = Prefab(connector.managedItemPrefab, row);
             connector.blende.SetActive(false);
@@ -111,6 +112,8 @@ namespace Host
             earnings.earningsText = (Text)Views.Part(earnings.transform, "earningsText", typeof(Text));
             earnings.resourceImage = (Image)Views.Part(earnings.transform, "resourceImage", typeof(Image));
             earnings.resourceValueText = (Text)Views.Part(earnings.transform, "resourceValueText", typeof(Text));
+            Button close = (Button)Views.Part(view.transform, "CloseButton", typeof(Button));
+            close.gameObject.AddComponent<CloseButton>();
             return view;
         }
 

@@ -182,7 +182,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void RateUsStarOpensTheFeedbackScreenWhoseReturnBringsBackRateUs()
+    public void RateUsStarOpensTheFeedbackScreenWhoseReturnBringsBackRateUsOverTheTitle()
     {
         StateMachineManager machine = Game.Start();
         Game.Run("click RATE US");
@@ -193,6 +193,9 @@ public class TitleTests
         Game.Run("click returnButton");
         Assert.IsType<RateUsState>(machine.currentState);
         Assert.Contains("star4", Game.Screen());
+
+        Game.Run("click returnButton");
+        Assert.IsType<TitleState>(machine.currentState);
     }
 
     static string WorldName(string screen)

@@ -24,7 +24,7 @@ namespace Menu
 			{
 				onReturn = delegate
 				{
-					Manager.Get<StateMachineManager>().SetState<RateUsState>();
+					Manager.Get<StateMachineManager>().PopState();
 				},
 				noEmailMode = true
 			};
