@@ -110,6 +110,22 @@ public class MobTests
         Assert.True(Vector3.Distance(mob.transform.position, player.playerObject.transform.position) < away - 2f);
     }
 
+    // A pet set 1 m into the ground (as after a dismount on a slope) is lifted onto it and follows, not falling through.
+    [Fact]
+    public void APetStartingInTheGroundIsLiftedOntoItAndFollows()
+    {
+        PlayerController player = Play();
+        Mob mob = MobInView(player, Pettable.TAMED_LEVEL);
+        Assert.True(Physics.Raycast(mob.transform.position + Vector3.up * 50f, Vector3.down, out RaycastHit ground, 100f, LayerConst.GetTerrainLayerMask()));
+        mob.transform.position = ground.point - Vector3.up;
+        mob.body.isKinematic = false;
+        mob.shouldUpdateBehavior = true;
+        Game.Run("click followButton");
+        Game.Run("wait 3");
+        Assert.True(Physics.Raycast(mob.transform.position + Vector3.up * 50f, Vector3.down, out ground, 100f, LayerConst.GetTerrainLayerMask()));
+        Assert.InRange(mob.transform.position.y - ground.point.y, -0.2f, 0.2f);
+    }
+
     // A tamed mob is kept as a pet: after a restart it stands where it was, still tamed.
     [Fact]
     public void ATamedMobComesBackAfterARestart()

@@ -276,7 +276,8 @@ namespace UnityEngine
                 Vector3 smax = PMath.Add(max, shift);
                 if (o.collider is MeshCollider)
                 {
-                    Vector3 reach = new Vector3(smax.x, smax.y + fallen, smax.z);
+                    // From the mesh's top, so a body that starts inside the ground is lifted onto it.
+                    Vector3 reach = new Vector3(smax.x, Math.Max(smax.y + fallen, o.max.y), smax.z);
                     if (rb.Frozen(1) || !PMath.AabbOverlap(smin, reach, o.min, o.max))
                     {
                         continue;
