@@ -4,7 +4,7 @@ public class AffectedRegion {
     public StructureInstanceData instance;
     public bool wasPosSet;
     public Rect region;
-    private float? _posY = -float.MaxValue;
+    private float? _posY;
     public bool used;
 
     public AffectedRegion(StructureInstanceData instance, Rect region) {
@@ -16,7 +16,7 @@ public class AffectedRegion {
         get {
             if (_posY == null && instance != null)
                 _posY = instance.yPosition;
-            return _posY.Value;
+            return _posY ?? -float.MaxValue;
         }
         set {
             if (instance != null)

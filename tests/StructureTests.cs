@@ -108,4 +108,18 @@ public class StructureTests
         Assert.Equal("Player", back.runtimeData.owner);
         Assert.True(Vector3.Distance(placed, back.transform.position) < 0.01f, placed + " " + back.transform.position);
     }
+
+    // The region of a structure that already has its height (one loaded from a save) stands at that
+    // height until the region is given another.
+    [Fact]
+    public void AStructuresRegionTakesTheStructuresHeight()
+    {
+        StructureInstanceData data = new StructureInstanceData("Hut", new Vector2(3f, 3f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        data.yPosition = 12.5f;
+        AffectedRegion region = new AffectedRegion(data, new Rect(2f, 2f, 2f, 2f));
+        Assert.Equal(12.5f, region.posY);
+        region.posY = 7f;
+        Assert.Equal(7f, region.posY);
+        Assert.Equal(7f, data.yPosition);
+    }
 }
