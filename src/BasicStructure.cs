@@ -232,7 +232,7 @@ public class BasicStructure : MonoBehaviour
         }
         Vector3 axis = alignToPlane ? plane.normal : Vector3.up;
         float angle = alignToPlane ? -runtimeData.yRot : runtimeData.yRot;
-        transform.rotation = Quaternion.AngleAxis(angle, axis);
+        transform.rotation = Quaternion.AngleAxis(angle, axis) * (alignToPlane ? transform.rotation : Quaternion.identity);
     }
 
     public virtual string GetId()

@@ -122,4 +122,23 @@ public class StructureTests
         Assert.Equal(7f, region.posY);
         Assert.Equal(7f, data.yPosition);
     }
+
+    // A structure set to follow the ground's slope is tilted onto it and turned about its normal by
+    // its rotation.
+    [Fact]
+    public void AStructureAlignedToTheGroundIsTiltedOntoTheSlope()
+    {
+        Game.Play();
+        BasicStructure tree = Placed().First(s => s.structureInfo.structName == "Tree" && s.gameObject.activeInHierarchy);
+        tree.structureInfo = UnityEngine.Object.Instantiate(tree.structureInfo);
+        tree.structureInfo.terrainEffect = Structures.TerrainEffect.AsPlaneNormal;
+        tree.runtimeData.yRot = 30f;
+        // Ground rising along x, its triangle wound as a chunk's: the plane's normal points down.
+        Vector3 at = tree.transform.position;
+        Plane slope = new Plane(at, at + new Vector3(4f, 2f, 0f), at + new Vector3(4f, 2f, 4f));
+        tree.Place(ChunkIndex.GetFromPosition(at, WorldSupervisor.instance.GetWorldConfig().sizeOfChunk), at, false, slope, Vector3.one);
+        Assert.True(Vector3.Angle(tree.transform.up, -slope.normal) < 0.1f, tree.transform.up + " " + slope.normal);
+        Quaternion tilt = Quaternion.FromToRotation(Vector3.up, -slope.normal);
+        Assert.True(Vector3.Angle(tree.transform.forward, Quaternion.AngleAxis(30f, -slope.normal) * (tilt * Vector3.forward)) < 0.1f);
+    }
 }
