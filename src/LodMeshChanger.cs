@@ -20,7 +20,8 @@ public class LodMeshChanger : MonoBehaviour
 
     public void ChangeLod(int lod)
     {
-        if (meshFilter == null || lodMeshes.Length == 0 || !isActiveAndEnabled)
+        // an object this changer hid for want of a mesh still takes the next level, to show again
+        if (meshFilter == null || lodMeshes.Length == 0 || !isActiveAndEnabled && !(hideIfNoLod && currentLod >= lodMeshes.Length))
         {
             return;
         }
@@ -43,6 +44,7 @@ public class LodMeshChanger : MonoBehaviour
         }
         else
         {
+            gameObject.SetActive(true);
             meshFilter.mesh = lodMeshes[lod < lodMeshes.Length ? lod : lodMeshes.Length - 1];
         }
     }

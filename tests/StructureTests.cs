@@ -141,4 +141,20 @@ public class StructureTests
         Quaternion tilt = Quaternion.FromToRotation(Vector3.up, -slope.normal);
         Assert.True(Vector3.Angle(tree.transform.forward, Quaternion.AngleAxis(30f, -slope.normal) * (tilt * Vector3.forward)) < 0.1f);
     }
+
+    // A part hidden at a level it has no mesh for shows again at a level it has one for.
+    [Fact]
+    public void APartHiddenForWantOfAMeshShowsAgainAtANearerLevel()
+    {
+        Game.Start();
+        GameObject part = new GameObject("Part", typeof(MeshFilter), typeof(LodMeshChanger));
+        LodMeshChanger changer = part.GetComponent<LodMeshChanger>();
+        changer.lodMeshes = new[] { new Mesh { name = "lod0" }, new Mesh { name = "lod1" } };
+        changer.hideIfNoLod = true;
+        changer.ChangeLod(2);
+        Assert.False(part.activeSelf);
+        changer.ChangeLod(1);
+        Assert.True(part.activeSelf);
+        Assert.StartsWith("lod1", part.GetComponent<MeshFilter>().sharedMesh.name);
+    }
 }
