@@ -82,7 +82,7 @@ public class StructureGroup : BaseStructure {
 			data.ingamePlaceableName = placeableName;
 			data.buildNumber = buildNumber;
 			data.animateOnShow = true;
-			if(GetStructureName(i).ToLower().Contains(placeableName.ToLower()))
+			if(placeableName != null && GetStructureName(i).ToLower().Contains(placeableName.ToLower()))
 			{
 				data.isCenter = true;
 			}

@@ -157,4 +157,20 @@ public class StructureTests
         Assert.True(part.activeSelf);
         Assert.StartsWith("lod1", part.GetComponent<MeshFilter>().sharedMesh.name);
     }
+
+    // A group placed without a placeable's name (one no placeable owns) stands with all its pieces.
+    [Fact]
+    public void AGroupPlacedWithoutAPlaceableNameStandsWithItsPieces()
+    {
+        Game.Play();
+        WorldSupervisor world = WorldSupervisor.instance;
+        StructureGroup camp = (StructureGroup)world.structureSupervisor.listHolder.items.Single(s => s.structName == "Camp");
+        Vector3 player = world.GetPlayerScript().playerObject.transform.position;
+        ChunkIndex index = ChunkIndex.GetFromPosition(player, world.GetWorldConfig().sizeOfChunk);
+        camp.Place(index, new Vector2(8f, 8f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one);
+        EngineHost.Run(1f);
+        BasicStructure[] pieces = Placed().Where(s => s.runtimeData.hasPlaceable && s.runtimeData.ingamePlaceableName == null).ToArray();
+        Assert.Equal(new[] { "Bush", "Bush", "Hut" }, pieces.Select(s => s.runtimeData.prefabID).OrderBy(n => n));
+        Assert.All(pieces, s => Assert.False(s.runtimeData.isCenter));
+    }
 }
