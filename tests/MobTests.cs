@@ -2,6 +2,8 @@
 // interaction module pets, follows, rides and chats.
 using System.Linq;
 using Common.Managers;
+using Common.Model;
+using Common.Utils;
 using Menu;
 using Mobs;
 using UnityEngine;
@@ -182,5 +184,21 @@ public class MobTests
 
         Game.Run("click closeButton");
         Assert.True(Manager.Get<StateMachineManager>().IsCurrentStateA<GameplayState>());
+    }
+
+    // A chunk's mobs, once made, are the ones the provider gives for it again, not a new random set.
+    [Fact]
+    public void AChunksMobsOnceMadeAreGivenForItAgain()
+    {
+        Play();
+        WorldSupervisor world = WorldSupervisor.instance;
+        Chunk chunk = Mobs().First().GetComponentInParent<Chunk>();
+        RandomMobData provider = new RandomMobData { randMin = 6, randMax = 7 };
+        provider.Init(new MobDataKeeper(), world.mobSupervisor);
+        Color[,] biomes = chunk.GetOrCreateChunkData().colors;
+        int size = world.GetWorldConfig().dataSize;
+        string first = string.Join(";", provider.GetOrCreateMobsForData(chunk.index, biomes, size).Select(m => m.mobName + m.placePosition));
+        Assert.NotEqual("", first);
+        Assert.Equal(first, string.Join(";", provider.GetOrCreateMobsForData(chunk.index, biomes, size).Select(m => m.mobName + m.placePosition)));
     }
 }

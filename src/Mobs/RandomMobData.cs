@@ -22,7 +22,7 @@ namespace Mobs
 
         public override List<MobInstanceData> GetOrCreateMobsForData(ChunkIndex index, Color[,] biomData, int sizeReal)
         {
-            List<MobInstanceData> mobs = new List<MobInstanceData>();
+            List<MobInstanceData> mobs = GetMobsForIndex(index);
 
             if (mobs == null || mobs.Count == 0)
             {
