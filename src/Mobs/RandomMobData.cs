@@ -57,7 +57,7 @@ namespace Mobs
                 if (randInfo == null)
                     continue;
 
-                if (countDictionary.ContainsKey(randInfo.mobName) && countDictionary[randInfo.mobName] > randInfo.limitPerChunk)
+                if (countDictionary.ContainsKey(randInfo.mobName) && countDictionary[randInfo.mobName] >= randInfo.limitPerChunk)
                     continue;
                 else
                 {
