@@ -37,6 +37,10 @@ public class STPetModule : STMobModule
 	public override GameObject Spawn(Settings settings)
 	{
 		GameObject gameObject = base.Spawn(settings);
+		if(gameObject == null)
+		{
+			return null;
+		}
 
 		Pettable pet = gameObject.GetComponent<Pettable>();
 

@@ -201,4 +201,28 @@ public class MobTests
         Assert.NotEqual("", first);
         Assert.Equal(first, string.Join(";", provider.GetOrCreateMobsForData(chunk.index, biomes, size).Select(m => m.mobName + m.placePosition)));
     }
+
+    // A saved pet of a kind the game no longer has is left out; the pet saved after it comes back.
+    [Fact]
+    public void APetOfAKindNoLongerThereIsLeftOutAndTheNextComesBack()
+    {
+        PlayerController player = Play();
+        MobInView(player, Pettable.TAMED_LEVEL - 0.1f);
+        Game.Run("hold petButton 1");
+        EngineHost.Broadcast("OnApplicationQuit");
+        string key = WorldPlayerPrefs.get.ToSerializableSettings().strings.Keys.Single(k => k.StartsWith("savetransforms.STPetModule.")
+            && JSONHelper.Deserialize<AbstractSTModule.SavedChunk>(WorldPlayerPrefs.get.GetString(k)).objects.Count > 0);
+        AbstractSTModule.SavedChunk saved = JSONHelper.Deserialize<AbstractSTModule.SavedChunk>(WorldPlayerPrefs.get.GetString(key));
+        SerializableSettings gone = JSONHelper.Deserialize<SerializableSettings>(JSONHelper.ToJSON(saved.objects[0], 0, false));
+        gone.strings[AbstractSTModule.PREFAB_NAME] = "Unicorn";
+        saved.objects.Insert(0, gone);
+        WorldPlayerPrefs.get.SetString(key, JSONHelper.ToJSON(saved, 0, false));
+        WorldPlayerPrefs.get.Save();
+
+        Game.Restart();
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        Game.Run("wait 3");
+        Assert.Single(Mobs(), m => m.GetComponent<Pettable>().isTamed);
+    }
 }
