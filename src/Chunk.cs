@@ -89,6 +89,11 @@ public class Chunk : MonoBehaviour, IIndexable {
 
 	private bool shouldCreateMesh;
 
+	// guards meshInfo and shouldCreateMesh, written by the mesh jobs on pool threads; only the job
+	// of the latest CreateChunk hands its mesh over
+	private readonly object meshLock = new object ();
+	private int meshJob;
+
 	private bool canBuy {
 		get {
 			return Manager.Get<SoftCurrencyManager> ().chunksSold;
@@ -133,12 +138,17 @@ public class Chunk : MonoBehaviour, IIndexable {
 
 		// request data and after it creates mesh using that data
 		data = dto.provider.GetChunkData (index, lodInfo.lodDataSize, lodInfo.sizeOfStep, dto.scale, lod, out texturePos);
+		int job;
+		lock (meshLock) {
+			job = ++meshJob;
+			shouldCreateMesh = false;
+		}
 
 		ApplyContexInformation (data, lod);
 		if (instant) {
-			GenerateMeshInstant (data, lodInfo);
+			GenerateMeshInstant (data, lodInfo, job);
 		} else {
-			GenerateMeshData (data, lodInfo);
+			GenerateMeshData (data, lodInfo, job);
 		}
 	}
 
@@ -214,28 +224,35 @@ public class Chunk : MonoBehaviour, IIndexable {
 	}
 
 	void Update() {
-		if (shouldCreateMesh && meshInfo.vertices != null) {
-			UseMeshData (meshInfo, data, lodInfo.lod);
-			meshInfo = null;
-			data = null;
-			shouldCreateMesh = false;
+		lock (meshLock) {
+			if (shouldCreateMesh && meshInfo.vertices != null) {
+				UseMeshData (meshInfo, data, lodInfo.lod);
+				meshInfo = null;
+				data = null;
+				shouldCreateMesh = false;
+			}
 		}
 	}
 
-	private void GenerateMeshData(ChunkData data, LodInfo lodInfo) {
+	private void GenerateMeshData(ChunkData data, LodInfo lodInfo, int job) {
 		ThreadPool.QueueUserWorkItem (delegate(object p) {
-			GenerateMeshInstant (data, lodInfo);
+			GenerateMeshInstant (data, lodInfo, job);
 		});
 	}
 
-	private void GenerateMeshInstant(ChunkData data, LodInfo lodInfo) {
-		this.meshInfo = dto.meshCreator.GetStandardGridMesh(
+	private void GenerateMeshInstant(ChunkData data, LodInfo lodInfo, int job) {
+		MeshInformation mesh = dto.meshCreator.GetStandardGridMesh(
 			dto.sizeOfChunk, 
 			data.points, 
 			data.colors, 
 			lodInfo.shading
 		);
-		shouldCreateMesh = true;
+		lock (meshLock) {
+			if (job == meshJob) {
+				this.meshInfo = mesh;
+				shouldCreateMesh = true;
+			}
+		}
 	}
 
 	void ApplyContexInformation(ChunkData chunkData, int lod) {

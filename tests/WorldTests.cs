@@ -167,6 +167,37 @@ public class WorldTests
         }
     }
 
+    // A detail level asked while the mesh of the level before still waits for the chunk's Update:
+    // the chunk shows the mesh of the level it is at, never the one it left, and no error follows.
+    [Fact]
+    public void AChunkShowsTheMeshOfTheDetailLevelItIsAt()
+    {
+        WorldSupervisor world = StartWorld();
+        Chunk chunk = world.chunkCreator.TryToGetChunk(IndexOf(world, world.GetPlayerPosition()));
+        Assert.Equal(0, chunk.currentLodNumber);
+        int fine = chunk.GetComponent<MeshFilter>().mesh.vertexCount;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.IO.TextWriter stderr = System.Console.Error;
+        System.Console.SetError(log);
+
+        // The coarse mesh is built on a pool thread; it is ready before the next frame.
+        long done = System.Threading.ThreadPool.CompletedWorkItemCount;
+        chunk.ChangeLod(4, false);
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (System.Threading.ThreadPool.CompletedWorkItemCount == done && clock.ElapsedMilliseconds < 5000)
+        {
+            System.Threading.Thread.Sleep(1);
+        }
+        chunk.ChangeLod(0, false);
+        chunk.SendMessage("Update");
+        Assert.Equal(fine, chunk.GetComponent<MeshFilter>().mesh.vertexCount);
+
+        Settle(world);
+        System.Console.SetError(stderr);
+        Assert.Equal(fine, chunk.GetComponent<MeshFilter>().mesh.vertexCount);
+        Assert.DoesNotContain("[Exception]", log.ToString());
+    }
+
     [Fact]
     public void EachWorldGetsTheIslandOfItsSeed()
     {
