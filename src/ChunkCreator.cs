@@ -326,6 +326,7 @@ public class ChunkCreator : MonoBehaviour
                 return;
             }
             indexesQueue.Enqueue(index);
+            indexesAtStack.Add(index);
         });
     }
     
