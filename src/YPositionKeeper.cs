@@ -21,7 +21,7 @@ public class YPositionKeeper : MonoBehaviour {
     }
 
     void PerformRaycasts(out float highest, out bool hittedAll) {
-        highest = 0;
+        highest = float.MinValue;
         hittedAll = true;
         lowestValue = float.MinValue;
         foreach (var point in raycastPoints) {
