@@ -340,12 +340,15 @@ public class ChangeWorldState : Menu.LowPolyState<ChangeWorldStateConnector>
 
     public void OnSwipeEnd()
     {
+        int indexBefore = levelThings.currentIndex;
         if (moved)
         {
+            moved = false;
             ReturnToPositionOrGo();
         }
-        // Real time is used, so the tap test ignores the game's timescale.
-        if (touchBegin + TIME_FOR_CLICK > Time.realtimeSinceStartup)
+        // Real time is used, so the tap test ignores the game's timescale. A quick swipe that paged
+        // to another world is no tap.
+        if (touchBegin + TIME_FOR_CLICK > Time.realtimeSinceStartup && levelThings.currentIndex == indexBefore)
         {
             if (worldManager.currentWorld.isUnlocked)
             {

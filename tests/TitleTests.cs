@@ -60,6 +60,32 @@ public class TitleTests
         Assert.Contains("button right \">\" (disabled)", Game.Screen());
     }
 
+    // A swipe quicker than a tap's time pages to the world and does not play it; a later tap does.
+    [Fact]
+    public void AQuickSwipePagesToAWorldWithoutPlayingItAndALaterTapPlaysIt()
+    {
+        StateMachineManager machine = Game.Start();
+        Game.Run("click Play");
+        Game.Run("click right");
+        EngineHost.Run(1f);
+
+        for (int i = 0; i <= 4; i++)
+        {
+            Vector2 at = Vector2.Lerp(new Vector2(300, 300), new Vector2(900, 300), i / 4f);
+            TouchPhase phase = i == 0 ? TouchPhase.Began : (i == 4 ? TouchPhase.Ended : TouchPhase.Moved);
+            EngineHost.SetTouches(new Touch { fingerId = 0, position = at, phase = phase });
+            EngineHost.SetMouse(at, phase != TouchPhase.Ended);
+            EngineHost.Frame();
+        }
+        EngineHost.SetTouches();
+        EngineHost.Run(1f);
+
+        Assert.IsType<ChangeWorldState>(machine.currentState);
+        Assert.Equal(0, Manager.Get<WorldManager>().CurrentWorldIndex);
+        Game.Run("tap 400 300");
+        Assert.IsNotType<ChangeWorldState>(machine.currentState);
+    }
+
     [Fact]
     public void FirstPlayShowsTheIntroWhoseEndLoadsGameplay()
     {
