@@ -67,6 +67,25 @@ public class GeneratorTests
         Assert.Equal(2, Manager.Get<PassiveResourceGeneratorsManager>().generatingPlaceables[0].currentLevel);
     }
 
+    // The generators' list keeps its row open through an upgrade: the row's stars show the new level.
+    [Fact]
+    public void TheGeneratorsListRowShowsTheLevelAnUpgradeGives()
+    {
+        HenHouse();
+        Game.Run("click Build");
+        Game.Run("click tabMANAGE");
+        EngineHost.Run(0.5f);
+        Game.Run("click upgradeButton");
+        EngineHost.Run(2.5f);
+        Game.Run("click upgradeNowButton");
+        EngineHost.Run(1f);
+
+        Assert.Equal(2, Manager.Get<PassiveResourceGeneratorsManager>().generatingPlaceables[0].currentLevel);
+        PlaceableLevelIndicator indicator = UnityEngine.Object.FindObjectOfType<Menu.GeneratingManagedItem>().levelIndicator;
+        Assert.True(indicator.stars[1].transform.GetChild(0).gameObject.activeSelf);
+        Assert.False(indicator.stars[2].transform.GetChild(0).gameObject.activeSelf);
+    }
+
     [Fact]
     public void UnfedHenHouseMakesNothing()
     {

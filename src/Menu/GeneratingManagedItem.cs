@@ -203,6 +203,7 @@ namespace Menu
 
         private void RefreshNormal()
         {
+            currentLevel = placeable.currentLevel;
             this.levelIndicator.SetLevel(currentLevel);
 
             SetUpgradeGraphics();
