@@ -340,7 +340,7 @@ namespace Menu
                 this.placeable.TryToUpgrade();
 
                 new LowPolyStatSender.BuildingBoughtStat(this.placeable.currentLevel,
-                    this.placeable.placeableName, "productive", this.placeable.softCurrencyCost);
+                    this.placeable.placeableName, "productive", this.placeable.upgradeCost);
             });
         }
 
