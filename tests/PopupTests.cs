@@ -74,6 +74,23 @@ public class PopupTests
         Assert.Equal(100, coins);
     }
 
+    // Taps in quick succession ask for one video and give one reward; a tap after the wait asks again.
+    [Fact]
+    public void GetForAdPopupGivesOneRewardForQuickRepeatedTaps()
+    {
+        StateMachineManager machine = Game.Start();
+        int coins = 0;
+        machine.PushState<GetForAdPopupState>(new GetForAdPopupState.GetForAdPopupStartParameter { mainString = "Get 100 coins", onAdWatched = () => coins += 100 });
+        EngineHost.Frame();
+
+        Game.Run("click watchAdButton");
+        Game.Run("click watchAdButton");
+        Assert.Equal(100, coins);
+        EngineHost.Run(4.5f);
+        Game.Run("click watchAdButton");
+        Assert.Equal(200, coins);
+    }
+
     [Fact]
     public void ToastShowsOnTopAndGoesAwayAfterItsSeconds()
     {

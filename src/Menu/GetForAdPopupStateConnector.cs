@@ -50,6 +50,7 @@ namespace Menu
                 if (!canClick)
                     return;
 
+                canClick = false;
                 StartCoroutine(WaitToShowAd());
                 AdsHandler.TryToShowRewardedVideo((success) =>
                 {
