@@ -96,9 +96,13 @@ namespace Menu
                 return;
 
             if (MonoBehaviourSingleton<AdUnlockHandler>.get.IsAdsFree == false)
+            {
                 AdsHandler.TryToShowVideo(contextName);
 
-            new AndroidJavaClass("com.crazy.craft.Ads").CallStatic("showInterstitial", "intervalitem");
+                // The Android bridge exists only on Android builds.
+                if (SymbolsHelper.isAndroid)
+                    new AndroidJavaClass("com.crazy.craft.Ads").CallStatic("showInterstitial", "intervalitem");
+            }
         }
 
         public void WatchVideoRewarded(string tag, Action<bool> onWatched)
