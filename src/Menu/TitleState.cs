@@ -93,7 +93,9 @@ namespace Menu
                 spawnedPrefab = UnityEngine.Object.Instantiate(prefabToSpawn);
             }
 
-            new AndroidJavaClass("com.crazy.craft.Ads").CallStatic("showInterstitial", "intervalmainmenu");
+            // The Android bridge exists only on Android builds, and an ads-free game shows no interstitial.
+            if (SymbolsHelper.isAndroid && MonoBehaviourSingleton<AdUnlockHandler>.@get.IsAdsFree == false)
+                new AndroidJavaClass("com.crazy.craft.Ads").CallStatic("showInterstitial", "intervalmainmenu");
         }
 
         private void ShowCrosspromo() 
@@ -333,7 +335,9 @@ namespace Menu
                     });
             }));
 
-            new AndroidJavaClass("com.crazy.craft.Ads").CallStatic("showInterstitial", "intervalloading");
+            // The Android bridge exists only on Android builds, and an ads-free game shows no interstitial.
+            if (SymbolsHelper.isAndroid && MonoBehaviourSingleton<AdUnlockHandler>.@get.IsAdsFree == false)
+                new AndroidJavaClass("com.crazy.craft.Ads").CallStatic("showInterstitial", "intervalloading");
         }
 
         private void Sog()
