@@ -55,19 +55,18 @@ public class GoToScene : MonoBehaviour
             yield return null;
         }
 
-        // The callback runs only inside this branch: with setActive false, as in ChangeScene(name,
-        // mode, false, cb), cb is never called.
+        // The callback runs once the scene has loaded, after it was made active when setActive asks.
         if (setActive)
         {
             // Looks the scene up by name once it has loaded, then makes it the active scene, which
             // new objects are created in.
             var scene = SceneManager.GetSceneByName(sceneName);
             SceneManager.SetActiveScene(scene);
-            
-            if (callback != null)
-            {
-                callback();
-            }
+        }
+
+        if (callback != null)
+        {
+            callback();
         }
 
 
