@@ -115,7 +115,7 @@ namespace Menu
             connector.waitingOverlayGameObject.SetActive(true);
 
             waitingForAdCallback = true;
-            callbackTimeoutTime = Time.realtimeSinceStartup + 0.1f;
+            callbackTimeoutTime = Time.realtimeSinceStartup + CALLBACK_TIME_OUT;
         }
 
         private void HideOverlayAndEndWaiting()
