@@ -28,7 +28,10 @@ namespace Menu
         public void Init(List<PlaceableObject> placeableObjects)
         {
             if (!initialized)
+            {
+                initialized = true;
                 Manager.Get<StateMachineManager>().StartCoroutine(CreateItems(placeableObjects));
+            }
         }
 
         private IEnumerator CreateItems(List<PlaceableObject> placeableObjects)
@@ -43,8 +46,6 @@ namespace Menu
             {
                 Manager.Get<StateMachineManager>().SetState<BuildingState>();
             });
-
-            initialized = true;
         }
 
         public void CreateItem(PlaceableObject item)
