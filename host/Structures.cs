@@ -63,7 +63,7 @@ namespace Host
             info.biomFlags = bioms;
             info.size = size;
             info.rotationMode = RotationMode.Full;
-            info.scaleMode = Structures.ScaleMode.None;
+            info.scaleMode = Structures.ScaleMode.Fixed;
             info.scaleMin = 0.8f;
             info.scaleMax = 1.2f;
             info.terrainEffect = TerrainEffect.None;

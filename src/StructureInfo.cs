@@ -43,7 +43,7 @@ public class StructureInfo : BaseStructure {
         limitPerChunk = info.limitPerChunk;
     }
     public Vector3 GetScale(RandomNumbersGenerator rng) {
-        if (scaleMode == ScaleMode.None) {
+        if (scaleMode != ScaleMode.None) {
             var scale = rng.Range(scaleMin, scaleMax);
             return Vector3.one * scale;
         }

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Common.Managers;
+using Common.Utils;
 using UnityEngine;
 using WorldGenerator;
 using Xunit;
@@ -108,4 +109,22 @@ public class StructureTests
         Assert.Equal("Player", back.runtimeData.owner);
         Assert.True(Vector3.Distance(placed, back.transform.position) < 0.01f, placed + " " + back.transform.position);
     }
+    static Chunk PlayerChunk(out ChunkIndex index)
+    {
+        WorldSupervisor world = WorldSupervisor.instance;
+        index = ChunkIndex.GetFromPosition(world.GetPlayerScript().playerObject.transform.position, world.GetWorldConfig().sizeOfChunk);
+        return world.chunkCreator.chunkIndexToChunk[index];
+    }
+
+    // A structure with no scale mode keeps its prefab's scale; one with a scale mode takes a scale in its range.
+    [Fact]
+    public void OnlyAStructureWithAScaleModeIsScaledAtRandom()
+    {
+        StructureInfo info = ScriptableObject.CreateInstance<StructureInfo>();
+        Assert.Equal(Vector3.one, info.GetScale(RandomNumbers.RNG.GetRandom(1)));
+        info.scaleMode = Structures.ScaleMode.Fixed;
+        info.scaleMin = info.scaleMax = 2f;
+        Assert.Equal(Vector3.one * 2f, info.GetScale(RandomNumbers.RNG.GetRandom(1)));
+    }
+
 }

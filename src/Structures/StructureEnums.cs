@@ -20,7 +20,7 @@ namespace Structures
         None
     }
 
-    // None: a random scale between scaleMin and scaleMax; Fixed: the prefab's own scale.
+    // None: the prefab's own scale; Fixed: a random scale between scaleMin and scaleMax.
     public enum ScaleMode
     {
         None,
