@@ -77,7 +77,7 @@ public class StructureInfo : BaseStructure {
         go.transform.SetParent(parent);
         go.transform.localPosition = new Vector3(placePosition.x, placePosition.y).DiffEveryAxis(parent.localScale) - offset;
         go.transform.position -= strBasic.GetGroundPositionDiff();
-        go.transform.eulerAngles.Set(0, 0, 0);
+        go.transform.eulerAngles = Vector3.zero;
         go.transform.localScale = Vector3.one.DiffEveryAxis(parent.localScale);
         ans.Add(go);
         return ans;
