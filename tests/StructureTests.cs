@@ -127,4 +127,26 @@ public class StructureTests
         Assert.Equal(Vector3.one * 2f, info.GetScale(RandomNumbers.RNG.GetRandom(1)));
     }
 
+    // A saved structure whose prefab is not in the structure list is skipped; the chunk's other structures are placed.
+    [Fact]
+    public void AStructureWithAnUnknownPrefabDoesNotStopTheOthers()
+    {
+        Game.Play();
+        ChunkIndex index;
+        Chunk chunk = PlayerChunk(out index);
+        StructureInstanceData unknown = new StructureInstanceData("Gone", new Vector2(2f, 2f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        StructureInstanceData bush = new StructureInstanceData("Bush", new Vector2(4f, 4f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        chunk.structureGenerator.AddStructure(new AffectedRegion(unknown, new Rect(2f, 2f, 0f, 0f)), new Bounds(), false, unknown, bush);
+        chunk.structureGenerator.UpdateStructures(chunk.GetOrCreateChunkData(), 0);
+        EngineHost.Run(1f);
+        Assert.True(chunk.structureGenerator.structures.ContainsKey(bush.GetHashCode()));
+        Assert.False(chunk.structureGenerator.structures.ContainsKey(unknown.GetHashCode()));
+
+        StructureInstanceData unknown2 = new StructureInstanceData("Gone", new Vector2(5f, 5f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        StructureInstanceData bush2 = new StructureInstanceData("Bush", new Vector2(6f, 6f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        chunk.structureGenerator.ForcePlaceStructure(unknown2);
+        chunk.structureGenerator.ForcePlaceStructure(new System.Collections.Generic.List<StructureInstanceData> { unknown2, bush2 });
+        Assert.True(chunk.structureGenerator.structures.ContainsKey(bush2.GetHashCode()));
+    }
+
 }

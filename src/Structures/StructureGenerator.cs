@@ -141,8 +141,7 @@ namespace Structures {
 
 		public void ForcePlaceStructure(StructureInstanceData structureData) {
 			var data = chunk.GetOrCreateChunkData();
-			if (!structures.ContainsKey(structureData.GetHashCode())) {
-				CreateStructure(structureData,0);
+			if (!structures.ContainsKey(structureData.GetHashCode()) && CreateStructure(structureData,0) != null) {
 				structures[structureData.GetHashCode()].gameObject.SetActive(true);
 				structures[structureData.GetHashCode()].LoadLod(0);
 				PlaceStructure(structures[structureData.GetHashCode()], data.points, structureData.placePosition, structureData.positionOffset, structureData.scale);
@@ -152,8 +151,7 @@ namespace Structures {
 		public void ForcePlaceStructure(List<StructureInstanceData> structureDatas) {
 			var data = chunk.GetOrCreateChunkData();
 			foreach (var structureData in structureDatas) {
-				if (!structures.ContainsKey(structureData.GetHashCode())) {
-					CreateStructure(structureData, 0);
+				if (!structures.ContainsKey(structureData.GetHashCode()) && CreateStructure(structureData, 0) != null) {
 					structures[structureData.GetHashCode()].gameObject.SetActive(true);
 					structures[structureData.GetHashCode()].LoadLod(0);
 					PlaceStructure(structures[structureData.GetHashCode()], data.points, structureData.placePosition, structureData.positionOffset, structureData.scale);
@@ -190,8 +188,8 @@ namespace Structures {
 						continue;
 					}
 
-					if (!structures.ContainsKey(chunkStructures[i].GetHashCode())) {
-						CreateStructure(chunkStructures[i],lod);						
+					if (!structures.ContainsKey(chunkStructures[i].GetHashCode()) && CreateStructure(chunkStructures[i],lod) == null) {
+						continue;
 					}
 					structures[chunkStructures[i].GetHashCode()].gameObject.SetActive(true);
 					structures[chunkStructures[i].GetHashCode()].LoadLod(lod);
