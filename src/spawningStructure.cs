@@ -58,7 +58,10 @@ public class SpawningStructure : BasicStructure
     public override void Remove()
     {
         removing = true;
-        Manager.Get<TimerManager>().SetTimer(runtimeData.spawnedPlaceable.GetTimerKey(), 0, false);
+        if (runtimeData.spawnedPlaceable != null)
+        {
+            Manager.Get<TimerManager>().SetTimer(runtimeData.spawnedPlaceable.GetTimerKey(), 0, false);
+        }
         base.Remove();
     }
 

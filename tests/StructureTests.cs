@@ -149,4 +149,21 @@ public class StructureTests
         Assert.True(chunk.structureGenerator.structures.ContainsKey(bush2.GetHashCode()));
     }
 
+    // A construction site whose building is not known is still taken down when removed.
+    [Fact]
+    public void ASiteWithoutItsBuildingIsRemoved()
+    {
+        Game.Play();
+        ChunkIndex index;
+        Chunk chunk = PlayerChunk(out index);
+        StructureInstanceData data = new StructureInstanceData("ConstructionSite", new Vector2(3f, 3f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        chunk.structureGenerator.AddStructure(new AffectedRegion(data, new Rect(3f, 3f, 0f, 0f)), new Bounds(), false, data);
+        chunk.structureGenerator.ForcePlaceStructure(data);
+        SpawningStructure site = (SpawningStructure)chunk.structureGenerator.structures[data.GetHashCode()];
+        site.Remove();
+        EngineHost.Run(0.2f);
+        Assert.False(chunk.structureGenerator.structures.ContainsKey(data.GetHashCode()));
+        Assert.True(site == null);
+    }
+
 }
