@@ -44,6 +44,7 @@ public class StructureDataKeeper {
 
 	public void SaveStructuresForIndex(List<StructureInstanceData> structures, ChunkIndex index, bool append = false) {
 		SetIndexStructures(structures, index, append);
+		SetAsDirty(index);
 		SaveToFile();
 	}
 
@@ -137,7 +138,7 @@ public class StructureDataKeeper {
 		if (needsToSave && _loadedData.ContainsKey(index)) {
 			dirt[index] = false;
 			var structuresToSave = _loadedData[index].FindAll((StructureInstanceData structure) => { return structure.shouldSave; });
-			if (structuresToSave.Count > 0 || force) {
+			if (structuresToSave.Count > 0 || force || File.Exists(path + GetFileName(index))) {
                 Debug.Log("AsyncFileSave:" + path);
 				AsyncFileSave.SaveTextFile(new SaveFileInfo(path, GetFileName(index), JSONHelper.ToJson(structuresToSave.ToArray())));
             }

@@ -166,4 +166,34 @@ public class StructureTests
         Assert.True(site == null);
     }
 
+    static bool WaitForFile(string path, string text)
+    {
+        for (int i = 0; i < 500; i++)
+        {
+            if (File.Exists(path) && File.ReadAllText(path) == text)
+            {
+                return true;
+            }
+            System.Threading.Thread.Sleep(10);
+        }
+        return false;
+    }
+
+    // Structures handed to the keeper are written to their chunk's file, and a chunk left with none empties its file.
+    [Fact]
+    public void TheKeeperWritesAChunksStructuresAndEmptiesItsFileWhenTheyAreGone()
+    {
+        Game.Play();
+        ChunkIndex index = new ChunkIndex(40, 0, 40);
+        StructureDataKeeper keeper = new StructureDataKeeper();
+        StructureInstanceData data = new StructureInstanceData("Bush", new Vector2(3f, 3f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        string path = Path.Combine(keeper.GetStructureFolder(), keeper.GetFileName(index));
+        keeper.SaveStructuresForIndex(new System.Collections.Generic.List<StructureInstanceData> { data }, index);
+        Assert.True(WaitForFile(path, JSONHelper.ToJson(new[] { data })));
+
+        keeper.SaveStructuresForIndex(new System.Collections.Generic.List<StructureInstanceData>(), index);
+        Assert.True(WaitForFile(path, JSONHelper.ToJson(new StructureInstanceData[0])));
+        Assert.Empty(new StructureDataKeeper().LoadFromFile(index));
+    }
+
 }
