@@ -51,7 +51,7 @@ public class RandomStructureData : StructureDataProvider
             StructureInfo info = toPlace.structureInfo;
             if (info != null)
             {
-                if (countByName.ContainsKey(info.structName) && countByName[info.structName] > info.limitPerChunk)
+                if (countByName.ContainsKey(info.structName) && countByName[info.structName] >= info.limitPerChunk)
                 {
                     continue;
                 }

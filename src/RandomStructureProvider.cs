@@ -48,7 +48,7 @@ public class RandomStructureProvider : StructureDataProvider
             StructureInfo info = toPlace.structureInfo;
             if (info != null)
             {
-                if (countByName.ContainsKey(info.structName) && countByName[info.structName] > info.limitPerChunk)
+                if (countByName.ContainsKey(info.structName) && countByName[info.structName] >= info.limitPerChunk)
                 {
                     continue;
                 }

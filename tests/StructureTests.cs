@@ -109,6 +109,7 @@ public class StructureTests
         Assert.Equal("Player", back.runtimeData.owner);
         Assert.True(Vector3.Distance(placed, back.transform.position) < 0.01f, placed + " " + back.transform.position);
     }
+
     static Chunk PlayerChunk(out ChunkIndex index)
     {
         WorldSupervisor world = WorldSupervisor.instance;
@@ -196,4 +197,24 @@ public class StructureTests
         Assert.Empty(new StructureDataKeeper().LoadFromFile(index));
     }
 
+    // Random structures keep to each structure's limit per chunk.
+    [Fact]
+    public void RandomStructuresKeepToTheirLimitPerChunk()
+    {
+        Game.Play();
+        StructureSupervisor supervisor = WorldSupervisor.instance.structureSupervisor;
+        Color[,] biom = new Color[4, 4];
+        for (int x = 0; x < 4; x++)
+        {
+            for (int y = 0; y < 4; y++)
+            {
+                biom[x, y] = PixelColorsProvider.GetColor(PixelColorsProvider.PixelType.GRASSLAND);
+            }
+        }
+        RandomStructureProvider provider = new RandomStructureProvider { randMin = 200, randMax = 200 };
+        provider.Init(new StructureDataKeeper(), supervisor);
+        var placed = provider.GetOrCreateStructuresForData(new ChunkIndex(40, 0, 41), biom, 64).GroupBy(s => s.prefabID).ToArray();
+        Assert.Contains(placed, g => g.Key == "Hut");
+        Assert.All(placed, g => Assert.True(g.Count() <= supervisor.GetInfoByName(g.Key).limitPerChunk, g.Key + " " + g.Count()));
+    }
 }
