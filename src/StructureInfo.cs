@@ -43,7 +43,7 @@ public class StructureInfo : BaseStructure {
         limitPerChunk = info.limitPerChunk;
     }
     public Vector3 GetScale(RandomNumbersGenerator rng) {
-        if (scaleMode == ScaleMode.None) {
+        if (scaleMode != ScaleMode.None) {
             var scale = rng.Range(scaleMin, scaleMax);
             return Vector3.one * scale;
         }
@@ -77,7 +77,7 @@ public class StructureInfo : BaseStructure {
         go.transform.SetParent(parent);
         go.transform.localPosition = new Vector3(placePosition.x, placePosition.y).DiffEveryAxis(parent.localScale) - offset;
         go.transform.position -= strBasic.GetGroundPositionDiff();
-        go.transform.eulerAngles.Set(0, 0, 0);
+        go.transform.eulerAngles = Vector3.zero;
         go.transform.localScale = Vector3.one.DiffEveryAxis(parent.localScale);
         ans.Add(go);
         return ans;

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Common.Managers;
+using Common.Utils;
 using UnityEngine;
 using WorldGenerator;
 using Xunit;
@@ -172,5 +173,113 @@ public class StructureTests
         BasicStructure[] pieces = Placed().Where(s => s.runtimeData.hasPlaceable && s.runtimeData.ingamePlaceableName == null).ToArray();
         Assert.Equal(new[] { "Bush", "Bush", "Hut" }, pieces.Select(s => s.runtimeData.prefabID).OrderBy(n => n));
         Assert.All(pieces, s => Assert.False(s.runtimeData.isCenter));
+    }
+
+    static Chunk PlayerChunk(out ChunkIndex index)
+    {
+        WorldSupervisor world = WorldSupervisor.instance;
+        index = ChunkIndex.GetFromPosition(world.GetPlayerScript().playerObject.transform.position, world.GetWorldConfig().sizeOfChunk);
+        return world.chunkCreator.chunkIndexToChunk[index];
+    }
+
+    // A structure with no scale mode keeps its prefab's scale; one with a scale mode takes a scale in its range.
+    [Fact]
+    public void OnlyAStructureWithAScaleModeIsScaledAtRandom()
+    {
+        StructureInfo info = ScriptableObject.CreateInstance<StructureInfo>();
+        Assert.Equal(Vector3.one, info.GetScale(RandomNumbers.RNG.GetRandom(1)));
+        info.scaleMode = Structures.ScaleMode.Fixed;
+        info.scaleMin = info.scaleMax = 2f;
+        Assert.Equal(Vector3.one * 2f, info.GetScale(RandomNumbers.RNG.GetRandom(1)));
+    }
+
+    // A saved structure whose prefab is not in the structure list is skipped; the chunk's other structures are placed.
+    [Fact]
+    public void AStructureWithAnUnknownPrefabDoesNotStopTheOthers()
+    {
+        Game.Play();
+        ChunkIndex index;
+        Chunk chunk = PlayerChunk(out index);
+        StructureInstanceData unknown = new StructureInstanceData("Gone", new Vector2(2f, 2f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        StructureInstanceData bush = new StructureInstanceData("Bush", new Vector2(4f, 4f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        chunk.structureGenerator.AddStructure(new AffectedRegion(unknown, new Rect(2f, 2f, 0f, 0f)), new Bounds(), false, unknown, bush);
+        chunk.structureGenerator.UpdateStructures(chunk.GetOrCreateChunkData(), 0);
+        EngineHost.Run(1f);
+        Assert.True(chunk.structureGenerator.structures.ContainsKey(bush.GetHashCode()));
+        Assert.False(chunk.structureGenerator.structures.ContainsKey(unknown.GetHashCode()));
+
+        StructureInstanceData unknown2 = new StructureInstanceData("Gone", new Vector2(5f, 5f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        StructureInstanceData bush2 = new StructureInstanceData("Bush", new Vector2(6f, 6f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        chunk.structureGenerator.ForcePlaceStructure(unknown2);
+        chunk.structureGenerator.ForcePlaceStructure(new System.Collections.Generic.List<StructureInstanceData> { unknown2, bush2 });
+        Assert.True(chunk.structureGenerator.structures.ContainsKey(bush2.GetHashCode()));
+    }
+
+    // A construction site whose building is not known is still taken down when removed.
+    [Fact]
+    public void ASiteWithoutItsBuildingIsRemoved()
+    {
+        Game.Play();
+        ChunkIndex index;
+        Chunk chunk = PlayerChunk(out index);
+        StructureInstanceData data = new StructureInstanceData("ConstructionSite", new Vector2(3f, 3f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        chunk.structureGenerator.AddStructure(new AffectedRegion(data, new Rect(3f, 3f, 0f, 0f)), new Bounds(), false, data);
+        chunk.structureGenerator.ForcePlaceStructure(data);
+        SpawningStructure site = (SpawningStructure)chunk.structureGenerator.structures[data.GetHashCode()];
+        site.Remove();
+        EngineHost.Run(0.2f);
+        Assert.False(chunk.structureGenerator.structures.ContainsKey(data.GetHashCode()));
+        Assert.True(site == null);
+    }
+
+    static bool WaitForFile(string path, string text)
+    {
+        for (int i = 0; i < 500; i++)
+        {
+            if (File.Exists(path) && File.ReadAllText(path) == text)
+            {
+                return true;
+            }
+            System.Threading.Thread.Sleep(10);
+        }
+        return false;
+    }
+
+    // Structures handed to the keeper are written to their chunk's file, and a chunk left with none empties its file.
+    [Fact]
+    public void TheKeeperWritesAChunksStructuresAndEmptiesItsFileWhenTheyAreGone()
+    {
+        Game.Play();
+        ChunkIndex index = new ChunkIndex(40, 0, 40);
+        StructureDataKeeper keeper = new StructureDataKeeper();
+        StructureInstanceData data = new StructureInstanceData("Bush", new Vector2(3f, 3f), Vector3.zero, 0f, PixelColorsProvider.PixelType.GRASSLAND, Vector3.one, true, "Player");
+        string path = Path.Combine(keeper.GetStructureFolder(), keeper.GetFileName(index));
+        keeper.SaveStructuresForIndex(new System.Collections.Generic.List<StructureInstanceData> { data }, index);
+        Assert.True(WaitForFile(path, JSONHelper.ToJson(new[] { data })));
+
+        keeper.SaveStructuresForIndex(new System.Collections.Generic.List<StructureInstanceData>(), index);
+        Assert.True(WaitForFile(path, JSONHelper.ToJson(new StructureInstanceData[0])));
+        Assert.Empty(new StructureDataKeeper().LoadFromFile(index));
+    }
+
+    // Random structures keep to each structure's limit per chunk.
+    [Fact]
+    public void RandomStructuresKeepToTheirLimitPerChunk()
+    {
+        Game.Play();
+        StructureSupervisor supervisor = WorldSupervisor.instance.structureSupervisor;
+        Color[,] biom = new Color[4, 4];
+        for (int x = 0; x < 4; x++)
+        {
+            for (int y = 0; y < 4; y++)
+            {
+                biom[x, y] = PixelColorsProvider.GetColor(PixelColorsProvider.PixelType.GRASSLAND);
+            }
+        }
+        RandomStructureProvider provider = new RandomStructureProvider { randMin = 200, randMax = 200 };
+        provider.Init(new StructureDataKeeper(), supervisor);
+        var placed = provider.GetOrCreateStructuresForData(new ChunkIndex(40, 0, 41), biom, 64).GroupBy(s => s.prefabID).ToArray();
+        Assert.Contains(placed, g => g.Key == "Hut");
+        Assert.All(placed, g => Assert.True(g.Count() <= supervisor.GetInfoByName(g.Key).limitPerChunk, g.Key + " " + g.Count()));
     }
 }
