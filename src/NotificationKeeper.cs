@@ -9,7 +9,8 @@ public static class NotificationKeeper
     private const string BANK_FULL_KEY = "notifcation.bank.full";
     private const string BANK_BUILIDNG_DONE = "notifcation.building.done";
 
-    public static float lastBankNotificationScheduled = 0;
+    // A full interval back at the start, so the first request of a session schedules.
+    public static float lastBankNotificationScheduled = -TIME_BETWEENBANK_NOTI;
 
     private const float TIME_BETWEENBANK_NOTI = 30 * 60f;
 
@@ -26,7 +27,7 @@ public static class NotificationKeeper
         if (seconds <= 0) // bank is empty :(
             return;
 
-        if (lastBankNotificationScheduled + TIME_BETWEENBANK_NOTI < Time.unscaledTime)
+        if (lastBankNotificationScheduled + TIME_BETWEENBANK_NOTI > Time.unscaledTime)
             return;
 
         CancelGenericNotification(BANK_FULL_KEY);

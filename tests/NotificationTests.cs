@@ -124,6 +124,23 @@ public class NotificationTests
         Assert.Equal(second.id, PlayerPrefs.GetInt(key));
     }
 
+    // The bank's full notification is scheduled once its half hour since the last one has passed,
+    // and a request within the half hour leaves it as it is.
+    [Fact]
+    public void TheBankNotificationIsScheduledAfterItsHalfHourAndKeptWithinIt()
+    {
+        Play();
+        LocalNotificationsManager device = Manager.Get<LocalNotificationsManager>();
+        NotificationKeeper.lastBankNotificationScheduled = Time.unscaledTime - 31 * 60f;
+
+        NotificationKeeper.ScheduleBankNotification(600);
+        var first = Assert.Single(device.scheduled.Values);
+        Assert.Equal("Your bank is full!", first.body);
+
+        NotificationKeeper.ScheduleBankNotification(300);
+        Assert.Equal(first.id, Assert.Single(device.scheduled.Values).id);
+    }
+
     [Fact]
     public void APaidStandWithTooFewCoinsShowsTheToastForItsSeconds()
     {
