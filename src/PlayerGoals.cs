@@ -140,7 +140,7 @@ public class PlayerGoals
 
     public void RemoveFinishedGoals()
     {
-        playerGoals.ForEach(delegate (GoalGather goal)
+        playerGoals.FindAll(goal => goal.IsFinished()).ForEach(delegate (GoalGather goal)
         {
             RemoveGoal(goal, false);
         }

@@ -2,6 +2,7 @@
 // and reported actions, the finish dialogue and its reward, the quests kept across a restart, and the
 // district gather goals claimed through the gift popup.
 using System;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Common.Managers;
 using Equipment;
@@ -148,6 +149,26 @@ public class QuestTests
         Assert.True(quests.currentQuest.isRandomized);
         Assert.Equal(asked, quests.currentQuest.itemNames[0]);
         Assert.Empty(quests.initialQuestQueue);
+    }
+
+    // Removing the finished district goals keeps those still being gathered.
+    [Fact]
+    public void RemovingTheFinishedGoalsKeepsTheUnfinishedOnes()
+    {
+        Game.Start();
+        PlayerGoals goals = new PlayerGoals();
+        goals.Initialize();
+        GoalGather finished = new GoalGather(1, new List<SimpleEntry> { new SimpleEntry("Wood", 2), new SimpleEntry("Stone", 2) });
+        GoalGather open = new GoalGather(2, new List<SimpleEntry> { new SimpleEntry("Wood", 3), new SimpleEntry("Water", 1) });
+        goals.AddGoal(1, finished, false);
+        goals.AddGoal(2, open, false);
+        finished.ForceCompleteGoal();
+
+        goals.RemoveFinishedGoals();
+
+        Assert.Null(goals.GetGoal(1));
+        Assert.Same(open, goals.GetGoal(2));
+        Assert.Equal(new[] { open }, goals.playerGoals);
     }
 
     // Gathering a district's resources (the item manager's CollectItem, as each gather ends) fills
