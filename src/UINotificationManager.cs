@@ -54,7 +54,7 @@ public class UINotificationManager : Manager {
     if (!NotificationCheck(whatNotification, contains) || onWhat == null) {
       return null;
     }
-    var go = CreateNoti(whatNotification, onWhat.gameObject, Vector3.one, true);
+    var go = CreateNoti(whatNotification, onWhat.gameObject, scale, true);
     if(go == null){
       return null;
     }
@@ -97,7 +97,7 @@ public class UINotificationManager : Manager {
         ? Instantiate(notificationPrefabSprite)
         : Instantiate(notificationPrefab);
     go.transform.SetParent(onWhat.transform);
-    onWhat.transform.localScale = Vector3.one;
+    go.transform.localScale = scale;
     AddSpawnedNoti(whatNotification, onWhat.gameObject.GetInstanceID(), go);
     return go;
   }

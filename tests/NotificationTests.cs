@@ -141,6 +141,23 @@ public class NotificationTests
         Assert.Equal(first.id, Assert.Single(device.scheduled.Values).id);
     }
 
+    // A badge hangs on its target at the badge's own scale and leaves the target's size alone.
+    [Fact]
+    public void ABadgeLeavesItsTargetsScale()
+    {
+        Play();
+        UINotificationManager notifications = Manager.Get<UINotificationManager>();
+        RectTransform target = new GameObject("Target", typeof(RectTransform)).GetComponent<RectTransform>();
+        target.localScale = new Vector3(2f, 2f, 2f);
+        notifications.ActivateNotification("shop.upgrade");
+
+        GameObject badge = notifications.TryToAddNotification("shop", target, new Vector2(1f, 1f), true);
+
+        Assert.NotNull(badge);
+        Assert.Equal(new Vector3(2f, 2f, 2f), target.localScale);
+        Assert.Equal(Vector3.one, badge.transform.localScale);
+    }
+
     [Fact]
     public void APaidStandWithTooFewCoinsShowsTheToastForItsSeconds()
     {
