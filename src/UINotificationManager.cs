@@ -157,16 +157,14 @@ public class UINotificationManager : Manager {
   public void DeactivateNotification(string whatNotification) {
     activeNotifications.Remove(whatNotification);
     var list = new List<GameObject>();
-    var toRemoveKey = -1;
-    // The loop stops at the first target whose recorded reason matches, so only that one id loses
-    // its reason entry.
+    var toRemoveKeys = new List<int>();
+    // Every target whose recorded reason matches loses its reason entry.
     foreach (var reason in notificationReason) {
       if (reason.Value.Equals(whatNotification)) {
-        toRemoveKey = reason.Key;
-        break;
+        toRemoveKeys.Add(reason.Key);
       }
     }
-    notificationReason.Remove(toRemoveKey);
+    toRemoveKeys.ForEach(key => { notificationReason.Remove(key); });
     if (notificationToReason.ContainsKey(whatNotification)) {
       list.AddRange(notificationToReason[whatNotification]);
       // The list is emptied rather than removed, so the key stays ready for later badges.

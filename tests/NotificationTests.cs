@@ -158,6 +158,26 @@ public class NotificationTests
         Assert.Equal(Vector3.one, badge.transform.localScale);
     }
 
+    // An alert badged on two targets, then gone and back, badges both targets again.
+    [Fact]
+    public void AnAlertBackAfterItWentBadgesEachOfItsTargetsAgain()
+    {
+        Play();
+        UINotificationManager notifications = Manager.Get<UINotificationManager>();
+        RectTransform first = new GameObject("First", typeof(RectTransform)).GetComponent<RectTransform>();
+        RectTransform second = new GameObject("Second", typeof(RectTransform)).GetComponent<RectTransform>();
+        notifications.ActivateNotification("shop.upgrade");
+        Assert.NotNull(notifications.TryToAddNotification("shop.upgrade", first, new Vector2(1f, 1f), false));
+        Assert.NotNull(notifications.TryToAddNotification("shop.upgrade", second, new Vector2(1f, 1f), false));
+
+        notifications.DeactivateNotification("shop.upgrade");
+        EngineHost.Run(0.2f);
+        notifications.ActivateNotification("shop.upgrade");
+
+        Assert.NotNull(notifications.TryToAddNotification("shop.upgrade", first, new Vector2(1f, 1f), false));
+        Assert.NotNull(notifications.TryToAddNotification("shop.upgrade", second, new Vector2(1f, 1f), false));
+    }
+
     [Fact]
     public void APaidStandWithTooFewCoinsShowsTheToastForItsSeconds()
     {
