@@ -175,10 +175,13 @@ public class QuestTracker : MonoBehaviour
 
         QuestManager manager = Manager.Get<QuestManager>();
         // The quest may have been set during the delay, in which case tracking is shown instead of
-        // the notification.
+        // the notification, unless its acceptance already showed it.
         if (!manager.IsCurrentQuestNull())
         {
-            ShowQuestTracking();
+            if (!currentQuestTracking.activeSelf)
+            {
+                ShowQuestTracking();
+            }
             tryingToShowNotif = false;
             yield break;
         }

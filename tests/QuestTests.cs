@@ -151,6 +151,26 @@ public class QuestTests
         Assert.Empty(quests.initialQuestQueue);
     }
 
+    // A quest taken and accepted while the new-quest button still waits to show is tracked once.
+    [Fact]
+    public void AQuestAcceptedWhileTheNewQuestButtonWaitsIsTrackedOnce()
+    {
+        PlayAndAskForAQuest();
+        QuestManager quests = Manager.Get<QuestManager>();
+        Game.Run("click okButton");
+        Manager.Get<ItemManager>().playerItems.AddItem("Wood", 1);
+        Game.Run("wait 1");
+        Game.Run("click okButton");
+        Game.Run("wait 1");
+
+        quests.CheckForQuests();
+        Assert.Contains("buy a piece of land", Game.Screen());
+        Game.Run("click okButton");
+        Game.Run("wait 6");
+
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<ActionGoalTrackingItem>());
+    }
+
     // Removing the finished district goals keeps those still being gathered.
     [Fact]
     public void RemovingTheFinishedGoalsKeepsTheUnfinishedOnes()
