@@ -296,6 +296,7 @@ public class QuestManager : Manager, IGameCallbacksListener
                         currentQuest.OnComplete();
                         currentQuest.OnReward();
                         currentQuest = null;
+                        SaveQuests();
 
                         Manager.Get<StateMachineManager>().PopState();
 
