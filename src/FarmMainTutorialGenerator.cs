@@ -201,6 +201,7 @@ public class FarmMainTutorialGenerator : MonoBehaviour
         }
         
         Destroy(gameObject);
+        DestroyUtil.DestroyIfNotNull(flower);
         if (!force)
         {
             var controller = WorldSupervisor.instance.GetPlayerScript();
