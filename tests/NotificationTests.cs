@@ -124,6 +124,60 @@ public class NotificationTests
         Assert.Equal(second.id, PlayerPrefs.GetInt(key));
     }
 
+    // The bank's full notification is scheduled once its half hour since the last one has passed,
+    // and a request within the half hour leaves it as it is.
+    [Fact]
+    public void TheBankNotificationIsScheduledAfterItsHalfHourAndKeptWithinIt()
+    {
+        Play();
+        LocalNotificationsManager device = Manager.Get<LocalNotificationsManager>();
+        NotificationKeeper.lastBankNotificationScheduled = Time.unscaledTime - 31 * 60f;
+
+        NotificationKeeper.ScheduleBankNotification(600);
+        var first = Assert.Single(device.scheduled.Values);
+        Assert.Equal("Your bank is full!", first.body);
+
+        NotificationKeeper.ScheduleBankNotification(300);
+        Assert.Equal(first.id, Assert.Single(device.scheduled.Values).id);
+    }
+
+    // A badge hangs on its target at the badge's own scale and leaves the target's size alone.
+    [Fact]
+    public void ABadgeLeavesItsTargetsScale()
+    {
+        Play();
+        UINotificationManager notifications = Manager.Get<UINotificationManager>();
+        RectTransform target = new GameObject("Target", typeof(RectTransform)).GetComponent<RectTransform>();
+        target.localScale = new Vector3(2f, 2f, 2f);
+        notifications.ActivateNotification("shop.upgrade");
+
+        GameObject badge = notifications.TryToAddNotification("shop", target, new Vector2(1f, 1f), true);
+
+        Assert.NotNull(badge);
+        Assert.Equal(new Vector3(2f, 2f, 2f), target.localScale);
+        Assert.Equal(Vector3.one, badge.transform.localScale);
+    }
+
+    // An alert badged on two targets, then gone and back, badges both targets again.
+    [Fact]
+    public void AnAlertBackAfterItWentBadgesEachOfItsTargetsAgain()
+    {
+        Play();
+        UINotificationManager notifications = Manager.Get<UINotificationManager>();
+        RectTransform first = new GameObject("First", typeof(RectTransform)).GetComponent<RectTransform>();
+        RectTransform second = new GameObject("Second", typeof(RectTransform)).GetComponent<RectTransform>();
+        notifications.ActivateNotification("shop.upgrade");
+        Assert.NotNull(notifications.TryToAddNotification("shop.upgrade", first, new Vector2(1f, 1f), false));
+        Assert.NotNull(notifications.TryToAddNotification("shop.upgrade", second, new Vector2(1f, 1f), false));
+
+        notifications.DeactivateNotification("shop.upgrade");
+        EngineHost.Run(0.2f);
+        notifications.ActivateNotification("shop.upgrade");
+
+        Assert.NotNull(notifications.TryToAddNotification("shop.upgrade", first, new Vector2(1f, 1f), false));
+        Assert.NotNull(notifications.TryToAddNotification("shop.upgrade", second, new Vector2(1f, 1f), false));
+    }
+
     [Fact]
     public void APaidStandWithTooFewCoinsShowsTheToastForItsSeconds()
     {
