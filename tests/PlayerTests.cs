@@ -246,4 +246,51 @@ public class PlayerTests
         Game.Run("click AnalogPlaceChanger 200 300");
         Assert.Equal(new Vector2(200, 300), Object.FindObjectOfType<Common.GameUI.AnalogController>().GetComponent<RectTransform>().anchoredPosition);
     }
+
+    // A speed multiple scales the forward push and the climb once, as it scales the sideways push.
+    [Fact]
+    public void AtDoubleSpeedTheFlyerMovesAndClimbsTwiceAsFast()
+    {
+        StartGameplay();
+        Game.Run("click Fly");
+        Game.Run("click watchButton");
+        EngineHost.Run(0.2f);
+        Game.ClosePages();
+        Rigidbody body = Player().playerObject.GetComponent<Rigidbody>();
+        float[] forward = new float[2];
+        float[] up = new float[2];
+        for (int i = 0; i < 2; i++)
+        {
+            Player().movementController.SetSpeedMultipler(i + 1);
+            EngineHost.Run(1f);
+            Game.Run("stick 0 1 0.1");
+            forward[i] = body.velocity.magnitude;
+            EngineHost.Run(1f);
+            Game.Run("hold FlyUp 0.1");
+            up[i] = body.velocity.y;
+        }
+        Assert.InRange(forward[1] / forward[0], 1.6f, 2.4f);
+        Assert.InRange(up[1] / up[0], 1.6f, 2.4f);
+    }
+
+    // The swimming preset holds: a swimmer tops out at its 12 m/s and glides on when the stick is let go.
+    [Fact]
+    public void ASwimmerKeepsTheSwimmingPaceAndGlides()
+    {
+        StartGameplay();
+        Vector3 land = Position();
+        for (int step = 1; step <= 20 && Player().currentMovementMode == MovementMode.Walking; step++)
+        {
+            Player().playerObject.transform.position = land + new Vector3(0, 0, 15f * step);
+            WaitForGround();
+        }
+        Assert.Equal(MovementMode.Swimming, Player().currentMovementMode);
+        Rigidbody body = Player().playerObject.GetComponent<Rigidbody>();
+
+        Game.Run("stick 0 1 1");
+        Assert.InRange(body.velocity.magnitude, 11f, 12.01f);
+        EngineHost.Run(0.3f);
+        Assert.Equal(MovementMode.Swimming, Player().currentMovementMode);
+        Assert.True(body.velocity.magnitude > 10f, "at " + body.velocity);
+    }
 }

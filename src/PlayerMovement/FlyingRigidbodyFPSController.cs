@@ -95,6 +95,10 @@ namespace PlayerMovement
 
             target = initValues.target;
             forwardTransform = initValues.forwardGenerator;
+            speed = initValues.speed;
+            strifeSpeed = initValues.strifeSpeed;
+            maxVelocity = initValues.maxVelocity;
+            dumpVelocityValue = initValues.dumpVelocityValue;
 
             rigidbody = target.GetComponent<Rigidbody>();
 
@@ -139,11 +143,11 @@ namespace PlayerMovement
             MovementInput inputInfo = info as MovementInput;
             moving = inputInfo.moving;
 
-            Vector3 forward = (forwardTransform.forward * inputInfo.axisY) * speed;
+            Vector3 forward = (forwardTransform.forward * inputInfo.axisY) * _speed;
             Vector3 right = transform.right * inputInfo.axisX * strifeSpeed;
             var v = forward + right;
             if (Application.isEditor)
-                v = ((WorldSupervisor.instance.GetPlayerObject().transform.forward * inputInfo.axisY) * speed) + (transform.right * inputInfo.axisX * strifeSpeed);
+                v = ((WorldSupervisor.instance.GetPlayerObject().transform.forward * inputInfo.axisY) * _speed) + (transform.right * inputInfo.axisX * strifeSpeed);
 
             rigidbody.AddForce(v * multipler, ForceMode.Force);
 
@@ -165,11 +169,11 @@ namespace PlayerMovement
 
             if (inputInfo.up)
             {
-                rigidbody.AddForce(new Vector3(0, speed * multipler, 0));
+                rigidbody.AddForce(new Vector3(0, speed, 0));
             }
             else if (inputInfo.down)
             {
-                rigidbody.AddForce(new Vector3(0, -speed * multipler, 0));
+                rigidbody.AddForce(new Vector3(0, -speed, 0));
             }
 
             {
