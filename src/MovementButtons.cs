@@ -41,6 +41,6 @@ public class MovementButtons
 		Debug.LogError(point);
 		Vector3 worldPoint;
 		RectTransformUtility.ScreenPointToWorldPointInRectangle(area, point, null, out worldPoint);
-		toMove.anchoredPosition = worldPoint;
+		toMove.position = worldPoint;
 	}
 }

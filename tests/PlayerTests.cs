@@ -247,6 +247,19 @@ public class PlayerTests
         Assert.Equal(new Vector2(200, 300), Object.FindObjectOfType<Common.GameUI.AnalogController>().GetComponent<RectTransform>().anchoredPosition);
     }
 
+    // The stick lands under the finger however the HUD anchors it, here to the screen's centre.
+    [Fact]
+    public void TheStickAnchoredElsewhereMovesUnderTheFinger()
+    {
+        StartGameplay();
+        RectTransform stick = Object.FindObjectOfType<Common.GameUI.AnalogController>().GetComponent<RectTransform>();
+        Vector3 place = stick.position;
+        stick.anchorMin = stick.anchorMax = new Vector2(0.5f, 0.5f);
+        stick.position = place;
+        Game.Run("click AnalogPlaceChanger 200 300");
+        Assert.Equal(new Vector2(200, 300), (Vector2)stick.position);
+    }
+
     // A speed multiple scales the forward push and the climb once, as it scales the sideways push.
     [Fact]
     public void AtDoubleSpeedTheFlyerMovesAndClimbsTwiceAsFast()
