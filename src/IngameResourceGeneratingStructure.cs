@@ -15,6 +15,8 @@ public class IngameResourceGeneratingStructure : IngamePlaceableStructure
 
     private bool notifShowing;
 
+    private Coroutine notificationCoroutine;
+
     private void Start()
     {
         generatingPlaceable.worldUsed = WorldSupervisor.instance.worldName;
@@ -98,7 +100,7 @@ public class IngameResourceGeneratingStructure : IngamePlaceableStructure
 
     public virtual void ShowNotification()
     {
-        StartCoroutine(ShowNotificationCoroutine());
+        notificationCoroutine = StartCoroutine(ShowNotificationCoroutine());
         notifShowing = true;
     }
 
@@ -115,6 +117,10 @@ public class IngameResourceGeneratingStructure : IngamePlaceableStructure
     public void HideNotification()
     {
         notifShowing = false;
+        if (notificationCoroutine != null)
+        {
+            StopCoroutine(notificationCoroutine);
+        }
         DestroyUtil.DestroyIfNotNull(spawnedNotification);
     }
 
@@ -140,7 +146,7 @@ public class IngameResourceGeneratingStructure : IngamePlaceableStructure
 
     public void SetBuildNumber(int number)
     {
-        GetComponent<BasicStructure>().runtimeData.buildNumber = generatingPlaceable.buildNumber;
+        GetComponent<BasicStructure>().runtimeData.buildNumber = number;
     }
 
     private void GetValues()
