@@ -124,8 +124,8 @@ public class PassiveResourceGeneratorsManager : Common.Managers.Manager, Gamepla
         if (saved.IsNOTNullOrEmpty()) {
             savedObjectsKeys = JsonConvert.DeserializeObject<List<string>>(saved);
             foreach (var key in savedObjectsKeys) {
-                key.Replace('_', ' ');
-                var splits = key.Split('.');
+                var spacedKey = key.Replace('_', ' ');
+                var splits = spacedKey.Split('.');
                 var name = !Common.Managers.Manager.Contains<WorldManager>() ? splits[2] : splits[3];
 
                 var possiblePlaceable = Common.Managers.Manager.Get<PlaceableManager>().GetByName(name);
