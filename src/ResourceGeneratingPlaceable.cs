@@ -128,7 +128,7 @@ public class ResourceGeneratingPlaceable : PlaceableObject
             itemToCurrentFillValue[itemNeeded] = 0f;
         }
 
-        currentGeneratedAmount += liquiderminater;
+        currentGeneratedAmount += liquiderminater * amountToGenerate;
     }
 
     public virtual void RefillAll()
@@ -305,7 +305,7 @@ public class ResourceGeneratingPlaceable : PlaceableObject
 
             for (int i = 0; i < toGenerate; i++)
             {
-                currentGeneratedAmount += 1;
+                currentGeneratedAmount += amountToGenerate;
             }
 
             if (placeable.beingUpgraded)

@@ -100,4 +100,107 @@ public class GeneratorTests
         Game.Run("click openButton");
         Assert.Contains("text generatedCounter \"3/5\"", Game.Screen());
     }
+
+    // The hen house asset as the PlaceableManager holds it, before gameplay takes its copies.
+    static ResourceGeneratingPlaceable HenHouseAsset()
+    {
+        return (ResourceGeneratingPlaceable)Manager.Get<PlaceableManager>().possibleObjects.Find(p => p.placeableName == "HenHouse");
+    }
+
+    // From the title the game stands at into gameplay, the first-run pages closed.
+    static void PlayFromTitle()
+    {
+        Game.Run("click Play");
+        Game.Run("tap 400 300");
+        EngineHost.Run(3f);
+        Game.ClosePages();
+    }
+
+    // The hen house fed, its state closed and the game quit the given seconds ago.
+    static void QuitFedSecondsAgo(double seconds)
+    {
+        Game.Run("click openButton");
+        Game.Run("click refill");
+        Game.Run("click closeButton");
+        ResourceGeneratingPlaceable henHouse = Manager.Get<PassiveResourceGeneratorsManager>().generatingPlaceables[0];
+        EngineHost.Broadcast("OnApplicationQuit");
+        JObject saved = JObject.Parse(WorldPlayerPrefs.get.GetString(henHouse.saveKey, ""));
+        saved["timeSaved"] = saved.Value<double>("timeSaved") - seconds;
+        WorldPlayerPrefs.get.SetString(henHouse.saveKey, saved.ToString());
+        WorldPlayerPrefs.get.Save();
+    }
+
+    // A hen house that lays two eggs a tick lays two for each tick missed while the game was closed:
+    // 12 s away (tick 10 s) give the missed tick and the one due at once, each of two eggs.
+    [Fact]
+    public void ARestartCatchesUpEveryEggOfEachMissedTick()
+    {
+        Game.Start();
+        HenHouseAsset().amountToGenerate = 2;
+        PlayFromTitle();
+        Game.Run("click Build");
+        Game.Run("click buildButton");
+        EngineHost.Run(1f);
+        Game.Run("stick 0 1 0.3");
+        Game.Run("click apply");
+        EngineHost.Run(22f);
+        QuitFedSecondsAgo(12.0);
+
+        Game.Restart();
+        HenHouseAsset().amountToGenerate = 2;
+        PlayFromTitle();
+        Game.Run("click openButton");
+        Assert.Contains("text generatedCounter \"4/5\"", Game.Screen());
+    }
+
+    // A generator whose name holds a space is saved under a key with an underscore and found again by
+    // its name after a restart.
+    [Fact]
+    public void AGeneratorNamedWithASpaceIsLoadedAfterARestart()
+    {
+        Game.Start();
+        HenHouseAsset().placeableName = "Hen House";
+        PlayFromTitle();
+        Game.Run("click Build");
+        Game.Run("click buildButton");
+        EngineHost.Run(1f);
+        Game.Run("stick 0 1 0.3");
+        Game.Run("click apply");
+        EngineHost.Run(22f);
+        Game.Run("click openButton");
+        Game.Run("click refill");
+        Game.Run("click closeButton");
+        EngineHost.Broadcast("OnApplicationQuit");
+
+        Game.Restart();
+        ((ResourceGeneratingPlaceable)Manager.Get<PlaceableManager>().possibleObjects.Find(p => p.placeableName == "HenHouse")).placeableName = "Hen House";
+        PlayFromTitle();
+        ResourceGeneratingPlaceable henHouse = Manager.Get<PassiveResourceGeneratorsManager>().generatingPlaceables.Find(p => p.placeableName == "Hen House");
+        Assert.NotNull(henHouse);
+        Assert.True(henHouse.IsFueledUp());
+    }
+
+    // Fed again within the three seconds before the empty hen house's sign goes up, it shows no sign.
+    [Fact]
+    public void AHenHouseFedAgainBeforeItsSignShowsHasNoSign()
+    {
+        HenHouse();
+        Manager.Get<Equipment.ItemManager>().playerItems.AddItem("Feed", 2);
+        Game.Run("click openButton");
+        Game.Run("click refill");
+        EngineHost.Run(1f);
+        Assert.Equal("nothing named BuildingNotification", Game.Run("find BuildingNotification"));
+        // A second after the feed runs out the hen house is fed again.
+        ResourceGeneratingPlaceable henHouse = Manager.Get<PassiveResourceGeneratorsManager>().generatingPlaceables[0];
+        for (int i = 0; i < 3000 && henHouse.IsFueledUp(); i++)
+        {
+            EngineHost.Frame();
+        }
+        EngineHost.Run(1f);
+        Assert.False(henHouse.IsGenerating());
+        Game.Run("click refill");
+        EngineHost.Run(4f);
+        Assert.True(henHouse.IsGenerating());
+        Assert.Equal("nothing named BuildingNotification", Game.Run("find BuildingNotification"));
+    }
 }
