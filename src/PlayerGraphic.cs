@@ -165,10 +165,14 @@ public class PlayerGraphic : MonoBehaviour
         // The torso and torso overlay each need a second material slot. That slot takes the legs'
         // main and BRDF textures, so it follows the legs skin after every change, whatever part
         // was set.
-        torsoOverlayRenderer.materials[1] = legsRenderer.material;
+        Material[] overlayMaterials = torsoOverlayRenderer.materials;
+        overlayMaterials[1] = legsRenderer.material;
+        torsoOverlayRenderer.materials = overlayMaterials;
         torsoOverlayRenderer.materials[1].SetTexture("_MainTex", legsRenderer.material.GetTexture("_MainTex"));
         torsoOverlayRenderer.materials[1].SetTexture("_BRDF", legsRenderer.material.GetTexture("_BRDF"));
-        torsoRenderer.materials[1] = legsRenderer.material;
+        Material[] torsoMaterials = torsoRenderer.materials;
+        torsoMaterials[1] = legsRenderer.material;
+        torsoRenderer.materials = torsoMaterials;
         torsoRenderer.materials[1].SetTexture("_MainTex", legsRenderer.material.GetTexture("_MainTex"));
         torsoRenderer.materials[1].SetTexture("_BRDF", legsRenderer.material.GetTexture("_BRDF"));
     }
