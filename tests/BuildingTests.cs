@@ -207,4 +207,42 @@ public class BuildingTests
         Assert.NotEqual(placed, moved);
         Assert.Equal(1, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Bench"));
     }
+
+    // The player's mode changes away from placing, as a tutorial or a ride changes it.
+    static void LeavePlacing()
+    {
+        PlayerController player = WorldSupervisor.instance.GetPlayerScript();
+        player.ChangePlayerMode(new PlayerMode());
+        player.TryToUpdateGameplay();
+        EngineHost.Run(0.5f);
+    }
+
+    // A bench from the catalog that is left without apply puts nothing in the world and takes no item.
+    [Fact]
+    public void CatalogFurnitureLeftWithoutApplyPlacesNothing()
+    {
+        Game.Play();
+        Game.ClosePages();
+        Game.Run("click Catalog");
+        EngineHost.Run(0.2f);
+        Game.Run("click Bench");
+        EngineHost.Run(1f);
+        LeavePlacing();
+        Assert.Equal("nothing named Bench", Game.Run("find Bench"));
+        Assert.Equal(2, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Bench"));
+    }
+
+    // A picked up bench left without apply goes back where it stood, after an earlier placing was applied.
+    [Fact]
+    public void PickedUpFurnitureLeftWithoutApplyGoesBack()
+    {
+        PlaceBench();
+        string placed = Game.Run("find Bench");
+        Game.Run("drag 820 450 820 300");
+        Game.Run("click pickupButton");
+        EngineHost.Run(1f);
+        LeavePlacing();
+        Assert.Equal(placed, Game.Run("find Bench"));
+    }
+
 }

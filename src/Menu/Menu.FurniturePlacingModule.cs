@@ -121,6 +121,7 @@ namespace Menu
 		}
 		public override void OnSetActive(ModuleStartData data)
 		{
+			shouldPutBack = startData != null && startData.pickedUp;
 			StructureModeData structureModeData = data as StructureModeData;
 			structureInfo = (structureModeData.baseStructure as StructureInfo);
 			if (structureInfo == null)
@@ -373,7 +374,7 @@ namespace Menu
 				list.Add(structureInstanceData);
 			}
 			AddToChunk(structureInfo, regionFromObject, prefabInstance.transform.position, list);
-			if (!startData.pickedUp)
+			if (startData == null || !startData.pickedUp)
 			{
 				Manager.Get<ItemManager>().playerItems.DecreaseItem(structureInfo.structName, 1);
 			}
