@@ -21,6 +21,7 @@ public class PlaceableManager : Common.Managers.Manager, Gameplay.IGameCallbacks
 
     public void LoadObjects() {
         placeableObjects = new List<PlaceableObject>();
+        sortedPlaceables = null;
         savedObjectsKeys = new List<string>();
         List<PlayerSavedPlaceable> playerSaved = new List<PlayerSavedPlaceable>();
         foreach (var possiblePlaceable in possibleObjects) {

@@ -245,4 +245,16 @@ public class BuildingTests
         Assert.Equal(placed, Game.Run("find Bench"));
     }
 
+    // Placeables loaded again, as a world change loads them, are the ones the build menu's order holds.
+    [Fact]
+    public void PlaceablesLoadedAgainAreTheSortedOnes()
+    {
+        Game.Play();
+        Game.ClosePages();
+        Game.Run("click Build");
+        EngineHost.Run(0.2f);
+        Manager.Get<Gameplay.GameCallbacksManager>().Restart();
+        PlaceableManager placeables = Manager.Get<PlaceableManager>();
+        Assert.NotEqual(-1, placeables.GetPlaceableIndex(placeables.GetByName("HenHouse")));
+    }
 }
