@@ -405,9 +405,9 @@ namespace Menu
 			int sizeOfChunk = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
 			int dataSize = WorldSupervisor.instance.GetWorldConfig().dataSize;
 			ChunkIndex fromPosition = ChunkIndex.GetFromPosition(prefabInstance.transform.position, sizeOfChunk);
-			Vector2 vector = new Vector2(Mathf.Max(prefabInstance.transform.localScale.x, prefabInstance.transform.localScale.z), Mathf.Max(prefabInstance.transform.localScale.x, prefabInstance.transform.localScale.z));
-			float num = prefabInstance.transform.position.y - prefabInstance.transform.localScale.y * 0.5f - 0.01f;
-			Vector2 min = fromPosition.RealPositionToGrid(prefabInstance.transform.position - prefabInstance.transform.localScale * 0.5f, sizeOfChunk, dataSize) - Vector2.one;
+			Vector2 vector = new Vector2(Mathf.Max(instanceBounds.size.x, instanceBounds.size.z), Mathf.Max(instanceBounds.size.x, instanceBounds.size.z));
+			float num = prefabInstance.transform.position.y + instanceBounds.min.y - 0.01f;
+			Vector2 min = fromPosition.RealPositionToGrid(prefabInstance.transform.position + instanceBounds.min, sizeOfChunk, dataSize) - Vector2.one;
 			Rect rect = new Rect(min, vector);
 			AffectedRegion affectedRegion = new AffectedRegion(null, rect);
 			affectedRegion.posY = num;
