@@ -131,6 +131,26 @@ public class DevModeTests
         }
     }
 
+    // Held smaller, the brush stops at its smallest size, where it still raises the ground under it.
+    [Fact]
+    public void TheBrushShrinksToItsSmallestSizeAndStillRaises()
+    {
+        PlayAsDeveloper();
+        Game.Run("click terrainEditingButton");
+        try
+        {
+            Transform brush = WorldSupervisor.instance.GetPlayerObject().transform.Find("brush(Clone)");
+            Game.Run("hold brushSizeDown 6");
+            float before = Ground(brush.position);
+            Game.Run("hold upTerrain 0.2");
+            Assert.True(Ground(brush.position) > before + 1f);
+        }
+        finally
+        {
+            TerrainEditingModule.isActive = false;
+        }
+    }
+
     static string Wearing(GameObject part)
     {
         return part.GetComponent<Renderer>().sharedMaterial.name;

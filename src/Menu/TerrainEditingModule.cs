@@ -259,7 +259,7 @@ namespace Menu
             {
                 if(brushSizeDown.pressed)
                 {
-                    brushSize -= brushSizeIncrement;
+                    brushSize = Mathf.Max(1f, brushSize - brushSizeIncrement);
                     brushInstance.transform.localScale = new Vector3(brushSize*1.5f, 1, brushSize*1.5f);
                 }
             }
