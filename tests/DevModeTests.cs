@@ -151,6 +151,34 @@ public class DevModeTests
         }
     }
 
+    // A brush half a step larger raises the ground evenly on both sides of its middle.
+    [Fact]
+    public void AHalfStepLargerBrushRaisesEvenlyAroundItsMiddle()
+    {
+        PlayAsDeveloper();
+        Game.Run("click terrainEditingButton");
+        try
+        {
+            TerrainEditingModule module = UnityEngine.Object.FindObjectOfType<TerrainEditingModule>();
+            Transform brush = WorldSupervisor.instance.GetPlayerObject().transform.Find("brush(Clone)");
+            Game.Run("hold brushSizeUp 0.3");
+            Assert.Equal(10.5f, module.brushSize);
+            WorldGenerator.Vector2i at = WorldSupervisor.instance.GetDataPosition(brush.position);
+            float[] before = WorldSupervisor.instance.sectorKeeper.GetHeights(at.x - 5, at.y - 5, 10, 10);
+            Game.Run("hold upTerrain 0.5");
+            float[] after = WorldSupervisor.instance.sectorKeeper.GetHeights(at.x - 5, at.y - 5, 10, 10);
+            Assert.True(after[55] > before[55]);
+            for (int x = 0; x < 5; x++)
+            {
+                Assert.Equal(after[50 + x] - before[50 + x], after[59 - x] - before[59 - x], 3);
+            }
+        }
+        finally
+        {
+            TerrainEditingModule.isActive = false;
+        }
+    }
+
     static string Wearing(GameObject part)
     {
         return part.GetComponent<Renderer>().sharedMaterial.name;

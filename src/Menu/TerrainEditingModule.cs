@@ -366,12 +366,12 @@ namespace Menu
         {
             var maxIndex = heights.Length - 1;
             var minIndex = 0;
-            var indexMin = indexToVector(ref minIndex, Mathf.CeilToInt(brushSize));
-            var indexMax = indexToVector(ref maxIndex, Mathf.CeilToInt(brushSize));
+            var indexMin = indexToVector(ref minIndex, Mathf.FloorToInt(brushSize));
+            var indexMax = indexToVector(ref maxIndex, Mathf.FloorToInt(brushSize));
             var center = new Vector2((indexMin.x+indexMax.x)/2, (indexMin.y+indexMax.y)/2);
             for (int i = 0; i < heights.Length; i++)
             {
-                var dist = GetDistanceToCenter(ref i, ref center, Mathf.CeilToInt(brushSize));
+                var dist = GetDistanceToCenter(ref i, ref center, Mathf.FloorToInt(brushSize));
                 heights[i] += increment*GetMultiplier(ref dist);
                 colors[i] = SectorDrawer.HeightToColor(heights[i]);
             }
@@ -381,12 +381,12 @@ namespace Menu
         {
             var maxIndex = heights.Length - 1;
             var minIndex = 0;
-            var indexMin = indexToVector(ref minIndex, Mathf.CeilToInt(brushSize));
-            var indexMax = indexToVector(ref maxIndex, Mathf.CeilToInt(brushSize));
+            var indexMin = indexToVector(ref minIndex, Mathf.FloorToInt(brushSize));
+            var indexMax = indexToVector(ref maxIndex, Mathf.FloorToInt(brushSize));
             var center = new Vector2((indexMin.x+indexMax.x)/2, (indexMin.y+indexMax.y)/2);
             for (int i = 0; i < heights.Length; i++)
             {
-                var dist = GetDistanceToCenter(ref i, ref center, Mathf.CeilToInt(brushSize));
+                var dist = GetDistanceToCenter(ref i, ref center, Mathf.FloorToInt(brushSize));
                
                 if (dist <= brushSize/2)
                 {
