@@ -22,7 +22,7 @@ public class FarmingModule : GameplayModule {
 	public Button closePlanting;
 
 	/// <summary>
-	/// True while the seed list is open; it is reset on each OnSetActive and on close.
+	/// True while the seed list is open; it is reset on each OnSetActive, on sowing and on close.
 	/// </summary>
 	public bool isPlantingEnabled;
 	
@@ -69,7 +69,7 @@ public class FarmingModule : GameplayModule {
 		// TryToBuySomething picks between the success and failure callbacks, so sowing happens
 		// only on a successful purchase.
 		Manager.Get<SoftCurrencyManager>().TryToBuySomething(seed.GetSeedCost(),
-			()=> field.growingPlaceable.SowField(seed),
+			()=>{ field.growingPlaceable.SowField(seed); isPlantingEnabled = false; },
 			()=>{Manager.Get<ToastManager>().ShowToast(Manager.Get<TranslationsManager>().GetText("toast.notenoughcoin", "NOT ENOUGH COINS!"),2);} 
 			);
 	}
