@@ -59,6 +59,8 @@ public class FarmingModule : GameplayModule {
 	}
 
 	void Update(){
+		if(field==null)
+			return;
 		CheckAndActivate();
 		// The slider follows the field's water level every frame.
 		waterLevelSlider.value = field.GetWaterLevel();

@@ -53,6 +53,10 @@ namespace Menu
 
 		private void Update()
 		{
+			if (structure == null)
+			{
+				return;
+			}
 			upgradeInProgress = structure.generatingPlaceable.IsBeingUpgraded();
 			upgradeInProgressPanel.SetActive(upgradeInProgress);
 			openButton.gameObject.SetActive(!upgradeInProgress);

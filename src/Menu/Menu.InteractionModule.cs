@@ -41,6 +41,10 @@ namespace Menu
 
 		private void Update()
 		{
+			if (interactable == null)
+			{
+				return;
+			}
 			bool flag = interactable.CanInteract();
 			if (flag != lastButtonStatus)
 			{
