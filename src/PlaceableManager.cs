@@ -45,10 +45,12 @@ public class PlaceableManager : Common.Managers.Manager, Gameplay.IGameCallbacks
             }
         }
         RecalculateAllValues();
+        bool firstLoad = passiveIncome == null;
         passiveIncome = new PassiveIncomeController(placeableObjects);
-        Common.Managers.Manager.Get<TimerManager>().SubscribeToTimerFinished("passiveIncome", () =>  {
-            passiveIncome.AddIncome();
-        });
+        if (firstLoad)
+            Common.Managers.Manager.Get<TimerManager>().SubscribeToTimerFinished("passiveIncome", () =>  {
+                passiveIncome.AddIncome();
+            });
         passiveIncome.LoadIncome();
     }
 

@@ -76,4 +76,15 @@ public class IncomeTests
         EngineHost.Run(0.1f);
         Assert.InRange(Manager.Get<CurrencyBankManager>().bankedAmount, banked + 100, banked + 105);
     }
+
+    // Placeables loaded again, as a world change loads them, earn at the same rate as before.
+    [Fact]
+    public void IncomeKeepsItsRateAfterThePlaceablesLoadAgain()
+    {
+        Game.Play();
+        Manager.Get<Gameplay.GameCallbacksManager>().Restart();
+        OwnCottage();
+        EngineHost.Run(10f);
+        Assert.InRange(Manager.Get<CurrencyBankManager>().bankedAmount, 8, 11);
+    }
 }
