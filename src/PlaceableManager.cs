@@ -21,6 +21,7 @@ public class PlaceableManager : Common.Managers.Manager, Gameplay.IGameCallbacks
 
     public void LoadObjects() {
         placeableObjects = new List<PlaceableObject>();
+        sortedPlaceables = null;
         savedObjectsKeys = new List<string>();
         List<PlayerSavedPlaceable> playerSaved = new List<PlayerSavedPlaceable>();
         foreach (var possiblePlaceable in possibleObjects) {
@@ -44,10 +45,12 @@ public class PlaceableManager : Common.Managers.Manager, Gameplay.IGameCallbacks
             }
         }
         RecalculateAllValues();
+        bool firstLoad = passiveIncome == null;
         passiveIncome = new PassiveIncomeController(placeableObjects);
-        Common.Managers.Manager.Get<TimerManager>().SubscribeToTimerFinished("passiveIncome", () =>  {
-            passiveIncome.AddIncome();
-        });
+        if (firstLoad)
+            Common.Managers.Manager.Get<TimerManager>().SubscribeToTimerFinished("passiveIncome", () =>  {
+                passiveIncome.AddIncome();
+            });
         passiveIncome.LoadIncome();
     }
 

@@ -121,6 +121,7 @@ namespace Menu
 		}
 		public override void OnSetActive(ModuleStartData data)
 		{
+			shouldPutBack = startData != null && startData.pickedUp;
 			StructureModeData structureModeData = data as StructureModeData;
 			structureInfo = (structureModeData.baseStructure as StructureInfo);
 			if (structureInfo == null)
@@ -355,13 +356,11 @@ namespace Menu
 				if (startData.constructionSite)
 				{
 					text = startData.placeable.constructionSiteStructure.structName;
-					name = text;
 					structureInstanceData = new StructureInstanceData(text, list[0].placePosition, Vector3.zero, prefabInstance.transform.eulerAngles.y, BiomChecker.WorldPositionToBiom(prefabInstance.transform.position), prefabInstance.transform.lossyScale);
 				}
 				else
 				{
 					text = list[0].prefabID;
-					name = text;
 					structureInstanceData = new StructureInstanceData(text, list[0].placePosition, Vector3.zero, prefabInstance.transform.eulerAngles.y, BiomChecker.WorldPositionToBiom(prefabInstance.transform.position), prefabInstance.transform.lossyScale);
 					structureInstanceData.hasPlaceable = true;
 				}
@@ -373,7 +372,7 @@ namespace Menu
 				list.Add(structureInstanceData);
 			}
 			AddToChunk(structureInfo, regionFromObject, prefabInstance.transform.position, list);
-			if (!startData.pickedUp)
+			if (startData == null || !startData.pickedUp)
 			{
 				Manager.Get<ItemManager>().playerItems.DecreaseItem(structureInfo.structName, 1);
 			}
@@ -404,9 +403,9 @@ namespace Menu
 			int sizeOfChunk = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
 			int dataSize = WorldSupervisor.instance.GetWorldConfig().dataSize;
 			ChunkIndex fromPosition = ChunkIndex.GetFromPosition(prefabInstance.transform.position, sizeOfChunk);
-			Vector2 vector = new Vector2(Mathf.Max(prefabInstance.transform.localScale.x, prefabInstance.transform.localScale.z), Mathf.Max(prefabInstance.transform.localScale.x, prefabInstance.transform.localScale.z));
-			float num = prefabInstance.transform.position.y - prefabInstance.transform.localScale.y * 0.5f - 0.01f;
-			Vector2 min = fromPosition.RealPositionToGrid(prefabInstance.transform.position - prefabInstance.transform.localScale * 0.5f, sizeOfChunk, dataSize) - Vector2.one;
+			Vector2 vector = new Vector2(Mathf.Max(instanceBounds.size.x, instanceBounds.size.z), Mathf.Max(instanceBounds.size.x, instanceBounds.size.z));
+			float num = prefabInstance.transform.position.y + instanceBounds.min.y - 0.01f;
+			Vector2 min = fromPosition.RealPositionToGrid(prefabInstance.transform.position + instanceBounds.min, sizeOfChunk, dataSize) - Vector2.one;
 			Rect rect = new Rect(min, vector);
 			AffectedRegion affectedRegion = new AffectedRegion(null, rect);
 			affectedRegion.posY = num;
