@@ -356,11 +356,13 @@ namespace Menu
 				if (startData.constructionSite)
 				{
 					text = startData.placeable.constructionSiteStructure.structName;
+					name = text;
 					structureInstanceData = new StructureInstanceData(text, list[0].placePosition, Vector3.zero, prefabInstance.transform.eulerAngles.y, BiomChecker.WorldPositionToBiom(prefabInstance.transform.position), prefabInstance.transform.lossyScale);
 				}
 				else
 				{
 					text = list[0].prefabID;
+					name = text;
 					structureInstanceData = new StructureInstanceData(text, list[0].placePosition, Vector3.zero, prefabInstance.transform.eulerAngles.y, BiomChecker.WorldPositionToBiom(prefabInstance.transform.position), prefabInstance.transform.lossyScale);
 					structureInstanceData.hasPlaceable = true;
 				}

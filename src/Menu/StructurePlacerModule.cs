@@ -430,6 +430,7 @@ namespace Menu
                 if (startData != null && startData.constructionSite)
                 {
                     string name = startData.placeable.constructionSiteStructure.structName;
+                    this.name = name;
                     StructureInstanceData singleData = new StructureInstanceData(name, chunkIndex.RealPositionToGrid(cubeInstance.transform.position, WorldSupervisor.instance.GetWorldConfig().sizeOfChunk, WorldSupervisor.instance.GetWorldConfig().dataSize), Vector3.zero, cubeInstance.transform.eulerAngles.y, BiomChecker.WorldPositionToBiom(cubeInstance.transform.position), Vector3.one, true, "Player");
                     singleData.animateOnShow = true;
                     singleData.spawnedPlaceable = startData.placeable;
