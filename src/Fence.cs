@@ -42,6 +42,8 @@ public class Fence : MonoBehaviour {
             WorldSupervisor.instance.chunkCreator.chunkIndexToChunk[_index].EnableCollider(true);
         else return;
 
+        CreateNeighbourDictionary();
+
         foreach (var edge in _polygon.edges)
 		{
             if (!edgeToNeighbour.ContainsKey(edge))
@@ -246,7 +248,7 @@ public class Fence : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Toggles each pole of the fenced edges.
+	/// Toggles each pole and rope of the fenced edges.
 	/// </summary>
 	public void SetActive(bool active)
 	{
@@ -257,6 +259,10 @@ public class Fence : MonoBehaviour {
 				foreach (var pole in edgeToFence[edge])
 				{
 					pole.SetActive(active);
+				}
+				foreach (var rope in edgeToRopes[edge])
+				{
+					rope.gameObject.SetActive(active);
 				}
 			}
 		}

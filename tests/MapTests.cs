@@ -135,6 +135,36 @@ public class MapTests
     }
 
     [Fact]
+    public void AFenceOfLandNotYetOwnedIsPassedOverWhenFencesAreRegenerated()
+    {
+        MapState map = OpenMap();
+        SimplePolygon next = ForSale(map)[0];
+        ChunkIndex loaded = WorldSupervisor.instance.sectorKeeper.discrictsToChunks[next.id].First(WorldSupervisor.instance.chunkCreator.ChunkExist);
+        FenceManager fences = Manager.Get<FenceManager>();
+
+        fences.FencePolygon(next, loaded);
+        fences.RegenerateAll();
+
+        Assert.Empty(fences.polygonToFence[next].GetComponentsInChildren<LineRenderer>(true));
+    }
+
+    [Fact]
+    public void AHiddenFenceHidesItsRopesWithItsPoles()
+    {
+        Game.Play();
+        FenceManager fences = Manager.Get<FenceManager>();
+        SimplePolygon start = fences.polygonToFence.Keys.First(p => fences.polygonToFence[p].GetComponentsInChildren<LineRenderer>().Length > 0);
+        Fence fence = fences.polygonToFence[start];
+
+        fences.SetFenceActive(start, false);
+
+        Assert.Empty(fence.GetComponentsInChildren<LineRenderer>());
+        Assert.Equal(new[] { fence.transform }, fence.GetComponentsInChildren<Transform>());
+        fences.SetFenceActive(start, true);
+        Assert.NotEmpty(fence.GetComponentsInChildren<LineRenderer>());
+    }
+
+    [Fact]
     public void OnlyLandNextToOwnedLandIsSoldAndTooFewCoinsOffersCoinsForAVideo()
     {
         MapState map = OpenMap();
