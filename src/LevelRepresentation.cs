@@ -10,7 +10,7 @@ public class LevelRepresentation : MonoBehaviour
 {
     private const string WORLD_LAYER_NAME = "World";
 
-    private Image uiRepresentation;
+    public Image uiRepresentation;
     private Camera lookAtCamera;
 
     /// <summary>

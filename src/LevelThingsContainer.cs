@@ -31,6 +31,7 @@ public class LevelThingsContainer : MonoBehaviour
 		foreach (KeyValuePair<int, LevelRepresentation> createdObject in new List<KeyValuePair<int, LevelRepresentation>>(createdObjects))
 		{
 			createdObject.Value.onSetBlockedPosition -= SetRepresentationPosition;
+			Destroy(createdObject.Value.uiRepresentation.gameObject);
 			Destroy(createdObject.Value.gameObject);
 			createdObjects.Remove(createdObject.Key);
 		}
@@ -51,6 +52,7 @@ public class LevelThingsContainer : MonoBehaviour
 	{
 		foreach (KeyValuePair<int, LevelRepresentation> createdObject in createdObjects)
 		{
+			Destroy(createdObject.Value.uiRepresentation.gameObject);
 			Destroy(createdObject.Value.gameObject);
 		}
 		createdObjects.Clear();
@@ -166,7 +168,7 @@ public class LevelThingsContainer : MonoBehaviour
 		MoveCameraTo(currentIndex + distance);
 		currentIndex += distance;
 
-		for (int i = 0; i < createdObjects.Count; i++)
+		for (int i = 0; i < Manager.Get<WorldManager>().worldCount; i++)
 		{
 			if(!createdObjects.ContainsKey(i))
 				continue;
@@ -261,13 +263,13 @@ public class LevelThingsContainer : MonoBehaviour
 	
 	public void UpdateFade()
 	{
-		for (int i = 0; i < createdObjects.Count; i++)
+		for (int i = 0; i < Manager.Get<WorldManager>().worldCount; i++)
 		{
 			if (!createdObjects.ContainsKey(i))
 				continue;
 			
 			GameObject obj = createdObjects[i].gameObject;
-			foreach (Transform transform in obj.GetComponentInChildren<Transform>())
+			foreach (Transform transform in obj.GetComponentInChildren<Transform>(true))
 			{
 				MeshRenderer renderer = transform.GetComponent<MeshRenderer>();
 				if (renderer != null)

@@ -61,6 +61,45 @@ public class TitleTests
     }
 
     [Fact]
+    public void CarouselStartedPastItsFirstWorldsShowsOnlyTheWorldsBesideTheSelectedOne()
+    {
+        StateMachineManager machine = Game.Start();
+        WorldManager worlds = Manager.Get<WorldManager>();
+        worlds.worlds = worlds.worlds.Concat(worlds.worlds).ToArray();
+        UnityEngine.Object.FindObjectOfType<LevelThingsContainer>().currentIndex = 2;
+        Game.Run("click Play");
+
+        Assert.Equal(new[] { 0.05f, 0.05f, 1f }, Brightnesses());
+        Game.Run("click left");
+
+        Assert.Equal(1, worlds.CurrentWorldIndex);
+        Assert.Equal(new[] { 0.05f, 0.05f, 1f }, Brightnesses());
+        Assert.Single(Game.Screen().Split('\n'), line => line.Contains("button unlock"));
+        Game.Run("click left");
+        Assert.Equal(0, worlds.CurrentWorldIndex);
+        Assert.Equal(new[] { 0.05f, 1f }, Brightnesses());
+    }
+
+    [Fact]
+    public void TheCarouselsWorldsTakeTheirLocksAwayWhenDestroyed()
+    {
+        Game.Start();
+        Game.Run("click Play");
+        LevelThingsContainer carousel = UnityEngine.Object.FindObjectOfType<LevelThingsContainer>();
+        Assert.Contains("button unlock", Game.Screen());
+
+        carousel.Dispose();
+        EngineHost.Run(0.1f);
+        Assert.DoesNotContain("button unlock", Game.Screen());
+
+        Game.Run("click right");
+        Assert.Contains("button unlock", Game.Screen());
+        carousel.DestroyRepresentations();
+        EngineHost.Run(0.1f);
+        Assert.DoesNotContain("button unlock", Game.Screen());
+    }
+
+    [Fact]
     public void FirstPlayShowsTheIntroWhoseEndLoadsGameplay()
     {
         StateMachineManager machine = Game.Start();
@@ -201,6 +240,13 @@ public class TitleTests
     static string WorldName(string screen)
     {
         return screen.Split('\n').First(line => line.Contains("text worldName"));
+    }
+
+    // The brightness of each world model the carousel shows, lowest first.
+    static float[] Brightnesses()
+    {
+        return UnityEngine.Object.FindObjectsOfType<LevelRepresentation>()
+            .Select(model => model.GetComponentInChildren<MeshRenderer>().material.GetFloat("_Brightness")).OrderBy(b => b).ToArray();
     }
 
     // The carousel's model of a world: the selected one is lit, the others dimmed.
