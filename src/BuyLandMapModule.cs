@@ -57,7 +57,7 @@ public class BuyLandMapModule : MapModule
                         chunk.SetChunkOwner();
                 }
                 polygonSectorDrawer.RecalculateColors();
-                OnPolygonSelected(selectedPolygonId, isOwned);
+                OnPolygonSelected(selectedPolygonId, polygonSectorDrawer.polygonsData[selectedPolygonId].isOwned);
                 refreshMap?.Invoke();
             }
             else

@@ -149,7 +149,9 @@ public class PolygonSectorDrawer {
         }
         ChangePolygonMaterial(polygonId, selectedMaterial, true);
 
-        polygonsGameobjects[polygonId].transform.localPosition = new Vector3(0, 0.5f, 0);
+        if (polygonsGameobjects.ContainsKey(polygonId)) {
+            polygonsGameobjects[polygonId].transform.localPosition = new Vector3(0, 0.5f, 0);
+        }
         selectedPolygon = polygonId;
     }
     public void DeselectPolygon(int polygonId) {

@@ -93,6 +93,58 @@ public class MapTests
     }
 
     [Fact]
+    public void ASecondFingerLeftAloneOnTheMapDragsIt()
+    {
+        MapState map = OpenMap();
+        Vector3 before = map.mapCamera.transform.position;
+
+        // The first finger has lifted: the one left is finger 1, the first in the touch list.
+        EngineHost.SetTouches(new Touch { fingerId = 1, position = new Vector2(640, 360), phase = TouchPhase.Began });
+        EngineHost.Frame();
+        for (int x = 620; x >= 580; x -= 20)
+        {
+            EngineHost.SetTouches(new Touch { fingerId = 1, position = new Vector2(x, 360), phase = TouchPhase.Moved });
+            EngineHost.Frame();
+        }
+        EngineHost.SetTouches(new Touch { fingerId = 1, position = new Vector2(580, 360), phase = TouchPhase.Ended });
+        EngineHost.Frame();
+        EngineHost.SetTouches();
+
+        Assert.True(map.mapCamera.transform.position.x > before.x, "camera at " + map.mapCamera.transform.position);
+    }
+
+    [Fact]
+    public void ASectorOfWaterOnlyHasNoDistrictToSelect()
+    {
+        MapState map = OpenMap();
+        SimpleSector water = new SimpleSector();
+        water.polygons = WorldSupervisor.instance.sectorKeeper.GetCurrentSector().sector.polygons.Where(p => p.biomeID == 1).ToList();
+        Assert.NotEmpty(water.polygons);
+        PolygonSectorDrawer drawer = map.polygonSectorDrawer;
+        drawer.DrawSectorPolygons(water, Vector3.zero, true);
+
+        Assert.Equal(-1, drawer.FindAndSelectPoly(Vector2.zero));
+        Assert.Equal(-1, drawer.selectedPolygon);
+    }
+
+    [Fact]
+    public void ClosingTheMapReleasesItsImageAndOpeningItMakesANewOne()
+    {
+        MapState map = OpenMap();
+        RenderTexture first = map.renderTexture;
+
+        Game.Run("click CloseButton");
+        EngineHost.Run(0.2f);
+        Assert.IsNotType<MapState>(Manager.Get<StateMachineManager>().currentState);
+        Assert.True(first == null);
+
+        Game.Run("click Map");
+        EngineHost.Run(0.2f);
+        Assert.True(map.renderTexture != null);
+        Assert.Same(map.renderTexture, Object.FindObjectOfType<MapStateConnector>().realMap.texture);
+    }
+
+    [Fact]
     public void BuyingANeighbourPaysOwnsFencesAndRaisesTheNextPrice()
     {
         MapState map = OpenMap();
@@ -109,6 +161,20 @@ public class MapTests
         Assert.True(Object.FindObjectsOfType<Fence>().Length > fences);
         Tap(map, ForSale(map)[0]);
         Assert.Contains("priceText \"225\"", Game.Screen());
+    }
+
+    [Fact]
+    public void TheBuyButtonGivenOutIsTheOneOnTheMap()
+    {
+        MapState map = OpenMap();
+        SimplePolygon next = ForSale(map)[0];
+        Tap(map, next);
+
+        GameObject buy = map.GetBuyButton();
+
+        Assert.True(buy.activeInHierarchy);
+        buy.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(next.isOwned);
     }
 
     [Fact]

@@ -150,7 +150,7 @@ namespace Menu
                 {
                     if (module.HasComponent<BuyLandMapModule>())
                     {
-                        return module.GetComponent<BuyLandMapModule>().buyButton.gameObject;
+                        return connector.panel.GetComponentInChildren<BuyLandMapModule>(true).buyButton.gameObject;
                     }
                 }
             }
@@ -189,6 +189,7 @@ namespace Menu
             
             mapParent.gameObject.DestroyIfNotNull();
             mapCamera.gameObject.DestroyIfNotNull();
+            renderTexture.DestroyIfNotNull();
             onPolygonSelected = null;
         }
 

@@ -148,7 +148,11 @@ namespace Menu
 
             if (mapArea.fingerId != -1)
             {
-                pos = Input.GetTouch(mapArea.fingerId).position;
+                foreach (Touch touch in Input.touches)
+                {
+                    if (touch.fingerId == mapArea.fingerId)
+                        pos = touch.position;
+                }
             }
             else
             {
