@@ -42,9 +42,14 @@ public class TeleportMapModule : MapModule {
 
     /// <summary>
     /// Blocks repeated ad requests. WaitToShowAd clears it four real-time seconds after a request,
-    /// whether or not the ad was watched.
+    /// whether or not the ad was watched; a panel hidden meanwhile waits again when shown.
     /// </summary>
     bool canClick = true;
+    void OnEnable() {
+        if (!canClick) {
+            StartCoroutine(WaitToShowAd());
+        }
+    }
     public override void Init() {
         base.Init();
         this.selectedPolygonId = -1;
@@ -70,7 +75,7 @@ public class TeleportMapModule : MapModule {
         }
         // With a selection, OnBiomSelected replaces the plain prompt, but only while scrolls are
         // held.
-        if (biomSelected > 0) {
+        if (biomSelected >= 0) {
             OnBiomSelected();
         }
     }
