@@ -116,7 +116,8 @@ namespace Menu
 
             OnPolygonSelected(WorldSupervisor.instance.GetWorldConfig().startingPolygonId);
 
-            new AndroidJavaClass("com.crazy.craft.Ads").CallStatic("showInterstitial", "intervalmap");
+            if (SymbolsHelper.isAndroid && AdUnlockHandler.get.IsAdsFree == false)
+                new AndroidJavaClass("com.crazy.craft.Ads").CallStatic("showInterstitial", "intervalmap");
         }
 
         void SpawnModules()

@@ -57,8 +57,11 @@ namespace Menu
 		public void OnInteractButton()
 		{
 			interactable.Interact();	
-			var unityClass = new AndroidJavaClass("com.crazy.craft.Ads");
-			unityClass.CallStatic("showInterstitial", "intervalact");
+			if (SymbolsHelper.isAndroid && AdUnlockHandler.get.IsAdsFree == false)
+			{
+				var unityClass = new AndroidJavaClass("com.crazy.craft.Ads");
+				unityClass.CallStatic("showInterstitial", "intervalact");
+			}
 		}
 
 		public override Vector3 GetModelPosition()

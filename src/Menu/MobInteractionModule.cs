@@ -78,8 +78,10 @@ namespace Menu {
 				pettableScript.HideTamedIndicator();
 			}
 			RefreshButtons();
-      AndroidJavaClass adAdsClass = new AndroidJavaClass("com.crazy.craft.Ads");
-      adAdsClass.CallStatic("showInterstitial", "intervaljump");
+      if (SymbolsHelper.isAndroid && AdUnlockHandler.get.IsAdsFree == false) {
+        AndroidJavaClass adAdsClass = new AndroidJavaClass("com.crazy.craft.Ads");
+        adAdsClass.CallStatic("showInterstitial", "intervaljump");
+      }
 		}
 
 		void ChatButton() {
@@ -90,8 +92,10 @@ namespace Menu {
 		void FollowButton() {
 			mobToInteract.SwitchFollow();
 			RefreshButtons();
-      AndroidJavaClass adAdsClass = new AndroidJavaClass("com.crazy.craft.Ads");
-      adAdsClass.CallStatic("showInterstitial", "intervaljump");
+      if (SymbolsHelper.isAndroid && AdUnlockHandler.get.IsAdsFree == false) {
+        AndroidJavaClass adAdsClass = new AndroidJavaClass("com.crazy.craft.Ads");
+        adAdsClass.CallStatic("showInterstitial", "intervaljump");
+      }
 		}
 		#endregion
 
