@@ -150,8 +150,9 @@ public class BuildingTests
         Game.Run("click cancel");
     }
 
-    // Past the first pages, a bench from the catalog placed ahead of the player.
-    static void PlaceBench()
+    // Past the first pages, a bench from the catalog placed ahead of the player, or only taken out
+    // to place when apply is false.
+    static void PlaceBench(bool apply = true)
     {
         Game.Play();
         Game.ClosePages();
@@ -159,8 +160,21 @@ public class BuildingTests
         EngineHost.Run(0.2f);
         Game.Run("click Bench");
         EngineHost.Run(1f);
+        if (!apply)
+            return;
         Game.Run("click apply");
         EngineHost.Run(1f);
+    }
+
+    // A placed bench picked up again; gives where it stood.
+    static string PickUpBench()
+    {
+        PlaceBench();
+        string placed = Game.Run("find Bench");
+        Game.Run("drag 820 450 820 300");
+        Game.Run("click pickupButton");
+        EngineHost.Run(1f);
+        return placed;
     }
 
     [Fact]
@@ -192,11 +206,7 @@ public class BuildingTests
     [Fact]
     public void PickedUpFurnitureMovesWithoutTakingAnother()
     {
-        PlaceBench();
-        string placed = Game.Run("find Bench");
-        Game.Run("drag 820 450 820 300");
-        Game.Run("click pickupButton");
-        EngineHost.Run(1f);
+        string placed = PickUpBench();
         Game.Run("stick 0 -1 0.1");
         EngineHost.Run(0.5f);
         Game.Run("click apply");
@@ -221,12 +231,7 @@ public class BuildingTests
     [Fact]
     public void CatalogFurnitureLeftWithoutApplyPlacesNothing()
     {
-        Game.Play();
-        Game.ClosePages();
-        Game.Run("click Catalog");
-        EngineHost.Run(0.2f);
-        Game.Run("click Bench");
-        EngineHost.Run(1f);
+        PlaceBench(false);
         LeavePlacing();
         Assert.Equal("nothing named Bench", Game.Run("find Bench"));
         Assert.Equal(2, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Bench"));
@@ -236,11 +241,7 @@ public class BuildingTests
     [Fact]
     public void PickedUpFurnitureLeftWithoutApplyGoesBack()
     {
-        PlaceBench();
-        string placed = Game.Run("find Bench");
-        Game.Run("drag 820 450 820 300");
-        Game.Run("click pickupButton");
-        EngineHost.Run(1f);
+        string placed = PickUpBench();
         LeavePlacing();
         Assert.Equal(placed, Game.Run("find Bench"));
     }

@@ -9,10 +9,12 @@ public class GeneratorTests
 {
     // Into gameplay past the first tutorial, with a hen house built 3 m ahead of the player as a player
     // builds one: Build, its row, the site moved ahead, apply, then the building time.
-    static void HenHouse()
+    // A change to the hen house asset, if given, is made before gameplay takes its copies.
+    static void HenHouse(Action<ResourceGeneratingPlaceable> asset = null)
     {
-        Game.Play();
-        Game.ClosePages();
+        Game.Start();
+        asset?.Invoke(HenHouseAsset());
+        PlayFromTitle();
         Game.Run("click Build");
         Game.Run("click buildButton");
         EngineHost.Run(1f);
@@ -102,20 +104,10 @@ public class GeneratorTests
     public void ARestartCatchesUpWhatWasMissedWhileClosed()
     {
         HenHouse();
-        Game.Run("click openButton");
-        Game.Run("click refill");
-        Game.Run("click closeButton");
-        ResourceGeneratingPlaceable henHouse = Manager.Get<PassiveResourceGeneratorsManager>().generatingPlaceables[0];
-        EngineHost.Broadcast("OnApplicationQuit");
-        JObject saved = JObject.Parse(WorldPlayerPrefs.get.GetString(henHouse.saveKey, ""));
-        saved["timeSaved"] = saved.Value<double>("timeSaved") - 22.0;
-        WorldPlayerPrefs.get.SetString(henHouse.saveKey, saved.ToString());
-        WorldPlayerPrefs.get.Save();
+        QuitFedSecondsAgo(22.0);
 
         Game.Restart();
-        Game.Run("click Play");
-        Game.Run("tap 400 300");
-        EngineHost.Run(3f);
+        PlayFromTitle();
         Game.Run("click openButton");
         Assert.Contains("text generatedCounter \"3/5\"", Game.Screen());
     }
@@ -154,15 +146,7 @@ public class GeneratorTests
     [Fact]
     public void ARestartCatchesUpEveryEggOfEachMissedTick()
     {
-        Game.Start();
-        HenHouseAsset().amountToGenerate = 2;
-        PlayFromTitle();
-        Game.Run("click Build");
-        Game.Run("click buildButton");
-        EngineHost.Run(1f);
-        Game.Run("stick 0 1 0.3");
-        Game.Run("click apply");
-        EngineHost.Run(22f);
+        HenHouse(asset => asset.amountToGenerate = 2);
         QuitFedSecondsAgo(12.0);
 
         Game.Restart();
@@ -177,22 +161,11 @@ public class GeneratorTests
     [Fact]
     public void AGeneratorNamedWithASpaceIsLoadedAfterARestart()
     {
-        Game.Start();
-        HenHouseAsset().placeableName = "Hen House";
-        PlayFromTitle();
-        Game.Run("click Build");
-        Game.Run("click buildButton");
-        EngineHost.Run(1f);
-        Game.Run("stick 0 1 0.3");
-        Game.Run("click apply");
-        EngineHost.Run(22f);
-        Game.Run("click openButton");
-        Game.Run("click refill");
-        Game.Run("click closeButton");
-        EngineHost.Broadcast("OnApplicationQuit");
+        HenHouse(asset => asset.placeableName = "Hen House");
+        QuitFedSecondsAgo(0.0);
 
         Game.Restart();
-        ((ResourceGeneratingPlaceable)Manager.Get<PlaceableManager>().possibleObjects.Find(p => p.placeableName == "HenHouse")).placeableName = "Hen House";
+        HenHouseAsset().placeableName = "Hen House";
         PlayFromTitle();
         ResourceGeneratingPlaceable henHouse = Manager.Get<PassiveResourceGeneratorsManager>().generatingPlaceables.Find(p => p.placeableName == "Hen House");
         Assert.NotNull(henHouse);

@@ -141,6 +141,13 @@ public class PlayerTests
         Assert.Equal(MovementMode.Swimming, Player().currentMovementMode);
         Assert.Contains("image FlyUp", Game.Screen());
         Assert.Contains("moving Swimming", Game.Screen());
+        // The swimming preset holds: a swimmer tops out at its 12 m/s and glides on when the stick is let go.
+        Rigidbody body = Player().playerObject.GetComponent<Rigidbody>();
+        Game.Run("stick 0 1 1");
+        Assert.InRange(body.velocity.magnitude, 11f, 12.01f);
+        EngineHost.Run(0.3f);
+        Assert.Equal(MovementMode.Swimming, Player().currentMovementMode);
+        Assert.True(body.velocity.magnitude > 10f, "at " + body.velocity);
 
         Player().playerObject.transform.position = land;
         WaitForGround();
@@ -243,21 +250,14 @@ public class PlayerTests
     public void TheStickMovesToWhereAFingerPressesTheAnalogArea()
     {
         StartGameplay();
-        Game.Run("click AnalogPlaceChanger 200 300");
-        Assert.Equal(new Vector2(200, 300), Object.FindObjectOfType<Common.GameUI.AnalogController>().GetComponent<RectTransform>().anchoredPosition);
-    }
-
-    // The stick lands under the finger however the HUD anchors it, here to the screen's centre.
-    [Fact]
-    public void TheStickAnchoredElsewhereMovesUnderTheFinger()
-    {
-        StartGameplay();
         RectTransform stick = Object.FindObjectOfType<Common.GameUI.AnalogController>().GetComponent<RectTransform>();
-        Vector3 place = stick.position;
-        stick.anchorMin = stick.anchorMax = new Vector2(0.5f, 0.5f);
-        stick.position = place;
         Game.Run("click AnalogPlaceChanger 200 300");
-        Assert.Equal(new Vector2(200, 300), (Vector2)stick.position);
+        Assert.Equal(new Vector2(200, 300), stick.anchoredPosition);
+        // It lands under the finger however the HUD anchors it, here to the screen's centre.
+        stick.anchorMin = stick.anchorMax = new Vector2(0.5f, 0.5f);
+        stick.position = new Vector3(200, 300, 0);
+        Game.Run("click AnalogPlaceChanger 300 200");
+        Assert.Equal(new Vector2(300, 200), (Vector2)stick.position);
     }
 
     // A speed multiple scales the forward push and the climb once, as it scales the sideways push.
@@ -284,26 +284,5 @@ public class PlayerTests
         }
         Assert.InRange(forward[1] / forward[0], 1.6f, 2.4f);
         Assert.InRange(up[1] / up[0], 1.6f, 2.4f);
-    }
-
-    // The swimming preset holds: a swimmer tops out at its 12 m/s and glides on when the stick is let go.
-    [Fact]
-    public void ASwimmerKeepsTheSwimmingPaceAndGlides()
-    {
-        StartGameplay();
-        Vector3 land = Position();
-        for (int step = 1; step <= 20 && Player().currentMovementMode == MovementMode.Walking; step++)
-        {
-            Player().playerObject.transform.position = land + new Vector3(0, 0, 15f * step);
-            WaitForGround();
-        }
-        Assert.Equal(MovementMode.Swimming, Player().currentMovementMode);
-        Rigidbody body = Player().playerObject.GetComponent<Rigidbody>();
-
-        Game.Run("stick 0 1 1");
-        Assert.InRange(body.velocity.magnitude, 11f, 12.01f);
-        EngineHost.Run(0.3f);
-        Assert.Equal(MovementMode.Swimming, Player().currentMovementMode);
-        Assert.True(body.velocity.magnitude > 10f, "at " + body.velocity);
     }
 }
