@@ -19,7 +19,10 @@ public class FarmingManager : Manager
 
     public override void Init()
     {
-        LoadSeeds();
+        if (!seedsLoaded)
+        {
+            LoadSeeds();
+        }
     }
 
 	public void LoadSeeds()

@@ -36,7 +36,7 @@ public class GridRandomStructureProvider : StructureDataProvider
     private void RandomizeStrutures(ChunkIndex index, List<StructureInstanceData> list, Color[,] biomData, int sizeReal)
     {
         float biomScale = (float)biomData.GetLength(0) / sizeReal;
-        float cellSize = sizeReal / resoulution;
+        float cellSize = (sizeReal - 1f) / resoulution;
         float halfCell = cellSize * 0.5f;
         RandomNumbers.RandomNumbersGenerator random = RandomNumbers.RNG.GetRandom(index.GetHashCode());
         for (int x = 0; x < resoulution; x++)

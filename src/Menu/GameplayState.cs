@@ -21,6 +21,7 @@ namespace Menu
 
         private List<GameplayButtons> menuButtons = new List<GameplayButtons>();
         private List<GameObject> notifications = new List<GameObject>();
+        private Action onDeveloperActivated;
 
         public override void StartState(StartParameter startParameter)
         {
@@ -48,15 +49,22 @@ namespace Menu
 
             WorldSupervisor.instance.GetPlayerScript().Reinitialize();
             connector.EnableEventEater(false);
-            DeveloperModeBehaviour.get.AddOnActivatedCallback(() =>
+            onDeveloperActivated = () =>
             {
                 TryToUpdateFromPlayer();
                 UpdateDev();
-            });
+            };
+            DeveloperModeBehaviour.get.AddOnActivatedCallback(onDeveloperActivated);
             UpdateDev();
             CheckNotifications();
 
             SetFPSMode(GameMode.Gameplay);
+        }
+
+        public override void FinishState()
+        {
+            DeveloperModeBehaviour.get.RemoveOnActivatedCallback(onDeveloperActivated);
+            base.FinishState();
         }
 
         public void TryShowTutorial()

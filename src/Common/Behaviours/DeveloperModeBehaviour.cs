@@ -17,6 +17,11 @@ namespace Common.Behaviours
             onActivated.Add(callback);
         }
 
+        public void RemoveOnActivatedCallback(Action callback)
+        {
+            onActivated.Remove(callback);
+        }
+
         [ContextMenu("Developer mode")]
         public void Activate()
         {
