@@ -26,6 +26,17 @@ public class QuestTests
         return machine;
     }
 
+    // The first quest taken and finished with the one wood it lacks.
+    static StateMachineManager FinishTheWoodQuest()
+    {
+        StateMachineManager machine = PlayAndAskForAQuest();
+        Game.Run("click okButton");
+        Manager.Get<ItemManager>().playerItems.AddItem("Wood", 1);
+        Game.Run("wait 1");
+        Game.Run("click okButton");
+        return machine;
+    }
+
     // The same data folder, a new start, back into the same world.
     static StateMachineManager Restart()
     {
@@ -87,12 +98,8 @@ public class QuestTests
     [Fact]
     public void AfterTheActionQuestRandomQuestsComeWithoutAnImmediateRepeat()
     {
-        StateMachineManager machine = PlayAndAskForAQuest();
+        StateMachineManager machine = FinishTheWoodQuest();
         QuestManager quests = Manager.Get<QuestManager>();
-        Game.Run("click okButton");
-        Manager.Get<ItemManager>().playerItems.AddItem("Wood", 1);
-        Game.Run("wait 1");
-        Game.Run("click okButton");
         Assert.Equal(550, Manager.Get<SoftCurrencyManager>().softCurrency);
 
         quests.CheckForQuests();
@@ -129,12 +136,8 @@ public class QuestTests
     [Fact]
     public void ARestartAfterTheScriptedQuestsKeepsTheRandomQuest()
     {
-        PlayAndAskForAQuest();
+        FinishTheWoodQuest();
         QuestManager quests = Manager.Get<QuestManager>();
-        Game.Run("click okButton");
-        Manager.Get<ItemManager>().playerItems.AddItem("Wood", 1);
-        Game.Run("wait 1");
-        Game.Run("click okButton");
         quests.CheckForQuests();
         Game.Run("click okButton");
         quests.OnActionPerformed("bought.land");
@@ -155,12 +158,8 @@ public class QuestTests
     [Fact]
     public void AQuestAcceptedWhileTheNewQuestButtonWaitsIsTrackedOnce()
     {
-        PlayAndAskForAQuest();
+        FinishTheWoodQuest();
         QuestManager quests = Manager.Get<QuestManager>();
-        Game.Run("click okButton");
-        Manager.Get<ItemManager>().playerItems.AddItem("Wood", 1);
-        Game.Run("wait 1");
-        Game.Run("click okButton");
         Game.Run("wait 1");
 
         quests.CheckForQuests();
