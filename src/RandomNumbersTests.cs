@@ -24,8 +24,8 @@ public class RandomNumbersTests : MonoBehaviour
     void TestNoiseSpeed(string name, NoiseProvider noisep, int tries)
     {
         const int size = 512;
-        long mintime = long.MinValue;
-        long maxtime = long.MaxValue;
+        long maxtime = long.MinValue;
+        long mintime = long.MaxValue;
         long avg = 0;
         for (int rep = 0; rep < tries; rep++)
         {
@@ -43,14 +43,14 @@ public class RandomNumbersTests : MonoBehaviour
             // the grid loop.
             var end = time.GetTicksSince();
             avg += end;
-            mintime = end <= mintime ? mintime : end;
-            maxtime = end >= maxtime ? maxtime : end;
+            maxtime = end <= maxtime ? maxtime : end;
+            mintime = end >= mintime ? mintime : end;
         }
         // Integer division truncates; for example, a total of 1005 ticks over 10 tries logs an
         // average of 100.
         avg /= tries;
-        Debug.Log($"{name} {size}x{size} x {tries} min ticks: {maxtime}");
-        Debug.Log($"{name} {size}x{size} x {tries} max ticks: {mintime}");
+        Debug.Log($"{name} {size}x{size} x {tries} min ticks: {mintime}");
+        Debug.Log($"{name} {size}x{size} x {tries} max ticks: {maxtime}");
         Debug.Log($"{name} {size}x{size} x {tries} avg ticks: {avg}");
     }
 
