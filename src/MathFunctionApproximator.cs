@@ -11,12 +11,12 @@ public class MathFunctionApproximator
 
     public void CalculateValues(int number, float start, float step)
     {
-        var seed = start;
+        var point = start;
 
         for (int i = 0; i < number; i++)
         {
-            values.Add(seed, Mathf.Pow(2, seed));
-            seed += step;
+            values.Add(point, Mathf.Pow(2, point));
+            point += step;
         }
     }
 

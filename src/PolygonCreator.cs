@@ -22,14 +22,14 @@ public class PolygonCreator {
             vertices3D[i] = new Vector3(vertices2D[i].x, 0, vertices2D[i].y);
             i++;
         }
-        GameObject disctrict = new GameObject("District");
-        disctrict.AddComponent<MeshRenderer>();
-        var filter = disctrict.AddComponent<MeshFilter>();
+        GameObject district = new GameObject("District");
+        district.AddComponent<MeshRenderer>();
+        var filter = district.AddComponent<MeshFilter>();
 
         var poly = selmevio.Triangulation2DSystem.Polygon2D.ConvexHull(vertices2D);
         Triangulation2D triangulation = new Triangulation2D(poly, 20, 0.1f);
         filter.mesh = triangulation.BuildXZ();
 
-        return disctrict;
+        return district;
     }
 }

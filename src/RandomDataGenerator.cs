@@ -11,7 +11,7 @@ public class RandomDataGenerator : ChunkDataProvider
     public override float[,] GetPointsPositions(int size, ChunkIndex index, float sizeStep, float scale, int lod, out Vector2i texturePos)
     {
         texturePos = default(Vector2i);
-        float[,] jaja = new float[size, size];
+        float[,] heights = new float[size, size];
         for (int x = 0; x < size; x++)
         {
             for (int y = 0; y < size; y++)
@@ -32,11 +32,11 @@ public class RandomDataGenerator : ChunkDataProvider
                 float five = Mathf.PerlinNoise(posX / 50 + 100000, posY / 50 + 100000);
                 five *= (five > 0.5f ? 2500 : 1500);
 
-                jaja[x, y] = (first + second + third) * scale + six - five;
+                heights[x, y] = (first + second + third) * scale + six - five;
             }
         }
 
-        return jaja;
+        return heights;
     }
 
     public override Color[,] GetPointsColor(ChunkIndex index, int size, int lod)
