@@ -50,18 +50,18 @@ namespace WorldGenerator
                     int minY = int.MaxValue;
                     int maxX = int.MinValue;
                     int maxY = int.MinValue;
-                    float evelLev = float.MaxValue;
+                    float minElevation = float.MaxValue;
 
                     HashSet<Polygon> lakePolyList = new HashSet<Polygon>();
                     // The set is registered before it is filled; because it is the same object, it
                     // holds the whole group once the fill returns.
                     lakesPolyList.Add( lakePolyList );
 
-                    CheckPolygonForLake( polygon, lakePolyList, ref minX, ref minY, ref maxX, ref maxY, ref evelLev );
+                    CheckPolygonForLake( polygon, lakePolyList, ref minX, ref minY, ref maxX, ref maxY, ref minElevation );
 
                     if( lakePolyList.Count > 0 )
                     {
-                        sector.lakes.Add( new Lake( new Vector2i( minX, minY ), new Vector2i( maxX, maxY ), evelLev ) );
+                        sector.lakes.Add( new Lake( new Vector2i( minX, minY ), new Vector2i( maxX, maxY ), minElevation ) );
                     }
                 }
             }
@@ -70,7 +70,7 @@ namespace WorldGenerator
             /// Recursion depth grows with the number of polygons in one lake, since each neighbour
             /// call nests inside its caller.
             /// </summary>
-            public void CheckPolygonForLake( Polygon polygon, HashSet<Polygon> visited, ref int minX, ref int minY, ref int maxX, ref int maxY, ref float evelLev )
+            public void CheckPolygonForLake( Polygon polygon, HashSet<Polygon> visited, ref int minX, ref int minY, ref int maxX, ref int maxY, ref float minElevation )
             {
                 if( polygon.biomeID != 2 )
                     return;
@@ -88,12 +88,12 @@ namespace WorldGenerator
                     if( corner.position.x > maxX ) maxX = corner.position.x;
                     if( corner.position.y > maxY ) maxY = corner.position.y;
 
-                    if( corner.elevation < evelLev ) evelLev = corner.elevation;
+                    if( corner.elevation < minElevation ) minElevation = corner.elevation;
                 }
 
                 foreach( Polygon neighbour in polygon.neighbors )
                 {
-                    CheckPolygonForLake( neighbour, visited, ref minX, ref minY, ref maxX, ref maxY, ref evelLev );
+                    CheckPolygonForLake( neighbour, visited, ref minX, ref minY, ref maxX, ref maxY, ref minElevation );
                 }
             }
         }

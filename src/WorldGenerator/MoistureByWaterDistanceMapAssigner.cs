@@ -67,15 +67,15 @@ namespace WorldGenerator
 
                     foreach( var neighbor in corner.neighbors )
                     {
-                        float newBiomeID = 0;
+                        float newMoisture = 0;
 
                         // With the default 0.5, a lake corner at 1 gives 0.5 to its neighbours and
                         // 0.25 two hops out, and a river corner at 0.5 gives 0.25.
-                        newBiomeID = corner.moisture * config.decreaseMoistureByPolygonMultiplier;
+                        newMoisture = corner.moisture * config.decreaseMoistureByPolygonMultiplier;
 
-                        if( neighbor.moisture < newBiomeID )
+                        if( neighbor.moisture < newMoisture )
                         {
-                            neighbor.moisture = newBiomeID;
+                            neighbor.moisture = newMoisture;
                             bfsQueue.Enqueue( neighbor );
                         }
                     }

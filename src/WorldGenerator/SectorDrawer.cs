@@ -149,11 +149,11 @@ namespace WorldGenerator
 				}
 
 				Vector2i cornerPos=corner.position;
-				Vector2i target=corner.downslope.position;
+				Vector2i halfway=corner.downslope.position;
 
-				target+=(cornerPos-target)/2;
+				halfway+=(cornerPos-halfway)/2;
 
-				this.target.DrawLine(cornerPos,target,Color.red,2);
+				target.DrawLine(cornerPos,halfway,Color.red,2);
 			}
 		}
 

@@ -313,9 +313,9 @@ namespace WorldGenerator
 				{
 					polygon.biomeID=config.biomesProvider.GetLakeID();
 
-					foreach(var poly in polygon.corners)
+					foreach(var corner in polygon.corners)
 					{
-						poly.type=CornerType.LAKE;
+						corner.type=CornerType.LAKE;
 					}
 				}
 			}
