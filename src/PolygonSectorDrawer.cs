@@ -50,9 +50,9 @@ public class PolygonSectorDrawer {
         lines = new List<GameObject>(sector.polygons.Count);
         int counter = 0;
         sector.polygons.ForEach(polygon => {
-            // When removeWater is set, polygons with biomeID 1 get no outline, fill or map entry,
+            // When removeWater is set, ocean polygons get no outline, fill or map entry,
             // so neighbour checks and the centroid search ignore them too.
-            if (removeWater && polygon.biomeID == 1) {
+            if (removeWater && polygon.biomeID == (int)PixelColorsProvider.PixelType.OCEAN) {
                 return;
             }
             polygonsGameobjects[polygon.id] = new GameObject(string.Format("Polygon_{0}", polygon.id));

@@ -1,5 +1,5 @@
 /*
- * Groups connected polygons whose biomeID is 2 into lakes and records one Lake per group in
+ * Groups connected lake polygons into lakes and records one Lake per group in
  * sector.lakes. Assign walks the polygons and starts a recursive flood fill from each such polygon
  * that is not yet in a group. CheckPolygonForLake grows that group through neighbours, widening a
  * bounding box over corner positions and keeping the lowest corner elevation.
@@ -25,7 +25,7 @@ namespace WorldGenerator
 
                 foreach( Polygon polygon in sector.polygons )
                 {
-                    if( polygon.biomeID != 2 )
+                    if( polygon.biomeID != provider.GetLakeID() )
                         continue;
 
                     bool skipPolygon = false;
@@ -72,7 +72,7 @@ namespace WorldGenerator
             /// </summary>
             public void CheckPolygonForLake( Polygon polygon, HashSet<Polygon> visited, ref int minX, ref int minY, ref int maxX, ref int maxY, ref float minElevation )
             {
-                if( polygon.biomeID != 2 )
+                if( polygon.biomeID != provider.GetLakeID() )
                     return;
 
                 // The visited check stops two neighbours from calling each other back forever.
