@@ -18,7 +18,7 @@ public class PolygonCreator {
         Vector3[] vertices3D = new Vector3[points.Count];
         int i = 0;
         foreach (var point in points) {
-            vertices2D[i] = point.ToVec2(); ;
+            vertices2D[i] = point.ToVec2();
             vertices3D[i] = new Vector3(vertices2D[i].x, 0, vertices2D[i].y);
             i++;
         }

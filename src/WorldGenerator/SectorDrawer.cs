@@ -237,7 +237,7 @@ namespace WorldGenerator
 				}
 				else if(corner.type==CornerType.BEACH)
 				{
-					c=Color.yellow; ;
+					c=Color.yellow;
 				}
 				else
 				{
@@ -489,7 +489,7 @@ namespace WorldGenerator
 							int sY=Mathf.Min(target.height-1, Mathf.Max(0,Mathf.RoundToInt(oy)));
 
 							float distance=(ox-x)*(ox-x)+(oy-y)*(oy-y);
-							float value=(float)Mathf.Exp((float)(-distance/(2*radius*radius)))/(2*Mathf.PI*radius*radius);
+							float value=Mathf.Exp(-distance/(2*radius*radius))/(2*Mathf.PI*radius*radius);
 
 							sum+=tempPixels[sY*target.width+sX]*value;
 							sumWeight+=value;

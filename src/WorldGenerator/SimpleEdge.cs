@@ -48,7 +48,7 @@ namespace WorldGenerator
 
 		public override int GetHashCode()
 		{
-			return (""+string.Empty+start.position.x+"*"+start.position.y+"*"+end.position.x+"*"+end.position.y).GetHashCode();
+			return (""+start.position.x+"*"+start.position.y+"*"+end.position.x+"*"+end.position.y).GetHashCode();
 		}
 	}
 }
