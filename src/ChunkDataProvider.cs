@@ -19,11 +19,11 @@ public class ChunkData
 	public Color[,] colors;
 	public Vector2i texturePos;
 	
-	public ChunkData(float[,] points, Color[,] colors, Vector2i texurePos)
+	public ChunkData(float[,] points, Color[,] colors, Vector2i texturePos)
 	{
 		this.points = points;
 		this.colors = colors;
-		this.texturePos = texurePos;
+		this.texturePos = texturePos;
 	}
 
 	/// <summary>
@@ -52,19 +52,19 @@ public class ChunkData
 		var step = Mathf.CeilToInt((float) currentSize / sizeOfData);
 		for (int k = 0; k < sizeOfData; k++)
 		{
-			var j2 = currentSize - 1;
+			var sourceK = currentSize - 1;
 			if (k != sizeOfData - 1)
 			{
-				j2 = k * step;
+				sourceK = k * step;
 			}
 			for (int j = 0; j < sizeOfData; j++)
 			{
-				var j4 = currentSize - 1;
+				var sourceJ = currentSize - 1;
 				if (j != sizeOfData - 1)
 				{
-					j4 = j * step;
+					sourceJ = j * step;
 				}
-				smaller[sizeOfData - k - 1, j] = bigger[j4 * currentSize + j2];
+				smaller[sizeOfData - k - 1, j] = bigger[sourceJ * currentSize + sourceK];
 			}
 		}
 
@@ -78,19 +78,19 @@ public class ChunkData
 		int currentMax = bigger.GetLength(0) - 1;
 		for (int x = 0; x < sizeOfData; x++)
 		{
-			var x2 = currentMax;
+			var sourceX = currentMax;
 			if (x != sizeOfData - 1)
 			{
-				x2 = x * step;
+				sourceX = x * step;
 			}
 			for (int y = 0; y < sizeOfData; y++)
 			{
-				var pointY = currentMax;
+				var sourceY = currentMax;
 				if (y != sizeOfData - 1)
 				{
-					pointY = y * step;
+					sourceY = y * step;
 				}
-				smaller[x, y] = bigger[x2, pointY];
+				smaller[x, y] = bigger[sourceX, sourceY];
 			}
 		}
 
@@ -114,10 +114,10 @@ public class ChunkDataProvider : MonoBehaviour
 	
 	public virtual float GetOceanFloor(ChunkIndex index, float perlinScale, float hardOffset, int size, float sizeStep, int x, int y)
 	{
-		Vector3 doubleUp = index.GetBottomLeftPosition(size);
-		var doubleUpX = doubleUp.x + x * sizeStep;
-		var doubleUpZ = doubleUp.z + y * sizeStep;
-		return -Mathf.PerlinNoise(doubleUpX / 50f, doubleUpZ / 50f) * perlinScale - hardOffset;
+		Vector3 bottomLeft = index.GetBottomLeftPosition(size);
+		var worldX = bottomLeft.x + x * sizeStep;
+		var worldZ = bottomLeft.z + y * sizeStep;
+		return -Mathf.PerlinNoise(worldX / 50f, worldZ / 50f) * perlinScale - hardOffset;
 	}
 
 	public virtual float[,] GetPointsPositions(int size, ChunkIndex index, float sizeStep, float scale, int lod, out Vector2i texturePos)
