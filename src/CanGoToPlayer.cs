@@ -15,8 +15,8 @@ public class CanGoToPlayer : Mobs.MobNode
 
     public override void Update()
     {
-        var playerApprox = WorldSupervisor.instance.playerController.transform;
-        Ray ray = new Ray(mob.transform.position, playerApprox.position - mob.transform.position);
+        var player = WorldSupervisor.instance.playerController.transform;
+        Ray ray = new Ray(mob.transform.position, player.position - mob.transform.position);
         RaycastHit hit;
         // Only the first range units are tested, so a farther player counts as reachable when that
         // stretch is clear.

@@ -51,7 +51,7 @@ public class STMobModule : STModule
 		}
 		GameObject prefab = stManager.GetPrefab(GetName(settings));
 
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 
 		TransformData transformData = GetTransform(settings);
 

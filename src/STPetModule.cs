@@ -50,10 +50,10 @@ public class STPetModule : STMobModule
 			pet.petLevel = settings.GetFloat(PET_LEVEL_KEY, 1);
 		}
 
-		PlayerGraphic pg = gameObject.GetComponentInChildren<PlayerGraphic>();
-		if(pg)
+		PlayerGraphic playerGraphic = gameObject.GetComponentInChildren<PlayerGraphic>();
+		if(playerGraphic)
 		{
-			pg.SetSkin(settings.GetInt(PET_HUMAN_SKIN_KEY));
+			playerGraphic.SetSkin(settings.GetInt(PET_HUMAN_SKIN_KEY));
 		}
 
 

@@ -20,8 +20,8 @@ public class SetDestinationRandomNode : Mobs.MobNode
         var newDistance = Random.Range(minDestinationDistance, maxDestinationDistance);
         // The direction is three-dimensional, so the raw point may sit above or below the ground.
         // Whether it is usable is left to the navigator.
-        bool val = mob.navigator.SetDestination(mob.transform.position + Random.insideUnitSphere.normalized * newDistance);
-        if(val)
+        bool accepted = mob.navigator.SetDestination(mob.transform.position + Random.insideUnitSphere.normalized * newDistance);
+        if(accepted)
         {
             status = Common.BehaviourTrees.Status.SUCCESS;
         }

@@ -14,12 +14,12 @@ namespace Mobs
     public class MobDataKeeper
     {
         private Dictionary<ChunkIndex, List<MobInstanceData>> _loadedData;
-        private Dictionary<ChunkIndex, bool> dirt;
+        private Dictionary<ChunkIndex, bool> dirty;
 
         public MobDataKeeper()
         {
             _loadedData = new Dictionary<ChunkIndex, List<MobInstanceData>>();
-            dirt = new Dictionary<ChunkIndex, bool>();
+            dirty = new Dictionary<ChunkIndex, bool>();
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Mobs
                 mobs.AddRange(LoadMobsForIndex(index));
             }
 
-            dirt[index] = true;
+            dirty[index] = true;
             _loadedData[index] = mobs;
         }
 
