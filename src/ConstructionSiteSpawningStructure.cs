@@ -49,17 +49,17 @@ public class ConstructionSiteSpawningStructure : SpawningStructure
         objectRects.Add(new IndexedRect(0, new Rect(0, 0, warnSize.x * 2, warnSize.z * 2)));
         for (int i = 1; i <= numberOfDecorations; i++)
         {
-            GameObject object_ = possibleDecorations.GetRandomItem();
+            GameObject decoration = possibleDecorations.GetRandomItem();
             int numTries = 3;
             int j = 0;
-            while (decorsToPlace.Contains(object_) && j < numTries)
+            while (decorsToPlace.Contains(decoration) && j < numTries)
             {
-                object_ = possibleDecorations.GetRandomItem();
+                decoration = possibleDecorations.GetRandomItem();
                 j++;
             }
-            decorsToPlace.Add(object_);
-            Vector3 deocBoundingBoxSize = RenderersBounds.MaximumBounds(object_).size;
-            objectRects.Add(new IndexedRect(i, new Rect(0, 0, deocBoundingBoxSize.x * 1.1f, deocBoundingBoxSize.z * 1.1f)));
+            decorsToPlace.Add(decoration);
+            Vector3 decorationSize = RenderersBounds.MaximumBounds(decoration).size;
+            objectRects.Add(new IndexedRect(i, new Rect(0, 0, decorationSize.x * 1.1f, decorationSize.z * 1.1f)));
         }
         {
             List<IndexedRect> placedRects = RectRandomizer.RandomizeRectPositions(areaToPlaceIn, objectRects);
@@ -74,8 +74,7 @@ public class ConstructionSiteSpawningStructure : SpawningStructure
                         LayerConst.GetTerrainLayerMask()))
                     {
                         realObj.transform.position = new Vector3(realObj.transform.position.x, hit.point.y, realObj.transform.position.z);
-                        Quaternion tempRot = Quaternion.FromToRotation(realObj.transform.up, hit.normal) * realObj.transform.rotation;
-                        realObj.transform.rotation = tempRot;
+                        realObj.transform.rotation = Quaternion.FromToRotation(realObj.transform.up, hit.normal) * realObj.transform.rotation;
                     }
                 }
             }

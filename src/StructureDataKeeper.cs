@@ -7,7 +7,7 @@ using UnityEngine;
 //data holder for saving and for saving chunk efficiently
 public class StructureDataKeeper {
 	Dictionary<ChunkIndex, List<StructureInstanceData>> _loadedData;
-	Dictionary<ChunkIndex, bool> dirt;
+	Dictionary<ChunkIndex, bool> dirty;
 
 	private HashSet<ChunkIndex> loadedFromFile = new HashSet<ChunkIndex>();
 
@@ -15,7 +15,7 @@ public class StructureDataKeeper {
 
 	public StructureDataKeeper() {
 		_loadedData = new Dictionary<ChunkIndex, List<StructureInstanceData>>();
-		dirt = new Dictionary<ChunkIndex, bool>();
+		dirty = new Dictionary<ChunkIndex, bool>();
 	}
 
 	private List<StructureInstanceData> GetIndexStructures(ChunkIndex chunkIndex) {
@@ -39,7 +39,7 @@ public class StructureDataKeeper {
 		_loadedData[index] = saveToData;
 	}
 	public void SetAsDirty(ChunkIndex index) {		
-		dirt[index] = true;
+		dirty[index] = true;
 	}
 
 	public void SaveStructuresForIndex(List<StructureInstanceData> structures, ChunkIndex index, bool append = false) {
@@ -134,9 +134,9 @@ public class StructureDataKeeper {
 			path = GetResourcesStructureFolder();
 		}
 
-		bool needsToSave = force || (dirt.ContainsKey(index) && dirt[index]);
+		bool needsToSave = force || (dirty.ContainsKey(index) && dirty[index]);
 		if (needsToSave && _loadedData.ContainsKey(index)) {
-			dirt[index] = false;
+			dirty[index] = false;
 			var structuresToSave = _loadedData[index].FindAll((StructureInstanceData structure) => { return structure.shouldSave; });
 			if (structuresToSave.Count > 0 || force || File.Exists(path + GetFileName(index))) {
                 Debug.Log("AsyncFileSave:" + path);

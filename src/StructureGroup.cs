@@ -69,14 +69,14 @@ public class StructureGroup : BaseStructure {
 		List<StructureInstanceData> toAdd = new List<StructureInstanceData>();
 		List<ChunkIndex> listOfChunks = new List<ChunkIndex>();
 		//computing the center position from the object grid
-		int sectorSize = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
+		int chunkSize = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
 		int dataSize = WorldSupervisor.instance.GetWorldConfig().dataSize;
-		var center = chunkIndex.GridPositionToRealPosition(pos, sectorSize, dataSize - 1);
+		var center = chunkIndex.GridPositionToRealPosition(pos, chunkSize, dataSize - 1);
 		//creating the data of each single object and adding it to the respective list
 		for (int i = 0; i < structuresUsed.Count; i++) {
 			var newPos = center.Add(positionsFromCenter[i].x,0 , positionsFromCenter[i].y);
 			var index = ChunkIndex.GetFromPosition(newPos, WorldSupervisor.instance.GetWorldConfig().sizeOfChunk);
-			var posInGrid = index.RealPositionToGrid(newPos, sectorSize, dataSize);
+			var posInGrid = index.RealPositionToGrid(newPos, chunkSize, dataSize);
 			var data = new StructureInstanceData(GetStructureName(i), posInGrid, Vector3.zero, yRotations[i], biom, scales[i], true, owner);
 			data.hasPlaceable = true;
 			data.ingamePlaceableName = placeableName;
@@ -102,14 +102,12 @@ public class StructureGroup : BaseStructure {
 			if (!data.ContainsKey(listOfChunks[i])) {
 				data[listOfChunks[i]] = new List<StructureInstanceData>();
 			}
-			var key = data[listOfChunks[i]];
-			key.Add(elementsToAdd[i]);
+			data[listOfChunks[i]].Add(elementsToAdd[i]);
 			
 		}
 		foreach (var pair in data) {
 			var chunk = WorldSupervisor.instance.chunkCreator.TryToGetChunk(pair.Key);
-			var structure = chunk.structureGenerator;
-			structure.ForcePlaceStructure(pair.Value);
+			chunk.structureGenerator.ForcePlaceStructure(pair.Value);
 			yield return null;
 		}
 	}

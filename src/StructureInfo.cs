@@ -70,16 +70,16 @@ public class StructureInfo : BaseStructure {
         return false;
     }
     public override List<GameObject> SpawnToParent(Transform parent, Vector3 offset) {
-        var ans = new List<GameObject>();
+        var result = new List<GameObject>();
 
         var go = Instantiate(prefab);
-        var strBasic = go.GetComponent<BasicStructure>();
+        var structure = go.GetComponent<BasicStructure>();
         go.transform.SetParent(parent);
         go.transform.localPosition = new Vector3(placePosition.x, placePosition.y).DiffEveryAxis(parent.localScale) - offset;
-        go.transform.position -= strBasic.GetGroundPositionDiff();
+        go.transform.position -= structure.GetGroundPositionDiff();
         go.transform.eulerAngles = Vector3.zero;
         go.transform.localScale = Vector3.one.DiffEveryAxis(parent.localScale);
-        ans.Add(go);
-        return ans;
+        result.Add(go);
+        return result;
     }
 }

@@ -130,7 +130,7 @@ public class StructureSupervisor : MonoBehaviour {
         }
         return null;
     }
-    public BasicStructure GetStructureDoPlace(string id) {
+    public BasicStructure GetStructureToPlace(string id) {
         BasicStructure ret = null;
         if (nameToInfo.ContainsKey(id)) {
             var itemInfo = nameToInfo[id];

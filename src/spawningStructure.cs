@@ -44,8 +44,8 @@ public class SpawningStructure : BasicStructure
         if (this == null)
             return;
         finished = true;
-        int scale = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
-        var index = ChunkIndex.GetFromPosition(transform.position, scale);
+        int chunkSize = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
+        var index = ChunkIndex.GetFromPosition(transform.position, chunkSize);
         runtimeData.spawnedPlaceable.GetCurrentWorldRep().Place(index, runtimeData.placePosition, runtimeData.positionOffset, runtimeData.yRot, runtimeData.biom, runtimeData.scale, runtimeData.shouldSave, runtimeData.owner, runtimeData.ingamePlaceableName);
         WorldSupervisor.instance.chunkCreator.chunkIndexToChunk[index].structureGenerator.RemoveStructure(runtimeData);
     }

@@ -55,7 +55,7 @@ namespace Structures {
 				GetStructureAffectedVertices();
 			}
 			
-			coroutineProvider.StartCoroutine(UpdateStructuresCoorutine(data,lod));
+			coroutineProvider.StartCoroutine(UpdateStructuresCoroutine(data,lod));
 		}
 
 		public void ApplyStructureData() {
@@ -174,7 +174,7 @@ namespace Structures {
 			return false;
 		}
 
-		public IEnumerator UpdateStructuresCoorutine(ChunkData data ,int lod) {
+		public IEnumerator UpdateStructuresCoroutine(ChunkData data ,int lod) {
 			if (chunkStructures != null) {
 				bool wasChanged = false;
 				
@@ -240,7 +240,7 @@ namespace Structures {
 
 
 		private BasicStructure CreateStructure(StructureInstanceData data, int lod) {
-			var obj = dto.structureSpawner.GetStructureDoPlace(data.prefabID);
+			var obj = dto.structureSpawner.GetStructureToPlace(data.prefabID);
 
 			if (obj == null) {
 			return null;
@@ -255,7 +255,7 @@ namespace Structures {
 				if (placeableObj is GrowingResourceGenerator) {
 					placeable = obj.gameObject.AddComponent<IngameFarmingField>();
 				} else if (placeableObj is ResourceGeneratingPlaceable) {
-					placeable = obj.gameObject.AddComponent<IngameResourceGeneratingStructure>();;
+					placeable = obj.gameObject.AddComponent<IngameResourceGeneratingStructure>();
 				} else {
 					placeable = obj.gameObject.AddComponent<IngamePlaceableStructure>();
 				}
