@@ -144,7 +144,7 @@ public class Chunk : MonoBehaviour, IIndexable {
 			shouldCreateMesh = false;
 		}
 
-		ApplyContexInformation (data, lod);
+		ApplyContextInformation (data, lod);
 		if (instant) {
 			GenerateMeshInstant (data, lodInfo, job);
 		} else {
@@ -255,7 +255,7 @@ public class Chunk : MonoBehaviour, IIndexable {
 		}
 	}
 
-	void ApplyContexInformation(ChunkData chunkData, int lod) {
+	void ApplyContextInformation(ChunkData chunkData, int lod) {
 		for (int x = 0; x < chunkData.points.GetLength(0); x ++) {
 			for (int y = 0; y < chunkData.points.GetLength (1); y ++) {
 				ApplyOcean (chunkData, x, y);

@@ -40,7 +40,7 @@ public class ChunkCreator : MonoBehaviour
     public bool changeColor;
     private int createdChunksThisFrame = 1;
     public Material mainChunkMaterial;
-    private MeshCreator generator;
+    private MeshCreator meshCreator;
 
     public Dictionary<ChunkIndex, Transform> spawnedChunks;
     public Dictionary<ChunkIndex, Chunk> chunkIndexToChunk;
@@ -115,7 +115,7 @@ public class ChunkCreator : MonoBehaviour
             sizeOfChunk =  worldConfig.sizeOfChunk,
             stepSize = 0.1f,
             scale =  worldConfig.scaleY,
-            meshCreator =  generator,
+            meshCreator =  meshCreator,
             provider = dataProvider,
             structureProvider = structuresProvider,
             structureSpawner = structureSupervisor,
@@ -142,7 +142,7 @@ public class ChunkCreator : MonoBehaviour
         chunkIndexToChunk = new Dictionary<ChunkIndex, Chunk>();
         indexesAtStack = new HashSet<ChunkIndex>();
         indexesQueue = new Queue<ChunkIndex>();
-        generator = GetComponent<MeshCreator>();
+        meshCreator = GetComponent<MeshCreator>();
     }
 
 
@@ -182,7 +182,7 @@ public class ChunkCreator : MonoBehaviour
             DestroyFarAway(chunkT.Key, distanceToChunk);
             if (!toRemove.Contains(chunkT.Key))
             {
-                ActivateColldersOnNear(chunk, distanceToChunk);
+                ActivateCollidersOnNear(chunk, distanceToChunk);
             
                 var lodNumber = GetLodNumber(distanceToChunk);
                 if (lodNumber != chunk.currentLodNumber)
@@ -277,7 +277,7 @@ public class ChunkCreator : MonoBehaviour
         SpawnNewChunks();
     }
     
-    private void ActivateColldersOnNear(Chunk chunk, float distance)
+    private void ActivateCollidersOnNear(Chunk chunk, float distance)
     {
         chunk.EnableCollider(distance  < worldConfig.colliderChunkDisance);
     }
@@ -372,19 +372,19 @@ public class ChunkCreator : MonoBehaviour
     private GameObject CreateChunk(ChunkIndex index)
     {
 
-        var toReturn = Object.Instantiate(worldConfig.chunk);
+        var chunk = Object.Instantiate(worldConfig.chunk);
         var pos = index.GetWorldPosition(worldConfig.sizeOfChunk);
-        toReturn.name = "chunk_" + index;
-        toReturn.transform.SetParent(chunkParent.transform);
-        toReturn.transform.localPosition = pos;
+        chunk.name = "chunk_" + index;
+        chunk.transform.SetParent(chunkParent.transform);
+        chunk.transform.localPosition = pos;
         
-        toReturn.Generate(index, chunkInit,GetLodNumber(CalculateChunkDistance(pos)));
+        chunk.Generate(index, chunkInit,GetLodNumber(CalculateChunkDistance(pos)));
         
-        spawnedChunks.Add(index, toReturn.transform);
-        chunkIndexToChunk.Add(index, toReturn);
+        spawnedChunks.Add(index, chunk.transform);
+        chunkIndexToChunk.Add(index, chunk);
         
         index.neighboursGrid.ForEach(InformChunkOnCreationIfExist);
-        return toReturn.gameObject;
+        return chunk.gameObject;
     }
 
     private void InformChunkOnCreationIfExist(ChunkIndex index)

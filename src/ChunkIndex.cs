@@ -51,7 +51,7 @@ public class ChunkIndex:IVector3Index
 
     public static ChunkIndex GetFromPosition(Vector3 position, int size)
     {
-        return new ChunkIndex((int)Mathf.RoundToInt(position.x/size),0,(int)Mathf.RoundToInt(position.z/size));
+        return new ChunkIndex(Mathf.RoundToInt(position.x/size),0,Mathf.RoundToInt(position.z/size));
     }
 
     public WorldGenerator.Vector2i GetGridPosition(int size)

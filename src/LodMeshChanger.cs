@@ -29,7 +29,7 @@ public class LodMeshChanger : MonoBehaviour
         {
             return;
         }
-        EnableTagedChildren(lod == 0);
+        EnableTaggedChildren(lod == 0);
         ChangeMeshLod(lod);
     }
 
@@ -49,13 +49,13 @@ public class LodMeshChanger : MonoBehaviour
         }
     }
 
-    void EnableTagedChildren(bool enabled)
+    void EnableTaggedChildren(bool enabled)
     {
-        foreach (Transform transform in transform)
+        foreach (Transform child in transform)
         {
-            if (transform.gameObject.CompareTag("Interior"))
+            if (child.gameObject.CompareTag("Interior"))
             {
-                transform.gameObject.SetActive(enabled);
+                child.gameObject.SetActive(enabled);
             }
         }
     }

@@ -12,8 +12,8 @@ public class RoundPosition : MonoBehaviour
     private void LateUpdate()
     {
         transform.position = new Vector3(RoundToNearest(transform.position.x, rounding), transform.position.y, RoundToNearest(transform.position.z, rounding));
-        Vector3 bul = transform.rotation.eulerAngles;
-        transform.rotation = Quaternion.Euler(bul.WithY(keepedY));
+        Vector3 euler = transform.rotation.eulerAngles;
+        transform.rotation = Quaternion.Euler(euler.WithY(keepedY));
     }
 
     /// <summary>

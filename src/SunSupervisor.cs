@@ -4,7 +4,7 @@ using UnityEngine;
 public class SunSupervisor : MonoBehaviour
 {
     private const string SUN_TIME_KEY = "sun.currentCuclePoint";
-    public float lenghtOfDay
+    public float lengthOfDay
     {
         get { return Common.Managers.Manager.Get<ModelManager>().daySettings.GetCycleLength(); }
     }
@@ -32,7 +32,7 @@ public class SunSupervisor : MonoBehaviour
     }
     void Update()
     {
-        float cycleStep = (Time.deltaTime / lenghtOfDay);
+        float cycleStep = (Time.deltaTime / lengthOfDay);
         cycleStep *= (currentCyclePoint < 0.5f ? timeMul : timeMul * nightMultiplier);
         currentCyclePoint += cycleStep;
         currentCyclePoint = Mathf.Clamp01(currentCyclePoint);

@@ -9,10 +9,10 @@ public class WaterSolution : MonoBehaviour {
         {
             if (_waterFragment == null)
             {
-                var heightsX = new float[resolution, resolution];
-                Color[,] colorsX = new Color[resolution, resolution];
+                var heights = new float[resolution, resolution];
+                Color[,] colors = new Color[resolution, resolution];
 
-                var meshInformation = meshCreator.GetStandardClassicalGridMesh(dto.sizeOfChunk, heightsX, colorsX);
+                var meshInformation = meshCreator.GetStandardClassicalGridMesh(dto.sizeOfChunk, heights, colors);
                 _waterFragment = new GameObject("waterPrefab", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
                 _waterFragment.layer = LayerConst.GetWaterLayer();
                 _waterFragment.GetComponent<MeshFilter>().mesh = meshInformation.CreateMesh();
@@ -37,8 +37,8 @@ public class WaterSolution : MonoBehaviour {
     }
 
     public GameObject GetWaterFragment() {
-        var ans = Instantiate(waterFragment);
-        ans.SetActive(true);
-        return ans;
+        var water = Instantiate(waterFragment);
+        water.SetActive(true);
+        return water;
     }
 }
