@@ -180,7 +180,7 @@ public class BasicStructure : MonoBehaviour
         SetRotation(plane);
         if (billboardIsActive)
         {
-            transform.localScale = VectorExtensionMethods.MulEveryAxis(billboardSize, scale);
+            transform.localScale = billboardSize.MulEveryAxis(scale);
         }
         else
         {
@@ -198,7 +198,7 @@ public class BasicStructure : MonoBehaviour
         {
             runtimeData.animateOnShow = false;
             Manager.Get<CubeAnimationsManager>().AnimateObject(gameObject, CubeAnimationsManager.GenericAnimationType.Grow);
-            if (WorldSupervisor.instance.structureSupervisor.particlesOnBuild && UnityGoExtensions.HasComponent<IngamePlaceable>(gameObject))
+            if (WorldSupervisor.instance.structureSupervisor.particlesOnBuild && gameObject.HasComponent<IngamePlaceable>())
             {
                 StartCoroutine(FireWorksCoroutine());
             }

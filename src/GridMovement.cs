@@ -42,7 +42,7 @@ public class GridMovement : MonoBehaviour
                 position.x = RoundPosition.RoundToNearest(position.x, positionRound);
                 position.z = RoundPosition.RoundToNearest(position.z, positionRound);
             }
-            float distance = UnityMathExtensions.DistanceTo(VectorExtensionMethods.WithY(position, 0f), VectorExtensionMethods.WithY(origin, 0f));
+            float distance = position.WithY(0f).DistanceTo(origin.WithY(0f));
             if (distance < distanceLimit)
             {
                 item.transform.position = position;
