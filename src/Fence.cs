@@ -134,14 +134,14 @@ public class Fence : MonoBehaviour {
 
 	private void RaycastPoles(List<GameObject> poles,List<LineRenderer> ropes)
     {
-        foreach (var g in poles)
+        foreach (var pole in poles)
         {
             RaycastHit hit;
             // Casts from 100 units above the pole straight down for 150 units, so terrain from 100
             // above to 50 below is found; on a miss the pole keeps its height.
-            if (Physics.Raycast(g.transform.position + Vector3.up * 100,Vector3.down,out hit,150,LayerConst.GetTerrainLayerMask()))
+            if (Physics.Raycast(pole.transform.position + Vector3.up * 100,Vector3.down,out hit,150,LayerConst.GetTerrainLayerMask()))
             {
-                g.transform.position = new Vector3(g.transform.position.x,hit.point.y,g.transform.position.z);
+                pole.transform.position = new Vector3(pole.transform.position.x,hit.point.y,pole.transform.position.z);
             }
         }
         {
@@ -205,15 +205,15 @@ public class Fence : MonoBehaviour {
 			var nextPosition = poles[i + 1].transform.position;
 
 			//top rope
-			var topRopePrefab = Instantiate(WorldSupervisor.instance.chunkCreator.ropePrefab,transform);
-			var topRope = topRopePrefab.GetComponent<LineRenderer>();
+			var topRopeObject = Instantiate(WorldSupervisor.instance.chunkCreator.ropePrefab,transform);
+			var topRope = topRopeObject.GetComponent<LineRenderer>();
 			topRope.useWorldSpace = true;
 			topRope.SetPosition(0,previousPosition + Vector3.up);
 			topRope.SetPosition(1,nextPosition + Vector3.up);
 
 			//bot rope
-			var botRopePrefab = Instantiate(WorldSupervisor.instance.chunkCreator.ropePrefab,transform);
-			var botRope = botRopePrefab.GetComponent<LineRenderer>();
+			var botRopeObject = Instantiate(WorldSupervisor.instance.chunkCreator.ropePrefab,transform);
+			var botRope = botRopeObject.GetComponent<LineRenderer>();
 			botRope.useWorldSpace = true;
 			botRope.SetPosition(0,previousPosition + Vector3.up/2f);
 			botRope.SetPosition(1,nextPosition + Vector3.up/2f);
@@ -234,13 +234,13 @@ public class Fence : MonoBehaviour {
 		if(!edgeToFence.ContainsKey(edge))
 			return;
 
-		foreach (var g in edgeToFence[edge])
+		foreach (var pole in edgeToFence[edge])
 		{
-			DestroyUtil.DestroyIfNotNull(g);
+			DestroyUtil.DestroyIfNotNull(pole);
 		}
-		foreach (var g in edgeToRopes[edge])
+		foreach (var rope in edgeToRopes[edge])
 		{
-			DestroyUtil.DestroyIfNotNull(g.gameObject);
+			DestroyUtil.DestroyIfNotNull(rope.gameObject);
 		}
 
 		edgeToFence[edge].Clear();

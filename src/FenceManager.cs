@@ -17,9 +17,9 @@ public class FenceManager : Common.Managers.Manager {
         if (index == null){
             index = WorldSupervisor.instance.sectorKeeper.discrictsToChunks[toFence.id][0];
         }
-        var newfence = new UnityEngine.GameObject();
-        newfence.transform.SetParent(transform);
-        var fence = newfence.AddComponent<Fence>();
+        var fenceObject = new UnityEngine.GameObject();
+        fenceObject.transform.SetParent(transform);
+        var fence = fenceObject.AddComponent<Fence>();
         polygonToFence[toFence] = fence;
         fence.CreateFence(toFence, index);
         RegenerateAll();
