@@ -60,8 +60,8 @@ public class LevelThingsContainer : MonoBehaviour
 
 	private void SetCameraFov()
 	{
-		float currentResolution = (float)Screen.width / (float)Screen.height;
-		float lerpNum = Mathf.InverseLerp(1.0f, 2.05555556f, currentResolution);
+		float aspectRatio = (float)Screen.width / (float)Screen.height;
+		float lerpNum = Mathf.InverseLerp(1.0f, 2.05555556f, aspectRatio);
 		levelCamera.fieldOfView = Mathf.Lerp(fovMax, fovMin, lerpNum); 
 	}
 	public void RotateLevels()
@@ -223,8 +223,6 @@ public class LevelThingsContainer : MonoBehaviour
 		WorldManager.World lastLevel = Manager.Get<WorldManager>().worlds[currentIndex];
 		WorldManager.World newLevel = Manager.Get<WorldManager>().worlds[index];
 
-		float totalDelta = (currentIndex - index) * angleBetween;
-
 		float from = GetCurrentRealAngle();
 		float to = index * angleBetween;
 
@@ -269,9 +267,9 @@ public class LevelThingsContainer : MonoBehaviour
 				continue;
 			
 			GameObject obj = createdObjects[i].gameObject;
-			foreach (Transform transform in obj.GetComponentInChildren<Transform>(true))
+			foreach (Transform child in obj.GetComponentInChildren<Transform>(true))
 			{
-				MeshRenderer renderer = transform.GetComponent<MeshRenderer>();
+				MeshRenderer renderer = child.GetComponent<MeshRenderer>();
 				if (renderer != null)
 				{
 					Material material = renderer.material;

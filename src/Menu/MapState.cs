@@ -229,11 +229,11 @@ namespace Menu
 
             if (teleportIcons != null)
             {
-                foreach (var poly in teleportIcons)
+                foreach (var icon in teleportIcons)
                 {
-                    if (poly.Value != null)
+                    if (icon.Value != null)
                     {
-                        GameObject.Destroy(poly.Value.gameObject);
+                        GameObject.Destroy(icon.Value.gameObject);
                     }
                 }
             }
@@ -249,7 +249,7 @@ namespace Menu
                     var icon = GameObject.Instantiate(mapTeleport);
                     icon.transform.SetParent(mapParent.transform);
                     icon.layer = LayerConst.GetMapLayer();
-                    icon.transform.localPosition = new Vector3((float)item.Value.centroid.x, 0.5f, (float)item.Value.centroid.y);
+                    icon.transform.localPosition = new Vector3(item.Value.centroid.x, 0.5f, item.Value.centroid.y);
 
                     teleportIcons[item.Key] = icon.GetComponent<SpriteRenderer>();
 
@@ -276,7 +276,7 @@ namespace Menu
 
             foreach (KeyValuePair<int, WorldGenerator.SimplePolygon> item in polygonSectorDrawer.polygonsData)
             {
-                var generatedOn = notificationsManager.TryToAddNotification($"map.claim.{item.Key}",mapParent, Vector3.one * 45,new Vector3((float)item.Value.centroid.x, 0.5f, (float)item.Value.centroid.y));
+                var generatedOn = notificationsManager.TryToAddNotification($"map.claim.{item.Key}",mapParent, Vector3.one * 45,new Vector3(item.Value.centroid.x, 0.5f, item.Value.centroid.y));
                 
                 if (generatedOn != null)
                 {
@@ -303,7 +303,6 @@ namespace Menu
             mapCamera = mapCameraOBJ.AddComponent<Camera>();
             mapCamera.orthographic = true;
 
-            float aspect = (float)Screen.width / (float)Screen.height;
             mapCamera.transform.position = mapRealPosition + mapCameraPos;
             mapCamera.orthographicSize = size;
             mapCamera.transform.eulerAngles = new Vector3(90, 0, 0);
