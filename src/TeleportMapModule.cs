@@ -65,7 +65,7 @@ public class TeleportMapModule : MapModule {
             teleportText.text = Manager.Get<TranslationsManager>().GetText("map.teleport.selected", "Tap here to teleport!");
         }
     }
-    public virtual void Refresh(int biomSelected) {
+    public virtual void Refresh(int polygonId) {
         if (teleportNum > 0) {
             teleportText.text = Manager.Get<TranslationsManager>().GetText("map.teleport", "Tap anywhere to teleport");
             teleportImage.gameObject.SetActive(false);
@@ -75,7 +75,7 @@ public class TeleportMapModule : MapModule {
         }
         // With a selection, OnBiomSelected replaces the plain prompt, but only while scrolls are
         // held.
-        if (biomSelected >= 0) {
+        if (polygonId >= 0) {
             OnBiomSelected();
         }
     }

@@ -25,8 +25,8 @@ public class TeleportWithCounterMapModule : TeleportMapModule {
             this.teleportCounterMapModule.text.text = teleportNum.ToString();
         }
     }
-    public override void Refresh(int biomSelected) {
-        base.Refresh(biomSelected);
+    public override void Refresh(int polygonId) {
+        base.Refresh(polygonId);
         if (this.teleportCounterMapModule != null) {
             this.teleportCounterMapModule.text.text = teleportNum.ToString();
         }
