@@ -84,11 +84,7 @@ public class GameplayMenuButtons
             counter++;
 
             var data = CreateStructureData(s, position);
-            var testParam = s;
-            var testRegion = GetRegionFromObject(position, Vector3.one);
-            var testPosition = position;
-            var testData = new List<StructureInstanceData>() { data };
-            Menu.FurniturePlacingModule.AddToChunk(testParam, testRegion, testPosition, testData);
+            Menu.FurniturePlacingModule.AddToChunk(s, GetRegionFromObject(position, Vector3.one), position, new List<StructureInstanceData>() { data });
         }
 
         // Mobs go in one row 15 units beyond the last structure row, 2 units apart in x.
