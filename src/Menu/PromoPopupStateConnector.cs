@@ -47,9 +47,9 @@ namespace Menu
 			countDownSlider.value = currentValue;
 			// Example: 125.5 seconds gives 2 whole minutes, then (2.0917 - 2) * 60 = 5.5 truncates
 			// to 5, shown as 2:05.
-			int num = (int)(currentValue / 60f);
-			int num2 = (int)((currentValue / 60f - (float)num) * 60f);
-			sliderText.text = $"{num}:{num2:00}";
+			int minutes = (int)(currentValue / 60f);
+			int seconds = (int)((currentValue / 60f - minutes) * 60f);
+			sliderText.text = $"{minutes}:{seconds:00}";
 		}
 
 		private void RemoveAds()
