@@ -138,9 +138,9 @@ public class ChangeWorldState : Menu.LowPolyState<ChangeWorldStateConnector>
         yield return null;
         if (Camera.main)
         {
-            BlurOptimized t = connector.animatedTitle.GetComponentInChildren<AnimatedTitleScreen>().mainCamera.gameObject.AddComponent<BlurOptimized>();
+            BlurOptimized blur = connector.animatedTitle.GetComponentInChildren<AnimatedTitleScreen>().mainCamera.gameObject.AddComponent<BlurOptimized>();
             Shader shader = Shader.Find("Hidden/FastBlur");
-            t.blurShader = shader;
+            blur.blurShader = shader;
         }
     }
 
@@ -288,10 +288,10 @@ public class ChangeWorldState : Menu.LowPolyState<ChangeWorldStateConnector>
         // of 4, p is 0.5 and strength is 0.15, so a 10-unit horizontal move turns the camera by
         // -1.5. At 8 or more, strength is 0.
         float p = Mathf.InverseLerp(0, maxMoveAngle, Mathf.Abs(levelThings.GetMovedAngle()));
-        float activeStrenght = Mathf.Lerp(moveStrenght, 0, p);
+        float activeStrength = Mathf.Lerp(moveStrenght, 0, p);
 
         
-        levelThings.ChangeCameraAngle(-delta.x * activeStrenght);
+        levelThings.ChangeCameraAngle(-delta.x * activeStrength);
         moved = true;
         
         lastTouch = touch;

@@ -13,11 +13,11 @@ public class CloseButton:MonoBehaviour
     private void Start()
     {
         gameObject.GetOrAddComponent<CommonButtonController>();
-        var b =  GetComponent<Button>();
+        var button =  GetComponent<Button>();
         // Removes all runtime listeners first, so popping the state is the only action this code
         // adds.
-        b.onClick.RemoveAllListeners();
-        b.onClick.AddListener(()=> { Manager.Get<StateMachineManager>().PopState(); });
+        button.onClick.RemoveAllListeners();
+        button.onClick.AddListener(()=> { Manager.Get<StateMachineManager>().PopState(); });
 
     }
 }

@@ -32,10 +32,10 @@ public class DebugButtonsPanel : MonoBehaviour
     public void SwitchPlayerCollider()
     {
         collide = !collide;
-        var w = WorldSupervisor.instance.GetPlayerObject();
-        var comp = w.GetComponent<YPositionKeeper>();
-        var capCollider = w.GetComponent<CapsuleCollider>();
-        comp.enabled = collide;
+        var player = WorldSupervisor.instance.GetPlayerObject();
+        var positionKeeper = player.GetComponent<YPositionKeeper>();
+        var capCollider = player.GetComponent<CapsuleCollider>();
+        positionKeeper.enabled = collide;
         capCollider.enabled = collide;
         Text tx = enableColliderButton.GetComponentInChildren<Text>();
         // The label names the action the next click will take.
@@ -68,16 +68,16 @@ public class DebugButtonsPanel : MonoBehaviour
     {
         if (Common.Managers.Manager.Contains<Equipment.ItemManager>())
         {
-            var universe = Common.Managers.Manager.Get<Equipment.ItemManager>();
+            var itemManager = Common.Managers.Manager.Get<Equipment.ItemManager>();
 
-            for (int i = 0; i < universe.itemContrainer.itemGroups.Length; i++)
+            for (int i = 0; i < itemManager.itemContrainer.itemGroups.Length; i++)
             {
-                var group = universe.itemContrainer.itemGroups[i];
+                var group = itemManager.itemContrainer.itemGroups[i];
                 for(int j = 0; j < group.items.Count; j++)
                 {
                     var item = group.items[j];
                     // Adds 100 of every item in every group of the item container.
-                    universe.playerItems.AddItem(item.itemName, 100, 1);
+                    itemManager.playerItems.AddItem(item.itemName, 100, 1);
                 }
             }
         }

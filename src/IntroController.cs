@@ -124,9 +124,9 @@ public class IntroController : MonoBehaviour
 
     public void StartGame(IMessage message)
     {
-        CameraMessage m = message as CameraMessage;
+        CameraMessage cameraMessage = message as CameraMessage;
 
-        if (m.Motor.Name.Equals("IntroEnd"))
+        if (cameraMessage.Motor.Name.Equals("IntroEnd"))
         {
             GoToGameplay();
         }

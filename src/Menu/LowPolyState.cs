@@ -41,11 +41,11 @@ namespace Menu
 
         protected void SetFPSMode(GameMode mode)
         {
-            FPSStatReporter x;
+            FPSStatReporter reporter;
             // The FPS reporter is optional; when none is available, the mode change is skipped.
-            if (Manager.Get<StatsManager>().TryToGetReporter(out x))
+            if (Manager.Get<StatsManager>().TryToGetReporter(out reporter))
             {
-                x.SetGameMode(mode);
+                reporter.SetGameMode(mode);
             }
         }
 
