@@ -220,7 +220,7 @@ namespace Menu
         {
             ButtonsFromMovement(playerState.moveMode).ForEach(type => toAdd.Add(type));
             ButtonsFromCamera(playerState.cameraType).ForEach(type => toAdd.Add(type));
-            ButtonsFromDevelopoerMode().ForEach(type => toAdd.Add(type));
+            ButtonsFromDeveloperMode().ForEach(type => toAdd.Add(type));
             toAdd.ExceptWith(playerState.playerMode.buttonsToDeactivate);
             if (playerState.playerMode.showMenuButtons)
             {
@@ -303,7 +303,7 @@ namespace Menu
             return buttons;
         }
 
-        private List<GameplayButtons> ButtonsFromDevelopoerMode()
+        private List<GameplayButtons> ButtonsFromDeveloperMode()
         {
             List<GameplayButtons> buttons = new List<GameplayButtons>();
             if (DeveloperModeBehaviour.get.isDeveloper)

@@ -70,10 +70,10 @@ namespace Menu
         private void WaitAndDeactivate(float waitTime)
         {
             // The coroutine runs on the StateMachineManager rather than on this state.
-            Manager.Get<StateMachineManager>().StartCoroutine(WaitCoorutine(waitTime));
+            Manager.Get<StateMachineManager>().StartCoroutine(WaitCoroutine(waitTime));
         }
 
-        private IEnumerator WaitCoorutine(float waitTime)
+        private IEnumerator WaitCoroutine(float waitTime)
         {
             // Realtime waiting ignores Time.timeScale, so a paused game still finishes the wait.
             yield return new WaitForSecondsRealtime(waitTime);
