@@ -25,7 +25,7 @@ public class Chattable : MonoBehaviour
         parameter.hideBackground = hideBackground;
         parameter.hideTamepanel = hideTamePanel;
         parameter.customAnswers = customAnswers;
-        parameter.chatBootSeed = chatBotSeed;
+        parameter.chatBotSeed = chatBotSeed;
         parameter.botName = botName;
         parameter.isMale = isMale;
         Manager.Get<StateMachineManager>().PushState<ChatBotState>(parameter);

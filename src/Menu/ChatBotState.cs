@@ -50,7 +50,7 @@ namespace Menu
         {
             base.StartState(startParameter);
             parameter = startParameter as ChatBotStateStartParameter;
-            bot = new WebChatBot(parameter.chatBootSeed, parameter.botName, parameter.isMale);
+            bot = new WebChatBot(parameter.chatBotSeed, parameter.botName, parameter.isMale);
             messages = parameter.mobChatting != null ? parameter.mobChatting.rememberedMessages : new List<RememberedChatMessage>();
 
             connector.Init(OnSend, OnClose);

@@ -22,7 +22,7 @@ namespace Menu
         public bool hideBackground;
         public bool hideTamepanel;
         public ChatBotState.CustomAnswers customAnswers;
-        public int chatBootSeed;
+        public int chatBotSeed;
         public string botName;
         /// <summary>
         /// Defaults to true unless the caller clears it.
