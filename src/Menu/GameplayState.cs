@@ -544,7 +544,7 @@ namespace Menu
                 {
                     flyText = buttonObjects[GameplayButtons.Fly].GetComponentInChildren<Text>();
                 }
-                float timeLeft = Manager.Get<TimerManager>().GetTimeLeft("Timer_Flight_Promo");
+                float timeLeft = Manager.Get<TimerManager>().GetTimeLeft(PlayerController.FLIGHT_TIMER);
                 flySlider.maxValue = Manager.Get<ModelManager>().promoSettings.GetFlyingTime();
                 flySlider.value = timeLeft;
                 TimeSpan span = ((int)timeLeft).SecondsToTimeSpan();

@@ -37,7 +37,7 @@ namespace Menu
 		public override void UpdateState()
 		{
 			base.UpdateState();
-			connector.UpdateSlider(maxFlightTime, Manager.Get<TimerManager>().GetTimeLeft("Timer_Flight_Promo"));
+			connector.UpdateSlider(maxFlightTime, Manager.Get<TimerManager>().GetTimeLeft(PlayerController.FLIGHT_TIMER));
 		}
 
 		public void WatchAd()
@@ -54,7 +54,7 @@ namespace Menu
 					{
 						// Flight lasts the configured time; on both outcomes the popup closes and
 						// the gameplay HUD refreshes from the player.
-						Manager.Get<TimerManager>().SetTimer("Timer_Flight_Promo", maxFlightTime, false, false);
+						Manager.Get<TimerManager>().SetTimer(PlayerController.FLIGHT_TIMER, maxFlightTime, false, false);
 						WorldSupervisor.instance.GetPlayerScript().ChangeMovementType(PlayerMovement.MovementModeInformation.GetSimpleType(PlayerMovement.MovementMode.Flying, true, null));
 						Manager.Get<StateMachineManager>().PopState();
 						Manager.Get<StateMachineManager>().GetStateInstance<GameplayState>().TryToUpdateFromPlayer();
