@@ -85,7 +85,7 @@ namespace Menu
             var showVideo = AdsHandler.TryToShowVideo(CONTEXT_ID, false);
             if(showVideo.adWasShown)
             {
-                var statAdRequest = new LowPolyStatSender.AdRequestStat(LowpolyAdReason.TITLE_INTERSTITIAL, 0);
+                new LowPolyStatSender.AdRequestStat(LowpolyAdReason.TITLE_INTERSTITIAL, 0);
             }
 
             if(prefabToSpawn != null)
@@ -345,7 +345,7 @@ namespace Menu
             // Opens the see-other-games URL provided by the model.
             Application.OpenURL(Manager.Get<ModelManager>().sog.GetSOGURL());
 
-            var statSog = new LowPolyStatSender.ClickedSeeOtherGamesStat();
+            new LowPolyStatSender.ClickedSeeOtherGamesStat();
         }
 
         private void RateUs()
