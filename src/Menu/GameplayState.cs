@@ -220,7 +220,7 @@ namespace Menu
         {
             ButtonsFromMovement(playerState.moveMode).ForEach(type => toAdd.Add(type));
             ButtonsFromCamera(playerState.cameraType).ForEach(type => toAdd.Add(type));
-            ButtonsFromDevelopoerMode().ForEach(type => toAdd.Add(type));
+            ButtonsFromDeveloperMode().ForEach(type => toAdd.Add(type));
             toAdd.ExceptWith(playerState.playerMode.buttonsToDeactivate);
             if (playerState.playerMode.showMenuButtons)
             {
@@ -303,7 +303,7 @@ namespace Menu
             return buttons;
         }
 
-        private List<GameplayButtons> ButtonsFromDevelopoerMode()
+        private List<GameplayButtons> ButtonsFromDeveloperMode()
         {
             List<GameplayButtons> buttons = new List<GameplayButtons>();
             if (DeveloperModeBehaviour.get.isDeveloper)
@@ -544,7 +544,7 @@ namespace Menu
                 {
                     flyText = buttonObjects[GameplayButtons.Fly].GetComponentInChildren<Text>();
                 }
-                float timeLeft = Manager.Get<TimerManager>().GetTimeLeft("Timer_Flight_Promo");
+                float timeLeft = Manager.Get<TimerManager>().GetTimeLeft(PlayerController.FLIGHT_TIMER);
                 flySlider.maxValue = Manager.Get<ModelManager>().promoSettings.GetFlyingTime();
                 flySlider.value = timeLeft;
                 TimeSpan span = ((int)timeLeft).SecondsToTimeSpan();
