@@ -28,15 +28,15 @@ public class PassiveIncomeController
 
     public float Evaluate()
     {
-        float num = 0f;
+        float earningPower = 0f;
         foreach (PlaceableObject item in objectsToEvaluate)
         {
             if (item.resourceType != null)
             {
-                num += item.currentOwned * item.resourceValue * item.resourceType.earningPowerMultiplier;
+                earningPower += item.currentOwned * item.resourceValue * item.resourceType.earningPowerMultiplier;
             }
         }
-        _incomePerSecond = num * Manager.Get<ModelManager>().placeableSettings.GetEarningPowerPerSecond();
+        _incomePerSecond = earningPower * Manager.Get<ModelManager>().placeableSettings.GetEarningPowerPerSecond();
         return _incomePerSecond;
     }
 
@@ -51,27 +51,26 @@ public class PassiveIncomeController
 
     public void LoadIncome()
     {
-        float num = 0f;
-        string @string = PlayerPrefs.GetString(INCOME_PREFS_KEY);
-        if (@string.IsNOTNullOrEmpty())
+        float income = 0f;
+        string json = PlayerPrefs.GetString(INCOME_PREFS_KEY);
+        if (json.IsNOTNullOrEmpty())
         {
-            SavedIncome savedIncome = JsonUtility.FromJson<SavedIncome>(@string);
-            float num2 = Mathf.Clamp((float)(Misc.GetTimeStampDouble() - savedIncome.savedTimeStamp), 0f, float.MaxValue);
-            num = num2 * savedIncome.incomePerSecond;
+            SavedIncome savedIncome = JsonUtility.FromJson<SavedIncome>(json);
+            float secondsPassed = Mathf.Clamp((float)(Misc.GetTimeStampDouble() - savedIncome.savedTimeStamp), 0f, float.MaxValue);
+            income = secondsPassed * savedIncome.incomePerSecond;
         }
         if (Manager.Contains<CurrencyBankManager>())
         {
-            Manager.Get<CurrencyBankManager>().OnBankChange(num);
+            Manager.Get<CurrencyBankManager>().OnBankChange(income);
         }
     }
 
     public void SaveIncome()
     {
-        string key = INCOME_PREFS_KEY;
         SavedIncome savedIncome = new SavedIncome();
         savedIncome.incomePerSecond = incomePerSecond;
         savedIncome.savedTimeStamp = Misc.GetTimeStampDouble();
-        PlayerPrefs.SetString(key, JsonUtility.ToJson(savedIncome));
+        PlayerPrefs.SetString(INCOME_PREFS_KEY, JsonUtility.ToJson(savedIncome));
         PlayerPrefs.Save();
     }
 }
