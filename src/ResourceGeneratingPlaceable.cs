@@ -120,15 +120,15 @@ public class ResourceGeneratingPlaceable : PlaceableObject
     public virtual void ProduceAllWithFuel()
     {
         if (!IsFueledUp()) return;
-        int liquiderminater = 0;
+        int fuelTicks = 0;
         foreach (var itemNeeded in itemsNeededToWork)
         {
-            liquiderminater += Mathf.CeilToInt(itemToCurrentFillValue[itemNeeded] /
+            fuelTicks += Mathf.CeilToInt(itemToCurrentFillValue[itemNeeded] /
                                                (GetPercentagePerSecond(itemNeeded) * timeToGenerate));
             itemToCurrentFillValue[itemNeeded] = 0f;
         }
 
-        currentGeneratedAmount += liquiderminater * amountToGenerate;
+        currentGeneratedAmount += fuelTicks * amountToGenerate;
     }
 
     public virtual void RefillAll()
