@@ -141,7 +141,7 @@ public class ResourceGeneratingPlaceable : PlaceableObject
 
     public void SubscribeToGlobalTick()
     {
-        Manager.Get<TimerManager>().SubscribeToTimerFinished("PlaceableObject.Generating.Global.Tick.Timer", OnGlobalTick);
+        Manager.Get<TimerManager>().SubscribeToTimerFinished(PassiveResourceGeneratorsManager.GLOBAL_TICK_TIMER_KEY, OnGlobalTick);
     }
 
     public virtual void OnGlobalTick()
@@ -154,7 +154,7 @@ public class ResourceGeneratingPlaceable : PlaceableObject
         Manager.Get<TimerManager>().UnfreezeTimer(GetTimerGeneratingKey());
         foreach (var itemNeeded in itemsNeededToWork)
         {
-            itemToCurrentFillValue[itemNeeded] -= GetPercentagePerSecond(itemNeeded) * 0.2f;
+            itemToCurrentFillValue[itemNeeded] -= GetPercentagePerSecond(itemNeeded) * PassiveResourceGeneratorsManager.GLOBAL_TICK;
             itemToCurrentFillValue[itemNeeded] = Mathf.Clamp01(itemToCurrentFillValue[itemNeeded]);
         }
     }
@@ -275,7 +275,7 @@ public class ResourceGeneratingPlaceable : PlaceableObject
 
             buildNumber = placeable.buildNumber;
             float secondsPassed = (float) (Misc.GetTimeStampDouble() - placeable.timeSaved);
-            float ticks = secondsPassed / 0.2f;
+            float ticks = secondsPassed / PassiveResourceGeneratorsManager.GLOBAL_TICK;
             var risidue = Manager.Get<TimerManager>().GetTimeLeft(GetTimerGeneratingKey());
             int toGenerate = risidue < 0f ? 1 : 0;
             float toRemove = 0f;
@@ -287,12 +287,12 @@ public class ResourceGeneratingPlaceable : PlaceableObject
                     continue;    
                 }
                 Manager.Get<TimerManager>().UnfreezeTimer(GetTimerGeneratingKey());
-                toRemove += 0.2f;
+                toRemove += PassiveResourceGeneratorsManager.GLOBAL_TICK;
 
                 foreach (var itemNeeded in itemsNeededToWork)
                 {
                     itemToCurrentFillValue[itemNeeded] -=
-                        GetPercentagePerSecond(itemNeeded) * 0.2f;
+                        GetPercentagePerSecond(itemNeeded) * PassiveResourceGeneratorsManager.GLOBAL_TICK;
                     itemToCurrentFillValue[itemNeeded] = Mathf.Clamp01(itemToCurrentFillValue[itemNeeded]);
                 }
 
