@@ -445,7 +445,7 @@ public class QuestManager : Manager, IGameCallbacksListener
     /// </summary>
     public bool IsCurrentQuestNull()
     {
-        bool aux = false;
+        bool isNull = false;
         if (currentQuest == null)
         {
             return true;
@@ -453,14 +453,14 @@ public class QuestManager : Manager, IGameCallbacksListener
 
         if (currentQuest.goalType == GoalType.Collect)
         {
-            aux = currentQuest.itemsRequired == null;
+            isNull = currentQuest.itemsRequired == null;
         }
         else if (currentQuest.goalType == GoalType.Action)
         {
-            aux = currentQuest.actionRequired.IsNullOrEmpty();
+            isNull = currentQuest.actionRequired.IsNullOrEmpty();
         }
 
-        return aux;
+        return isNull;
     }
 
     /// <summary>
