@@ -153,9 +153,9 @@ public class QuestTracker : MonoBehaviour
     
     private void SpawnActionTracker()
     {
-        GameObject cTrackerGO = Instantiate(actionGoalItemPrefab, questTrackingHolder);
-        ActionGoalTrackingItem cTracker = cTrackerGO.GetComponent<ActionGoalTrackingItem>();
-        actionGoals.Add(cTracker);
+        GameObject trackerGO = Instantiate(actionGoalItemPrefab, questTrackingHolder);
+        ActionGoalTrackingItem tracker = trackerGO.GetComponent<ActionGoalTrackingItem>();
+        actionGoals.Add(tracker);
     }
 
     public void ShowNewQuestNotification(float delay = 0.0f)
