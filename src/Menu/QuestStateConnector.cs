@@ -39,7 +39,7 @@ namespace Menu
 			{
 				portraitCamera = Object.Instantiate(portraitCameraPrefab, Vector3.zero, Quaternion.identity);
 				questGiverHolder = portraitCamera.transform.GetChild(0);
-				GameObject gameObject = Object.Instantiate(startParam.questGiverPortrait, questGiverHolder);
+				Object.Instantiate(startParam.questGiverPortrait, questGiverHolder);
 			}
 			questCompletePopup.SetActive(startParam.showPopup);
 		}
