@@ -15,11 +15,11 @@ namespace Menu
         public Button claimButton;
         public Text currency;
 
-		public virtual void Init(Action button, String textOnButton)
+		public virtual void Init(Action onClaim, String textOnButton)
         {
             claimButton.onClick.AddListener(() =>
             {
-                button();
+                onClaim();
             });
             // Listeners run in the order they were added, so the claim action runs before the
             // state is popped.

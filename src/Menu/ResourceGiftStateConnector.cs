@@ -17,11 +17,11 @@ namespace Menu
 
 		public Sprite[] spritesToAnimate;
 
-		public override void Init(System.Action button, string textOnButton)
+		public override void Init(System.Action onClaim, string textOnButton)
 		{
 			claimButton.onClick.AddListener(delegate
 			{
-				button();
+				onClaim();
 			});
 			claimButton.onClick.AddListener(delegate
 			{
