@@ -7,7 +7,7 @@ using UnityEngine;
 public static class NotificationKeeper
 {
     private const string BANK_FULL_KEY = "notifcation.bank.full";
-    private const string BANK_BUILIDNG_DONE = "notifcation.building.done";
+    private const string BUILDING_DONE_KEY = "notifcation.building.done";
 
     // A full interval back at the start, so the first request of a session schedules.
     public static float lastBankNotificationScheduled = -TIME_BETWEENBANK_NOTI;
@@ -19,7 +19,7 @@ public static class NotificationKeeper
     {
         string key = GetBuildingKey(building);
         CancelGenericNotification(key);
-        ScheduleGenericNotification(key, BANK_BUILIDNG_DONE, Application.productName, Manager.Get<TranslationsManager>().GetText(BANK_BUILIDNG_DONE, "Your building is done!"), DateTime.Now.AddSeconds(seconds));
+        ScheduleGenericNotification(key, BUILDING_DONE_KEY, Application.productName, Manager.Get<TranslationsManager>().GetText(BUILDING_DONE_KEY, "Your building is done!"), DateTime.Now.AddSeconds(seconds));
     }
 
     public static void ScheduleBankNotification(int seconds)
@@ -37,7 +37,7 @@ public static class NotificationKeeper
 
     private static void CancelGenericNotification(string key)
     {
-        int notificationId = GetKey(key);
+        int notificationId = GetNotificationId(key);
         if (notificationId != -1)
         {
             Manager.Get<LocalNotificationsManager>().CancelNotificationQuick(notificationId);
@@ -50,13 +50,13 @@ public static class NotificationKeeper
         PlayerPrefs.SetInt(key, notificationId);
     }
 
-    private static int GetKey(string key)
+    private static int GetNotificationId(string key)
     {
         return PlayerPrefs.GetInt(key, -1);
     }
 
     private static string GetBuildingKey(string building)
     {
-        return string.Format("{0}.{1}", BANK_BUILIDNG_DONE, building);
+        return string.Format("{0}.{1}", BUILDING_DONE_KEY, building);
     }
 }
