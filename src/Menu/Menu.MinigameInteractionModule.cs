@@ -43,7 +43,7 @@ namespace Menu
 
 		public override Vector3 GetModelPosition()
 		{
-			if ((bool)minigame)
+			if (minigame)
 			{
 				return minigame.transform.position;
 			}
