@@ -47,8 +47,7 @@ namespace PlayerMovement
         /// <returns></returns>
         public static FlyingInitValues GetBasicSwiming(GameObject target, Animator animator, Transform forwardGenerator, bool addGravity)
         {
-            FlyingInitValues values = new FlyingInitValues(target, animator, forwardGenerator, addGravity, 38, 50, 12, 0.999f, 3);
-            return values;
+            return new FlyingInitValues(target, animator, forwardGenerator, addGravity, 38, 50, 12, 0.999f, 3);
         }
 
         public void SetValues(float speed, float strifeSpeed, float maxVelocity, float dumpVelocityValue, float gravity)
@@ -155,8 +154,7 @@ namespace PlayerMovement
             rigidbody.velocity *= dumpVelocityValue;
 
             //Setting max velocity
-            Vector3 v2 = rigidbody.velocity;
-            if (v2.magnitude > maxVelocity)
+            if (rigidbody.velocity.magnitude > maxVelocity)
             {
                 rigidbody.velocity = rigidbody.velocity.normalized * maxVelocity;
             }
