@@ -14,12 +14,12 @@ namespace PlayerMovement
         public bool up;
         public bool down;
 
-        public MovementInput(float axisX, float axisY, bool jumbButton, bool up, bool down)
+        public MovementInput(float axisX, float axisY, bool jumpButton, bool up, bool down)
         {
             this.axisX = axisX;
             this.axisY = axisY;
 
-            this.jumpButton = jumbButton;
+            this.jumpButton = jumpButton;
 
             this.up = up;
             this.down = down;
