@@ -131,7 +131,7 @@ public class DuckShootMinigame : TapMinigame
         Manager.Get<SoftCurrencyManager>().OnCurrencyChange(pointsReward);
 
         // A payout of 70 against a cost of 50 gives true and a difference of 20.
-        var endedStat = new LowPolyStatSender.MinigameFinishedStat("duckshooting", pointsReward > ticketCost, Mathf.Abs(pointsReward - ticketCost));
+        new LowPolyStatSender.MinigameFinishedStat("duckshooting", pointsReward > ticketCost, Mathf.Abs(pointsReward - ticketCost));
     }
 
     public Transform cameraTransform;
@@ -267,8 +267,8 @@ public class DuckShootMinigame : TapMinigame
         // cases in 100.
         duckMoving = UnityEngine.Random.Range(0, 100) > 50;
         // Only x is randomized, and y and z keep the duck's current local values.
-        var randomMinX = UnityEngine.Random.Range(duckMinX, duckMaxX);
-        var randomPos = new Vector3(randomMinX, duck.transform.localPosition.y, duck.transform.localPosition.z);
+        var randomX = UnityEngine.Random.Range(duckMinX, duckMaxX);
+        var randomPos = new Vector3(randomX, duck.transform.localPosition.y, duck.transform.localPosition.z);
         duck.transform.localPosition = randomPos;
         duckAnimator.SetTrigger("reset");
         yield return new WaitForSecondsRealtime(duckAnimator.GetCurrentAnimatorClipInfo(0)[0].clip.length);
