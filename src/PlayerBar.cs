@@ -72,8 +72,8 @@ public class PlayerBar : MonoBehaviour {
 		ExpBar expBar = fxInstance.GetComponent<ExpBar>();
 		float progressWidth = progress.rectTransform.rect.width;
 		float rootPosition = fxInstance.GetComponent<RectTransform>().localPosition.x;
-		float a = progressWidth * start + rootPosition;
-		float b = progressWidth * end + rootPosition;
+		float startX = progressWidth * start + rootPosition;
+		float endX = progressWidth * end + rootPosition;
 		float time = (end - start) * expBar.time;
 		FloatAnimator.CreateNewAnimation(delegate (float value) {
 			if (progress != null) {
@@ -88,7 +88,7 @@ public class PlayerBar : MonoBehaviour {
 			if (fxInstance != null) {
 				fxInstance.GetComponent<RectTransform>().localPosition = fxInstance.GetComponent<RectTransform>().localPosition.WithX(value);
 			}
-		}, a, b, time, delegate {
+		}, startX, endX, time, delegate {
 			if (expBar != null) {
 				expBar.animator.SetTrigger("End");
 			}
