@@ -110,11 +110,11 @@ public class FarmHenHouseTutorialGenerator : MonoBehaviour
         firstStep.infoKey = "tutorial.text.8";
         firstStep.infoDefaultText = "You can make your chickens lay eggs faster! This time it won't cost you anything!";
         firstStep.shape = GenericTutorial.Shape.CUSTOM;
-        AddElementToClickOnSpawn(firstStep, GetFirstSeedButton, AddDefaultButtonCallbacks);
+        AddElementToClickOnSpawn(firstStep, GetGenerateNowButton, AddDefaultButtonCallbacks);
         AddTutorialStepToArray(firstStep);
     }
 
-    private GameObject GetFirstSeedButton()
+    private GameObject GetGenerateNowButton()
     {
         GeneratingStructureState state = Manager.Get<StateMachineManager>().currentState as GeneratingStructureState;
         return state.GetGenerateNowButton();
