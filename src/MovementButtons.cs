@@ -20,7 +20,7 @@ public class MovementButtons
 	{
 		// Sets the flight timer that the promo popup counts down, using a fixed length rather than
 		// the configured flying time.
-		Manager.Get<TimerManager>().SetTimer("Timer_Flight_Promo", 300f, false, false);
+		Manager.Get<TimerManager>().SetTimer(PlayerController.FLIGHT_TIMER, 300f, false, false);
 		WorldSupervisor.instance.GetPlayerScript().ChangeMovementType(PlayerMovement.MovementModeInformation.GetSimpleType(PlayerMovement.MovementMode.Flying, true, null));
 		state.TryToUpdateFromPlayer();
 	}
