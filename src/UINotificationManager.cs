@@ -33,12 +33,12 @@ public class UINotificationManager : Manager {
   /// Maps an alert string to every badge spawned for it, which is what DeactivateNotification
   /// destroys.
   /// </summary>
-  private Dictionary<string, List<GameObject>> notificationToReason;
+  private Dictionary<string, List<GameObject>> spawnedByReason;
 
   public override void Init() {
     activeNotifications = new HashSet<string>();
     spawnedNotifications = new Dictionary<int, GameObject>();
-    notificationToReason = new Dictionary<string, List<GameObject>>();
+    spawnedByReason = new Dictionary<string, List<GameObject>>();
     notificationReason = new Dictionary<int, string>();
   }
 
@@ -111,10 +111,10 @@ public class UINotificationManager : Manager {
 
   private void AddSpawnedNoti(string whatNotification, int id, GameObject noti) {
     spawnedNotifications[id] = noti;
-    if (!notificationToReason.ContainsKey(whatNotification)) {
-      notificationToReason[whatNotification] = new List<GameObject>();
+    if (!spawnedByReason.ContainsKey(whatNotification)) {
+      spawnedByReason[whatNotification] = new List<GameObject>();
     }
-    notificationToReason[whatNotification].Add(noti);
+    spawnedByReason[whatNotification].Add(noti);
     notificationReason[id] = whatNotification;
   }
 
@@ -165,10 +165,10 @@ public class UINotificationManager : Manager {
       }
     }
     toRemoveKeys.ForEach(key => { notificationReason.Remove(key); });
-    if (notificationToReason.ContainsKey(whatNotification)) {
-      list.AddRange(notificationToReason[whatNotification]);
+    if (spawnedByReason.ContainsKey(whatNotification)) {
+      list.AddRange(spawnedByReason[whatNotification]);
       // The list is emptied rather than removed, so the key stays ready for later badges.
-      notificationToReason[whatNotification] = new List<GameObject>();
+      spawnedByReason[whatNotification] = new List<GameObject>();
     }
     
     list.ForEach(obj => {Destroy(obj);});
@@ -177,8 +177,8 @@ public class UINotificationManager : Manager {
   }
 
   public void ClearNulls() {
-    foreach (var pair in notificationToReason) {
-      notificationToReason[pair.Key].RemoveAll(obj => obj == null);
+    foreach (var pair in spawnedByReason) {
+      spawnedByReason[pair.Key].RemoveAll(obj => obj == null);
     }
 
     var keyToRemove = new List<int>();
