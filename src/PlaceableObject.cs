@@ -108,13 +108,12 @@ public class PlaceableObject : ScriptableObject
         List<PlaceableUpgradeCost> list = new List<PlaceableUpgradeCost>();
         foreach (Item item in itemsUsedToUpgrade)
         {
-            PlaceableSettingsModule.ResourceConfig resourceConfigForName = Manager.Get<ModelManager>().placeableSettings.GetResourceConfigForName(item.itemName);
-            int cost = Mathf.CeilToInt(resourceConfigForName.aValue * (currentLevel + 1) + resourceConfigForName.bValue);
-            List<PlaceableUpgradeCost> list2 = list;
-            PlaceableUpgradeCost item2 = new PlaceableUpgradeCost();
-            item2.cost = cost;
-            item2.item = item;
-            list2.Add(item2);
+            PlaceableSettingsModule.ResourceConfig config = Manager.Get<ModelManager>().placeableSettings.GetResourceConfigForName(item.itemName);
+            int cost = Mathf.CeilToInt(config.aValue * (currentLevel + 1) + config.bValue);
+            PlaceableUpgradeCost upgradeCost = new PlaceableUpgradeCost();
+            upgradeCost.cost = cost;
+            upgradeCost.item = item;
+            list.Add(upgradeCost);
         }
         return list;
     }
