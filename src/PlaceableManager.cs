@@ -77,11 +77,11 @@ public class PlaceableManager : Common.Managers.Manager, Gameplay.IGameCallbacks
             placeable.RecalculateValues();
             return;
         }
-        PlaceableSettingsModule modulesModel = Common.Managers.Manager.Get<ModelManager>().placeableSettings;
-        placeable.softCurrencyCost = Mathf.CeilToInt(modulesModel.GetCostAValue() * Common.Managers.Manager.Get<ExperienceManager>().level + modulesModel.GetCostBValue());
-        placeable.resourceValue = Mathf.CeilToInt(placeable.startResourceValue * (modulesModel.GetResourceValueMultiplier() * placeable.currentLevel));
-        placeable.maxPossibleNumber = Mathf.Clamp(Mathf.CeilToInt(modulesModel.GetMaxNumberAValue() * (Common.Managers.Manager.Get<ExperienceManager>().level - placeable.levelRequired) + modulesModel.GetMaxNumberBValue()), 0, int.MaxValue);
-        placeable.expForBuilding = Mathf.CeilToInt(modulesModel.GetExpAValue() * (placeable.levelRequired) + modulesModel.GetExpBValue());
+        PlaceableSettingsModule settings = Common.Managers.Manager.Get<ModelManager>().placeableSettings;
+        placeable.softCurrencyCost = Mathf.CeilToInt(settings.GetCostAValue() * Common.Managers.Manager.Get<ExperienceManager>().level + settings.GetCostBValue());
+        placeable.resourceValue = Mathf.CeilToInt(placeable.startResourceValue * (settings.GetResourceValueMultiplier() * placeable.currentLevel));
+        placeable.maxPossibleNumber = Mathf.Clamp(Mathf.CeilToInt(settings.GetMaxNumberAValue() * (Common.Managers.Manager.Get<ExperienceManager>().level - placeable.levelRequired) + settings.GetMaxNumberBValue()), 0, int.MaxValue);
+        placeable.expForBuilding = Mathf.CeilToInt(settings.GetExpAValue() * (placeable.levelRequired) + settings.GetExpBValue());
     }
 
     /* All placeables loaded for this world */
@@ -121,9 +121,9 @@ public class PlaceableManager : Common.Managers.Manager, Gameplay.IGameCallbacks
     }
 
     public List<PlaceableObject> GetBuiltPlaceables() {
-        var unlocked = GetSortedPlaceables();
+        var sorted = GetSortedPlaceables();
         List<PlaceableObject> placeables = new List<PlaceableObject>();
-        foreach (var item in unlocked) {
+        foreach (var item in sorted) {
             if (item.currentOwned > 0) {
                 placeables.Add(item);
             }
@@ -148,9 +148,9 @@ public class PlaceableManager : Common.Managers.Manager, Gameplay.IGameCallbacks
         return null;
     }
 
-    public PlaceableObject GetByName(string placName) {
+    public PlaceableObject GetByName(string placeableName) {
         foreach (var placeable in placeableObjects) {
-            if (placeable.placeableName.Equals(placName)) {
+            if (placeable.placeableName.Equals(placeableName)) {
                 return placeable;
             }
         }
@@ -205,8 +205,8 @@ public class PlaceableManager : Common.Managers.Manager, Gameplay.IGameCallbacks
 
     public void OnObjectSkipButton(PlaceableObject placeable) {
         TimerManager timerManager = Common.Managers.Manager.Get<TimerManager>();
-        var adRewardsModEl = Common.Managers.Manager.Get<ModelManager>().adRewardsSettings;
-        float newTime = timerManager.GetTimeLeft(placeable.GetTimerKey()) - adRewardsModEl.GetConfigForName("buildingskip").value;
+        var adRewards = Common.Managers.Manager.Get<ModelManager>().adRewardsSettings;
+        float newTime = timerManager.GetTimeLeft(placeable.GetTimerKey()) - adRewards.GetConfigForName("buildingskip").value;
         timerManager.SetTimer(placeable.GetTimerKey(), newTime, true, true);
         NotificationKeeper.ScheduleBuildingNotification(placeable.GetTimerKey(), Mathf.CeilToInt(newTime));
         new LowPolyStatSender.AdRequestStat (LowpolyAdReason.BUILDING_SKIP, 0);
