@@ -121,24 +121,24 @@ namespace Menu
         {
             bool changed = false;
 
-            bool show = placeable.CanGather() && !placeable.IsBeingUpgraded();
-            changed = changed || shouldShowCollect != show;
-            shouldShowCollect = show;
+            bool showCollect = placeable.CanGather() && !placeable.IsBeingUpgraded();
+            changed = changed || shouldShowCollect != showCollect;
+            shouldShowCollect = showCollect;
             
 
-            bool show2 = !isField && !collectNowButton.gameObject.activeSelf &&
+            bool showRefill = !isField && !collectNowButton.gameObject.activeSelf &&
                          !placeable.IsFueledUp() && !placeable.IsBeingUpgraded();
 
-            changed = changed || shouldShowRefill != show2;
-            shouldShowRefill = show2;
+            changed = changed || shouldShowRefill != showRefill;
+            shouldShowRefill = showRefill;
 
             
 
 
-            bool show3 = !isField &&
+            bool showUpgrade = !isField &&
                          placeable.currentLevel != placeable.maxLevel && !placeable.IsBeingUpgraded();
-            changed = changed || shouldShowUpgrade != show3;
-            shouldShowUpgrade = show3;
+            changed = changed || shouldShowUpgrade != showUpgrade;
+            shouldShowUpgrade = showUpgrade;
             return changed;
         }
 
@@ -150,9 +150,9 @@ namespace Menu
             changed = changed || this.isSown != isSown;
             this.isSown = isSown;
 
-            bool show = placeable.CanGather() && !placeable.IsBeingUpgraded();
-            changed = changed || this.shouldShowCollect != show;
-            this.shouldShowCollect = show;
+            bool showCollect = placeable.CanGather() && !placeable.IsBeingUpgraded();
+            changed = changed || this.shouldShowCollect != showCollect;
+            this.shouldShowCollect = showCollect;
 
             return changed;
         }
@@ -265,13 +265,13 @@ namespace Menu
         {
             if (isBeingUpgraded == placeable.IsBeingUpgraded()) return;
             isBeingUpgraded = placeable.IsBeingUpgraded();
-            foreach (var objectsUpgradeActiv in objectsUpgradeActive)
+            foreach (var activeObject in objectsUpgradeActive)
             {
-                objectsUpgradeActiv.SetActive(placeable.IsBeingUpgraded());
+                activeObject.SetActive(placeable.IsBeingUpgraded());
             }
-            foreach (var objectsUpgradeinactiv in objectsUpgradeInactive)
+            foreach (var inactiveObject in objectsUpgradeInactive)
             {
-                objectsUpgradeinactiv.SetActive(!placeable.IsBeingUpgraded());
+                inactiveObject.SetActive(!placeable.IsBeingUpgraded());
             }
 
         }
