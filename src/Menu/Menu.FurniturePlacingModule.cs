@@ -74,14 +74,13 @@ namespace Menu
 		{
 			position = new Vector3(Mathf.RoundToInt(position.x), position.y, Mathf.RoundToInt(position.z));
 			prefabInstance = Instantiate(prefab);
-			Interactable componentInChildren = prefabInstance.GetComponentInChildren<Interactable>();
-			if (componentInChildren != null)
+			Interactable interactable = prefabInstance.GetComponentInChildren<Interactable>();
+			if (interactable != null)
 			{
-				componentInChildren.enabled = false;
+				interactable.enabled = false;
 			}
 			instanceBounds = RenderersBounds.MaximumBounds(prefabInstance);
-			Collider[] componentsInChildren = prefabInstance.GetComponentsInChildren<Collider>();
-			foreach (Collider collider in componentsInChildren)
+			foreach (Collider collider in prefabInstance.GetComponentsInChildren<Collider>())
 			{
 				collider.enabled = false;
 			}
@@ -90,9 +89,9 @@ namespace Menu
 			box.transform.localPosition = instanceBounds.center;
 			box.transform.localScale = instanceBounds.size * 1.01f;
 			box.GetComponent<MeshRenderer>().material.shader = Shader.Find("Particles/Additive");
-			BoxCollider orAddComponent = box.GetOrAddComponent<BoxCollider>();
-			orAddComponent.isTrigger = true;
-			orAddComponent.size *= 0.85f;
+			BoxCollider boxCollider = box.GetOrAddComponent<BoxCollider>();
+			boxCollider.isTrigger = true;
+			boxCollider.size *= 0.85f;
 			addedCollider = box.AddComponent<TriggerIndicator>();
 			maxDistance = instanceBounds.size.BiggestAxis() * 2f;
 			minDistance = instanceBounds.size.SmallestAxis();
@@ -132,10 +131,10 @@ namespace Menu
 			onMoveCancel.gameObject.SetActive(startData != null && startData.pickedUp);
 			SpawnPrefab(structureInfo.prefab, WorldSupervisor.instance.GetPlayerPosition());
 			UpdateGameplayButtons();
-			SoundSource component = base.GetComponent<SoundSource>();
-			if (component)
+			SoundSource sound = GetComponent<SoundSource>();
+			if (sound)
 			{
-				component.PlayEffect("use");
+				sound.PlayEffect("use");
 			}
 		}
 
@@ -174,8 +173,8 @@ namespace Menu
 		{
 			ChunkCreator chunkCreator = WorldSupervisor.instance.chunkCreator;
 			int sizeOfChunk = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
-			ChunkIndex fromPosition = ChunkIndex.GetFromPosition(position, sizeOfChunk);
-			return chunkCreator.TryToGetChunk(fromPosition);
+			ChunkIndex chunkIndex = ChunkIndex.GetFromPosition(position, sizeOfChunk);
+			return chunkCreator.TryToGetChunk(chunkIndex);
 		}
 		public void SetObjectPosition()
 		{
@@ -196,7 +195,7 @@ namespace Menu
 			{
 				pickedUpInstanceData.spawnedPlaceable = startData.placeable;
 				pickedUpInstanceData.isCenter = startData.isSpawningObject;
-				pickedUpInstanceData.ingamePlaceableName = ((!(startData.placeable != null)) ? string.Empty : startData.placeable.placeableName);
+				pickedUpInstanceData.ingamePlaceableName = startData.placeable != null ? startData.placeable.placeableName : string.Empty;
 				pickedUpInstanceData.animateOnShow = true;
 				structureInfo.Place(pickedUpIndex, pickedUpInstanceData);
 			}
@@ -248,11 +247,11 @@ namespace Menu
 		{
 			if (prefabInstance != null && moveDown.pressed)
 			{
-				BoxCollider componentInChildren = box.GetComponentInChildren<BoxCollider>();
-				componentInChildren.enabled = false;
-				YPositionKeeper component = prefabInstance.GetComponent<YPositionKeeper>();
-				component.upSpeed = 0f;
-				component.height -= 0.01f;
+				BoxCollider boxCollider = box.GetComponentInChildren<BoxCollider>();
+				boxCollider.enabled = false;
+				YPositionKeeper keeper = prefabInstance.GetComponent<YPositionKeeper>();
+				keeper.upSpeed = 0f;
+				keeper.height -= 0.01f;
 			}
 		}
 
@@ -260,11 +259,11 @@ namespace Menu
 		{
 			if (prefabInstance != null && moveUp.pressed)
 			{
-				BoxCollider componentInChildren = box.GetComponentInChildren<BoxCollider>();
-				componentInChildren.enabled = false;
-				YPositionKeeper component = prefabInstance.GetComponent<YPositionKeeper>();
-				component.upSpeed = 0f;
-				component.height += 0.01f;
+				BoxCollider boxCollider = box.GetComponentInChildren<BoxCollider>();
+				boxCollider.enabled = false;
+				YPositionKeeper keeper = prefabInstance.GetComponent<YPositionKeeper>();
+				keeper.upSpeed = 0f;
+				keeper.height += 0.01f;
 			}
 		}
 
@@ -293,7 +292,7 @@ namespace Menu
 			shouldPutBack = false;
 			pickedUpInstanceData.spawnedPlaceable = startData.placeable;
 			pickedUpInstanceData.isCenter = startData.isSpawningObject;
-			pickedUpInstanceData.ingamePlaceableName = ((!(startData.placeable != null)) ? string.Empty : startData.placeable.placeableName);
+			pickedUpInstanceData.ingamePlaceableName = startData.placeable != null ? startData.placeable.placeableName : string.Empty;
 			pickedUpInstanceData.animateOnShow = true;
 			structureInfo.Place(pickedUpIndex, pickedUpInstanceData);
 			DisableMode();
@@ -310,8 +309,8 @@ namespace Menu
 		{
 			int sizeOfChunk = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
 			int dataSize = WorldSupervisor.instance.GetWorldConfig().dataSize;
-			ChunkIndex fromPosition = ChunkIndex.GetFromPosition(prefabInstance.transform.position, sizeOfChunk);
-			Vector2 grid = fromPosition.RealPositionToGrid(prefabInstance.transform.position, sizeOfChunk, dataSize);
+			ChunkIndex chunkIndex = ChunkIndex.GetFromPosition(prefabInstance.transform.position, sizeOfChunk);
+			Vector2 grid = chunkIndex.RealPositionToGrid(prefabInstance.transform.position, sizeOfChunk, dataSize);
 			StructureInstanceData structureInstanceData = new StructureInstanceData(structureInfo.structName, grid, Vector3.zero, prefabInstance.transform.eulerAngles.y, BiomChecker.WorldPositionToBiom(prefabInstance.transform.position), prefabInstance.transform.lossyScale, true, "Player");
 			structureInstanceData.animateOnShow = true;
 			structureInstanceData.yPosition = prefabInstance.transform.position.y;
@@ -345,25 +344,25 @@ namespace Menu
 				return;
 			}
 			shouldPutBack = false;
-			AffectedRegion regionFromObject = GetRegionFromObject();
+			AffectedRegion region = GetRegionFromObject();
 			List<StructureInstanceData> list = new List<StructureInstanceData>();
 			list.Add(CreateStructureData());
 			if (startData != null && startData.placeable != null)
 			{
 				structureInfo.OnPlaced(startData.constructionSite);
 				StructureInstanceData structureInstanceData;
-				string text;
+				string structName;
 				if (startData.constructionSite)
 				{
-					text = startData.placeable.constructionSiteStructure.structName;
-					name = text;
-					structureInstanceData = new StructureInstanceData(text, list[0].placePosition, Vector3.zero, prefabInstance.transform.eulerAngles.y, BiomChecker.WorldPositionToBiom(prefabInstance.transform.position), prefabInstance.transform.lossyScale);
+					structName = startData.placeable.constructionSiteStructure.structName;
+					name = structName;
+					structureInstanceData = new StructureInstanceData(structName, list[0].placePosition, Vector3.zero, prefabInstance.transform.eulerAngles.y, BiomChecker.WorldPositionToBiom(prefabInstance.transform.position), prefabInstance.transform.lossyScale);
 				}
 				else
 				{
-					text = list[0].prefabID;
-					name = text;
-					structureInstanceData = new StructureInstanceData(text, list[0].placePosition, Vector3.zero, prefabInstance.transform.eulerAngles.y, BiomChecker.WorldPositionToBiom(prefabInstance.transform.position), prefabInstance.transform.lossyScale);
+					structName = list[0].prefabID;
+					name = structName;
+					structureInstanceData = new StructureInstanceData(structName, list[0].placePosition, Vector3.zero, prefabInstance.transform.eulerAngles.y, BiomChecker.WorldPositionToBiom(prefabInstance.transform.position), prefabInstance.transform.lossyScale);
 					structureInstanceData.hasPlaceable = true;
 				}
 				structureInstanceData.animateOnShow = true;
@@ -373,7 +372,7 @@ namespace Menu
 				list = new List<StructureInstanceData>();
 				list.Add(structureInstanceData);
 			}
-			AddToChunk(structureInfo, regionFromObject, prefabInstance.transform.position, list);
+			AddToChunk(structureInfo, region, prefabInstance.transform.position, list);
 			if (startData == null || !startData.pickedUp)
 			{
 				Manager.Get<ItemManager>().playerItems.DecreaseItem(structureInfo.structName, 1);
@@ -388,11 +387,11 @@ namespace Menu
 		{
 			ChunkCreator chunkCreator = WorldSupervisor.instance.chunkCreator;
 			int sizeOfChunk = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
-			ChunkIndex fromPosition = ChunkIndex.GetFromPosition(position, sizeOfChunk);
-			Chunk chunk = chunkCreator.TryToGetChunk(fromPosition);
+			ChunkIndex chunkIndex = ChunkIndex.GetFromPosition(position, sizeOfChunk);
+			Chunk chunk = chunkCreator.TryToGetChunk(chunkIndex);
 			if (structureInfo.terrainEffect == Structures.TerrainEffect.FlattenRange || structureInfo.terrainEffect == Structures.TerrainEffect.FlattenRect)
 			{
-				WorldSupervisor.instance.sectorKeeper.UseAffectedRegion(fromPosition, region);
+				WorldSupervisor.instance.sectorKeeper.UseAffectedRegion(chunkIndex, region);
 			}
 			chunk.structureGenerator.AddStructure(region, default(Bounds), false, elements.ToArray());
 			foreach (StructureInstanceData item in elements)
@@ -404,14 +403,14 @@ namespace Menu
 		{
 			int sizeOfChunk = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
 			int dataSize = WorldSupervisor.instance.GetWorldConfig().dataSize;
-			ChunkIndex fromPosition = ChunkIndex.GetFromPosition(prefabInstance.transform.position, sizeOfChunk);
-			Vector2 vector = new Vector2(Mathf.Max(instanceBounds.size.x, instanceBounds.size.z), Mathf.Max(instanceBounds.size.x, instanceBounds.size.z));
-			float num = prefabInstance.transform.position.y + instanceBounds.min.y - 0.01f;
-			Vector2 min = fromPosition.RealPositionToGrid(prefabInstance.transform.position + instanceBounds.min, sizeOfChunk, dataSize) - Vector2.one;
-			Rect rect = new Rect(min, vector);
+			ChunkIndex chunkIndex = ChunkIndex.GetFromPosition(prefabInstance.transform.position, sizeOfChunk);
+			Vector2 size = new Vector2(Mathf.Max(instanceBounds.size.x, instanceBounds.size.z), Mathf.Max(instanceBounds.size.x, instanceBounds.size.z));
+			float posY = prefabInstance.transform.position.y + instanceBounds.min.y - 0.01f;
+			Vector2 min = chunkIndex.RealPositionToGrid(prefabInstance.transform.position + instanceBounds.min, sizeOfChunk, dataSize) - Vector2.one;
+			Rect rect = new Rect(min, size);
 			AffectedRegion affectedRegion = new AffectedRegion(null, rect);
-			affectedRegion.posY = num;
-			Vector3 pos = new Vector3(affectedRegion.region.center.x, num, affectedRegion.region.center.y);
+			affectedRegion.posY = posY;
+			Vector3 pos = new Vector3(affectedRegion.region.center.x, posY, affectedRegion.region.center.y);
 			MonoBehaviourSingleton<DebugSphereDrawer>.get.debugSpheres.Add(new DebugSphere(pos));
 			return affectedRegion;
 		}
