@@ -79,22 +79,22 @@ namespace Menu
 
 		public void OpenButton()
 		{
-			SoundSource component = structure.GetComponent<BasicStructure>().soundSource;
-			if ((bool)component)
+			SoundSource sound = structure.GetComponent<BasicStructure>().soundSource;
+			if (sound)
 			{
-				component.PlayEffect("use");
+				sound.PlayEffect("use");
 			}
 			StateMachineManager stateMachineManager = Manager.Get<StateMachineManager>();
-			GeneratingStructureStateStartParameter generatingStructureStateStartParameter = new GeneratingStructureStateStartParameter();
-			generatingStructureStateStartParameter.generatingPlaceable = structure.generatingPlaceable;
-			stateMachineManager.PushState<GeneratingStructureState>(generatingStructureStateStartParameter);
+			GeneratingStructureStateStartParameter parameter = new GeneratingStructureStateStartParameter();
+			parameter.generatingPlaceable = structure.generatingPlaceable;
+			stateMachineManager.PushState<GeneratingStructureState>(parameter);
 		}
 
 		public override Vector3 GetModelPosition()
 		{
 			if (structure == null)
 			{
-				WorldSupervisor.instance.GetPlayerScript().currentPlayerMode.RemoveModule(base.moduleType);
+				WorldSupervisor.instance.GetPlayerScript().currentPlayerMode.RemoveModule(moduleType);
 				return Vector3.zero;
 			}
 			return structure.transform.position;

@@ -33,10 +33,10 @@ namespace Menu
 				return;
 			}
 			interactable = gameobjectStartData.obj.GetComponent<Interactable>();
-			bool flag = interactable.CanInteract();
-			lastButtonStatus = flag;
+			bool canInteract = interactable.CanInteract();
+			lastButtonStatus = canInteract;
 			twoIcons.SetFirst(interactable.GetInteractIcon());
-			twoIcons.Swap(flag ? "enabled" : "disabled");
+			twoIcons.Swap(canInteract ? "enabled" : "disabled");
 		}
 
 		private void Update()
@@ -45,12 +45,12 @@ namespace Menu
 			{
 				return;
 			}
-			bool flag = interactable.CanInteract();
-			if (flag != lastButtonStatus)
+			bool canInteract = interactable.CanInteract();
+			if (canInteract != lastButtonStatus)
 			{
 				twoIcons.SetFirst(interactable.GetInteractIcon());
-				twoIcons.Swap(flag ? "enabled" : "disabled");
-				lastButtonStatus = flag;
+				twoIcons.Swap(canInteract ? "enabled" : "disabled");
+				lastButtonStatus = canInteract;
 			}
 		}
 
