@@ -48,7 +48,7 @@ public class IngameResourceGeneratingStructure : IngamePlaceableStructure
     {
         generatingPlaceable = placeable;
         GetComponent<BasicStructure>().runtimeData.buildNumber = generatingPlaceable.buildNumber;
-        if (!base.gameObject.name.Replace("(Clone)", string.Empty).ToLower().Equals(generatingPlaceable.GetCurrentWorldRep().name.ToLower()))
+        if (!gameObject.name.Replace("(Clone)", string.Empty).ToLower().Equals(generatingPlaceable.GetCurrentWorldRep().name.ToLower()))
         {
             OnUpgrade();
         }
@@ -71,20 +71,20 @@ public class IngameResourceGeneratingStructure : IngamePlaceableStructure
         // Raised from the Manage screen (the placeable) or from the building's own screen (its generator), both take the level.
         generatingPlaceable.currentLevel = placeable.currentLevel = Mathf.Max(generatingPlaceable.currentLevel, placeable.currentLevel);
         Manager.Get<PassiveResourceGeneratorsManager>().RemoveIngameFromList(this);
-        BasicStructure component = GetComponent<BasicStructure>();
-        StructureInstanceData runtimeData = component.runtimeData;
+        BasicStructure structure = GetComponent<BasicStructure>();
+        StructureInstanceData runtimeData = structure.runtimeData;
         int sizeOfChunk = WorldSupervisor.instance.GetWorldConfig().sizeOfChunk;
-        ChunkIndex fromPosition = ChunkIndex.GetFromPosition(component.transform.position, sizeOfChunk);
+        ChunkIndex chunkIndex = ChunkIndex.GetFromPosition(structure.transform.position, sizeOfChunk);
         if (Manager.Contains<QuestManager>())
         {
             Manager.Get<QuestManager>().OnActionPerformed("upgrade." + placeable.placeableName.ToLower());
         }
-        StartCoroutine(HideAndRemoveCoroutine(fromPosition, runtimeData));
+        StartCoroutine(HideAndRemoveCoroutine(chunkIndex, runtimeData));
     }
 
     private IEnumerator HideAndRemoveCoroutine(ChunkIndex chunkIndex, StructureInstanceData runtimeData)
     {
-        Manager.Get<CubeAnimationsManager>().AnimateObject(base.gameObject, CubeAnimationsManager.GenericAnimationType.Shrink);
+        Manager.Get<CubeAnimationsManager>().AnimateObject(gameObject, CubeAnimationsManager.GenericAnimationType.Shrink);
         yield return new WaitForSecondsRealtime(Manager.Get<CubeAnimationsManager>().typeToAnimation[CubeAnimationsManager.GenericAnimationType.Shrink].duration);
         if (isSpawningObject)
         {
@@ -107,9 +107,9 @@ public class IngameResourceGeneratingStructure : IngamePlaceableStructure
     private IEnumerator ShowNotificationCoroutine()
     {
         yield return new WaitForSecondsRealtime(3f);
-        GameObject notif = Object.Instantiate(Manager.Get<PassiveResourceGeneratorsManager>().ingameBuildingNotificationPrefab, base.transform);
+        GameObject notif = Instantiate(Manager.Get<PassiveResourceGeneratorsManager>().ingameBuildingNotificationPrefab, transform);
         spawnedNotification = notif;
-        Bounds bounds = RenderersBounds.MaximumBounds(base.gameObject);
+        Bounds bounds = RenderersBounds.MaximumBounds(gameObject);
         notif.transform.localPosition = new Vector3(0f, bounds.center.y + bounds.size.y + 1f, 0f);
         Manager.Get<CubeAnimationsManager>().AnimateObject(notif, CubeAnimationsManager.GenericAnimationType.Grow);
     }
