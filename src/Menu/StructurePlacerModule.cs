@@ -561,10 +561,10 @@ namespace Menu
             int dataSize = WorldSupervisor.instance.GetWorldConfig().dataSize;
             ChunkIndex chunkIndex = ChunkIndex.GetFromPosition(cubeInstance.transform.position, sizeOfChunk);
             float maxXZ = Mathf.Max(cubeVisual.transform.localScale.x, cubeVisual.transform.localScale.z);
-            Vector2 areaPosition = new Vector2(maxXZ, maxXZ);
+            Vector2 areaSize = new Vector2(maxXZ, maxXZ);
             float posY = cubeVisual.transform.position.y - cubeVisual.transform.localScale.y * 0.5f - 0.01f;
             Vector2 pos = chunkIndex.RealPositionToGrid(cubeVisual.transform.position - cubeVisual.transform.localScale * 0.5f, sizeOfChunk, dataSize) - Vector2.one;
-            AffectedRegion region = new AffectedRegion(null, new Rect(pos, areaPosition));
+            AffectedRegion region = new AffectedRegion(null, new Rect(pos, areaSize));
             region.posY = posY;
             return region;
         }

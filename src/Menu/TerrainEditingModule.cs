@@ -398,9 +398,9 @@ namespace Menu
 
         Vector2 indexToVector(ref int index, int arraySize)
         {
-            var integerPartOfDivison = (int)(index % arraySize);
-            var integerPartOfDivison2 = (int)(index / arraySize);
-            return new Vector2(integerPartOfDivison,integerPartOfDivison2);
+            var x = index % arraySize;
+            var y = index / arraySize;
+            return new Vector2(x,y);
         }
 
         float GetDistanceToCenter(ref int index, ref Vector2 center, int arraySize)
