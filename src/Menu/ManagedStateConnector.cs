@@ -76,14 +76,12 @@ namespace Menu
 
         public void OnUpgradeClick(PlaceableObject placeable)
         {
-            var itemToUpgrade = placeable;
-            var resourceType = placeable.resourceType;
             var costToUpgrade = placeable.GetCostsForNextLevel();
-            var multiplier = Manager.Get<ModelManager>().placeableSettings;
+            var settings = Manager.Get<ModelManager>().placeableSettings;
             var resource = Mathf.CeilToInt(placeable.resourceValue
-                * (multiplier.GetResourceValueMultiplier() * (placeable.currentLevel + 1))) -
+                * (settings.GetResourceValueMultiplier() * (placeable.currentLevel + 1))) -
                 Mathf.CeilToInt(placeable.resourceValue
-                * (multiplier.GetResourceValueMultiplier() * (placeable.currentLevel)));
+                * (settings.GetResourceValueMultiplier() * (placeable.currentLevel)));
 
             var enough = true;
             foreach (var cost in costToUpgrade)
@@ -105,14 +103,14 @@ namespace Menu
                     Manager.Get<Equipment.ItemManager>().playerItems.DecreaseItem(cost.item.itemName, cost.cost);
                     Debug.LogError(cost.item.itemName);
                 }
-                var newWood = oldWood - Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Wood");
-                var newMetal = oldMetal - Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Metal");
-                var newStone = oldStone - Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Stone");
+                var spentWood = oldWood - Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Wood");
+                var spentMetal = oldMetal - Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Metal");
+                var spentStone = oldStone - Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Stone");
                 
-                itemToUpgrade.Upgrade(Manager.Get<ModelManager>().placeableSettings.GetResourceValueMultiplier());
+                placeable.Upgrade(Manager.Get<ModelManager>().placeableSettings.GetResourceValueMultiplier());
 
                 Manager.Get<StatsManager>().PlaceableUpgraded();
-                new LowPolyStatSender.LowpolyPlaceableBought(placeable.placeableName, placeable.currentLevel, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Wood"), newWood, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Stone"), newStone, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Metal"), newMetal, placeable.softCurrencyCost);
+                new LowPolyStatSender.LowpolyPlaceableBought(placeable.placeableName, placeable.currentLevel, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Wood"), spentWood, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Stone"), spentStone, Manager.Get<Equipment.ItemManager>().playerItems.ItemCount("Metal"), spentMetal, placeable.softCurrencyCost);
                 Refresh();
             }
             else
