@@ -43,7 +43,7 @@ public class BuildingFuelBar : MonoBehaviour
     {
         progressSlider.value = progress;
         // Overlays show for zero or negative progress; 0.01 hides them.
-        bool a = progress <= 0;
-        for (int j = 0; j < noFuelOverlay.Length; j++) noFuelOverlay[j].SetActive(a);
+        bool empty = progress <= 0;
+        for (int j = 0; j < noFuelOverlay.Length; j++) noFuelOverlay[j].SetActive(empty);
     }
 }

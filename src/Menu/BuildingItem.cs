@@ -81,9 +81,9 @@ namespace Menu
             finishBuildAction.Invoke(placeable);
         });
 
-        WorldRepresentation newWorldRep = placeable.GetCurrentWorldRep();
+        WorldRepresentation worldRep = placeable.GetCurrentWorldRep();
 
-        if(newWorldRep != null)
+        if(worldRep != null)
         {
             placeableNameText.text = placeable.GetCurrentWorldRep().GetTranslatedName();
         }
@@ -179,9 +179,9 @@ namespace Menu
 
             timerText.text = string.Format("{0:00}:{1:00}:{2:00}", time.Hours, time.Minutes, time.Seconds);
 
-            int spedUptime =(int)(Manager.Get<ModelManager>().adRewardsSettings.GetConfigForName("buildingskip").value /60f);
+            int skipMinutes =(int)(Manager.Get<ModelManager>().adRewardsSettings.GetConfigForName("buildingskip").value /60f);
 
-            constructionButton.GetComponentInChildren<Text>().text = string.Format(Manager.Get<TranslationsManager>().GetText("building.finish", "Skip {0} Minutes"), spedUptime);
+            constructionButton.GetComponentInChildren<Text>().text = string.Format(Manager.Get<TranslationsManager>().GetText("building.finish", "Skip {0} Minutes"), skipMinutes);
         }
         else if(placeable.currentOwned == placeable.maxPossibleNumber)
         {

@@ -50,7 +50,7 @@ public class FarmingModule : GameplayModule {
 		closePlanting.onClick.AddListener(OnClosePlanting);
 		harvestButton.onClick.AddListener(HarvestButton);
 		foreach (FarmingSeed s in Manager.Get<FarmingManager>().GetAllSeeds()) {
-			GameObject go = GameObject.Instantiate (seedButtonPrefab, SeedButtonsHolder) as GameObject;
+			GameObject go = GameObject.Instantiate (seedButtonPrefab, SeedButtonsHolder);
 			SeedToPlantItem seedScript = go.GetComponent<SeedToPlantItem>();
 			seedScript.Init(s);
 			seedScript.button.onClick.AddListener(()=> OnSeedClicked( seedScript.seed));
