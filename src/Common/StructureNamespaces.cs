@@ -1,4 +1,4 @@
-// Namespaces the structure, building and market files only name in using lines.
+// Namespaces the structure and building files only name in using lines.
 namespace Structure
 {
     internal static class StructureNamespaceAnchor
@@ -14,27 +14,6 @@ namespace Structure.WorldRepresentations
 }
 
 namespace Common.Constants
-{
-    internal static class StructureNamespaceAnchor
-    {
-    }
-}
-
-namespace Menu.Market
-{
-    internal static class StructureNamespaceAnchor
-    {
-    }
-}
-
-namespace Menu.States
-{
-    internal static class StructureNamespaceAnchor
-    {
-    }
-}
-
-namespace UI
 {
     internal static class StructureNamespaceAnchor
     {

@@ -50,12 +50,11 @@ namespace Menu
             generatedItemIcon.sprite = placeable.generatedItem != null ? placeable.generatedItem.GetImageRep() : null;
             levelIndicator.SetMaxLevel(placeable.maxLevel);
 
-            foreach (Item item in placeable.itemsNeededToWork)
+            foreach (Item fuel in placeable.itemsNeededToWork)
             {
                 GameObject barObject = Instantiate(fuelBarPrefab, fuelBarsHolder);
                 BuildingFuelBar bar = barObject.GetComponent<BuildingFuelBar>();
                 BuildingRefillButton refillButton = barObject.GetComponentInChildren<BuildingRefillButton>();
-                Item fuel = item;
                 bar.Init(fuel, refillButton, true, () => Refill(fuel));
                 if (refillButton.itemIcon != null)
                 {
