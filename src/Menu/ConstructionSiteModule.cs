@@ -30,12 +30,12 @@ public class ConstructionSiteModule : GameplayModule {
 
 	public override void OnSetActive(ModuleStartData data)
 	{
-		GameobjectStartData m = data as GameobjectStartData;
+		GameobjectStartData startData = data as GameobjectStartData;
 		skipText = skipButton.GetComponentInChildren<Text>();
 		// The config value is divided by 60 and truncated, so 1800 becomes 30.
-		int time = (int)(Manager.Get<ModelManager>().adRewardsSettings.GetConfigForName("buildingskip").value/60);
-		skipText.text = string.Format(Manager.Get<TranslationsManager>().GetText("building.finish","Skip {0} Minutes"), time);
-		constructionSite = m.obj.GetComponent<SpawningStructure>();
+		int minutes = (int)(Manager.Get<ModelManager>().adRewardsSettings.GetConfigForName("buildingskip").value/60);
+		skipText.text = string.Format(Manager.Get<TranslationsManager>().GetText("building.finish","Skip {0} Minutes"), minutes);
+		constructionSite = startData.obj.GetComponent<SpawningStructure>();
 		constructionProgress.minValue = 0;
 		constructionProgress.maxValue = constructionSite.GetPlaceable().GetBuildingDuration();
 		constructionName.text = constructionSite.GetPlaceable().GetCurrentWorldRep().GetTranslatedName();

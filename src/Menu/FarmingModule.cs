@@ -79,8 +79,8 @@ public class FarmingModule : GameplayModule {
 	//when the module starts
 	public override void OnSetActive(ModuleStartData data){
 		isPlantingEnabled = false;
-		GameobjectStartData m = data as GameobjectStartData;
-		field = m.obj.GetComponent<IngameFarmingField>();
+		GameobjectStartData startData = data as GameobjectStartData;
+		field = startData.obj.GetComponent<IngameFarmingField>();
 		CheckAndActivate();
     Audio.SoundSource audio=GetComponent<Audio.SoundSource>();
 		if(audio)

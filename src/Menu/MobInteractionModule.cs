@@ -45,9 +45,9 @@ namespace Menu {
 			if (followButton.gameObject.activeSelf) {
 				mobFollowIcon.sprite = mobToInteract.isFollowingPlayer ? mobUnfollowSprite : mobFollowSprite;
 			}
-			bool isPlayerFlying = WorldSupervisor.instance.GetPlayerScript().currentMovementMode == PlayerMovement.MovementMode.Riding;
+			bool isPlayerRiding = WorldSupervisor.instance.GetPlayerScript().currentMovementMode == PlayerMovement.MovementMode.Riding;
 
-			rideButton.gameObject.SetActive(rideableScript != null && !rideableScript.isMounted && pettableScript != null && pettableScript.isTamed && !isPlayerFlying);
+			rideButton.gameObject.SetActive(rideableScript != null && !rideableScript.isMounted && pettableScript != null && pettableScript.isTamed && !isPlayerRiding);
 			chatButton.gameObject.SetActive(chattableScript != null && Manager.Get<ModelManager>().chatbotSettings.IsWebChatBotEnabled());
 		}
 
