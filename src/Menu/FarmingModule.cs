@@ -50,7 +50,7 @@ public class FarmingModule : GameplayModule {
 		closePlanting.onClick.AddListener(OnClosePlanting);
 		harvestButton.onClick.AddListener(HarvestButton);
 		foreach (FarmingSeed s in Manager.Get<FarmingManager>().GetAllSeeds()) {
-			GameObject go = GameObject.Instantiate (seedButtonPrefab, SeedButtonsHolder) as GameObject;
+			GameObject go = GameObject.Instantiate (seedButtonPrefab, SeedButtonsHolder);
 			SeedToPlantItem seedScript = go.GetComponent<SeedToPlantItem>();
 			seedScript.Init(s);
 			seedScript.button.onClick.AddListener(()=> OnSeedClicked( seedScript.seed));
@@ -79,8 +79,8 @@ public class FarmingModule : GameplayModule {
 	//when the module starts
 	public override void OnSetActive(ModuleStartData data){
 		isPlantingEnabled = false;
-		GameobjectStartData m = data as GameobjectStartData;
-		field = m.obj.GetComponent<IngameFarmingField>();
+		GameobjectStartData startData = data as GameobjectStartData;
+		field = startData.obj.GetComponent<IngameFarmingField>();
 		CheckAndActivate();
     Audio.SoundSource audio=GetComponent<Audio.SoundSource>();
 		if(audio)
